@@ -1,0 +1,12 @@
+using System;
+
+namespace SOLRIFEN.WMDM.Common
+{
+    public class NavConfigurationException : Exception
+    {
+        public NavConfigurationException(string message): base(message)
+        {
+
+        }
+    }
+}
