@@ -1677,6 +1677,12 @@ namespace SOLRIFEN.WMDM.Resources {
             }
         }
         
+        public static string shipping_qty_to_ship {
+            get {
+                return ResourceManager.GetString("shipping_qty_to_ship", resourceCulture);
+            }
+        }
+        
         public static string sn_already_entered {
             get {
                 return ResourceManager.GetString("sn_already_entered", resourceCulture);

@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.MenuManagement;
-using SOLRIFEN.WMDM.Common.LicensePlate;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.ItemControl;
-using SOLRIFEN.WMDM.Common.WarehouseActivity;
 using SOLRIFEN.WMDM.Resources;
 
 namespace SOLRIFEN.WMDM.WarehouseActivities

@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.MenuManagement;
-using SOLRIFEN.WMDM.Common.WarehouseActivity;
 using SOLRIFEN.WMDM.Common.Extensibility;
-using SOLRIFEN.WMDM.Common.PickingAndPutAway;
 using SOLRIFEN.WMDM.Common.Barcode;
 using System.Data;
 

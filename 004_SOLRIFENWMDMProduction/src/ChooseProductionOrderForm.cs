@@ -8,8 +8,6 @@ using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.Controls;
 using SOLRIFEN.WMDM.Common.Extensibility;
-using SOLRIFEN.WMDM.Common.Extensibility.Plugins;
-using SOLRIFEN.WMDM.Common.HistoryLogging;
 using SOLRIFEN.WMDM.Resources;
 
 using log4net;

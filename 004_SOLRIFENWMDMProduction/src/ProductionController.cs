@@ -135,7 +135,7 @@ namespace SOLRIFEN.WMDM.Production
                 LPDocument doc = null;
                 bool bShowExisting = false;
                 // The document and show-existing flag returned by the check are not used here.
-                base.CheckScannedLicensePlate(licensePlate.LicenseNumber, ref doc, ref bShowExisting, true);
+                base.CheckScannedLicensePlate(licensePlate.LicenseNumber, out doc, out bShowExisting, true);
             }
             catch (Exception exp)
             {

@@ -11,7 +11,6 @@ using SOLRIFEN.WMDM.Common.Extensibility;
 using SOLRIFEN.WMDM.Common.ItemControl;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.MenuManagement;
-using SOLRIFEN.WMDM.Common.VisualInventoryControl;
 using SOLRIFEN.WMDM.Data;
 using SOLRIFEN.WMDM.Resources;
 
@@ -805,6 +804,7 @@ namespace SOLRIFEN.WMDM.Production
             ScanQuantityBehavior scanQuantityBehavior = ScanQuantityBehavior.QuantityDefaultsToCardCode;
 
             QuantityFormDefaultValues quantityFormDefaultValue = GetDefaultFormBehavior(itemBarcode);
+            scanQuantityBehavior = quantityFormDefaultValue.ScanQuantityBehavior;
             string defaultUOM = GetDefaultUOM(quantityFormDefaultValue, itemBarcode, drFoundInBOM);
                  
             //resulted scanQuantityBehavior from using item number or UPC format.
@@ -813,13 +813,17 @@ namespace SOLRIFEN.WMDM.Production
                                                  null,
                                                  defaultUOM);
                                                 
+            if (serialTracked)
+            {
+                quantity = new decimal(1);  //one serial number is one unit.
+            }
 
             bool bContinueWithChanges = false;
             //figure out if we need to do a quantity prompt or if we are ok as
             if (!bLotSerialNoNeeded)
             {
                 // A serial-tracked item whose serial is already on the barcode is added without
-                // any prompt, using the default quantity.
+                // any prompt, with a quantity of 1.
                 if (serialTracked)
                 {
                     bContinueWithChanges = true;

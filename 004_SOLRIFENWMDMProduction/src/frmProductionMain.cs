@@ -44,6 +44,7 @@ namespace SOLRIFEN.WMDM.Production
         private void doNext()
         {
             WithBarcodeStartScreen(StartWithBarcode);
+            StartWithBarcode = null;
         }
 
         public void WithBarcodeStartScreen(Barcode barcode)

@@ -6,14 +6,11 @@ using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.Extensibility;
-using SOLRIFEN.WMDM.Common.LicensePlate;
 using SOLRIFEN.WMDM.Resources;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Collections;
-using SOLRIFEN.WMDM.Common.Remote;
 using SOLRIFEN.WMDM.Common.MenuManagement;
-using SOLRIFEN.WMDM.Common.Remote.NAVUtility;
 
 
 namespace SOLRIFEN.WMDM.Production
@@ -775,9 +772,13 @@ namespace SOLRIFEN.WMDM.Production
             {
                 doOutput();
             }
+            if (mi.Custom1.Equals("print", StringComparison.OrdinalIgnoreCase))
+            {
+                doPrint();
+            }
             if (mi.StdAction == StandardMenuAction.ItemTransfer)
             {
-                bool oldBinRequired = Controller.View.BinsAreRequired = true;
+                bool oldBinRequired = Controller.View.BinsAreRequired;
 
                 if (DataSetFromNav.getHeaderValue("Bin Code") != string.Empty)
                 {

@@ -7,7 +7,6 @@ using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.Extensibility;
 using SOLRIFEN.WMDM.Resources;
-using NavFieldValues = SOLRIFEN.WMDM.Common.NavFieldValues;
 using SOLRIFEN.WMDM.Common.ItemControl;
 using SOLRIFEN.WMDM.LicensePlating;
 

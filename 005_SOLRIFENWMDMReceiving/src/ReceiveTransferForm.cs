@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.Common.Printing;
-using SOLRIFEN.WMDM.Common.Settings;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.Extensibility;
 

@@ -7,9 +7,6 @@ using System.Data;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common.Extensibility;
-using SOLRIFEN.WMDM.Resource;
-using SOLRIFEN.WMDM.Warehousing;
-using SOLRIFEN.WMDM.Common.Item;
 using SOLRIFEN.WMDM.Common.ItemControl;
 
 namespace SOLRIFEN.WMDM.Receiving

@@ -28,7 +28,7 @@ namespace SOLRIFEN.WMDM.Receiving
         /// The barcode the screen was opened or switched with. Its type decides which lookup key
         /// receives the number when data is fetched.
         /// </summary>
-        public Barcode.Barcode SourceBarcode { get; set; }
+        public Barcode SourceBarcode { get; set; }
 
         /// <summary>
         /// Idea is to keep track of the WSTRecHeader value since this will indicate whether a warehouse receipt 
@@ -60,7 +60,7 @@ namespace SOLRIFEN.WMDM.Receiving
         /// form and then launch into the second form to accomplish more prescriptive item handling tasks
         /// </summary>
         /// <param name="sourceBarcode">The barcode being searched for</param>
-        public override void InitForm(Barcode.Barcode sourceBarcode)
+        public override void InitForm(Barcode sourceBarcode)
         {
             // when we do the standard on load
             // we need a way to get to the items from the licenseplate
@@ -250,7 +250,7 @@ namespace SOLRIFEN.WMDM.Receiving
         /// Called by the WMDMMenuForm.cs to changed and/or setup the current form
         /// </summary>
         /// <param name="sourceBarcode">The barcode to get the document associated with</param>
-        public void getReceiptData(Barcode.Barcode sourceBarcode)
+        public void getReceiptData(Barcode sourceBarcode)
         {
             // Set before the lookup because getReceiptData reads the type of SourceBarcode to pick
             // which key receives the number.
@@ -379,7 +379,7 @@ namespace SOLRIFEN.WMDM.Receiving
         /// </summary>
         /// <param name="barcode"></param>
         /// <returns></returns>
-        public override bool HandleBarcodeWorkflow(Barcode.Barcode barcode)
+        public override bool HandleBarcodeWorkflow(Barcode barcode)
         {
             // Starts true, so scans other than item barcodes always report as handled, including
             // ignored ones.

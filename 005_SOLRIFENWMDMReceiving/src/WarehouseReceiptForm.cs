@@ -7,10 +7,8 @@ using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Resources;
-using NavFieldValues = SOLRIFEN.WMDM.Common.NavFieldValues;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.Common.Extensibility;
-using SOLRIFEN.WMDM.Common.Language;
 
 namespace SOLRIFEN.WMDM.Receiving
 {

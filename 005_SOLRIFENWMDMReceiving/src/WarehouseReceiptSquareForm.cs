@@ -7,9 +7,7 @@ using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.LicensePlating;
-using SOLRIFEN.WMDM.Common.Settings;
 using SOLRIFEN.WMDM.Common.Printing;
-using SOLRIFEN.WMDM.Common.Data;
 using SOLRIFEN.WMDM.Common.Extensibility;
 
 namespace SOLRIFEN.WMDM.Receiving

@@ -253,7 +253,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
             // success comes back false only when the select itself failed. A null row just means
             // nothing matched, and the item/bin search below is tried next.
-            DataRow selectedRow = View.TryFindLineUsingSelect(itemBarcode, ref success);
+            DataRow selectedRow = View.TryFindLineUsingSelect(itemBarcode, out success);
 
             // now workout if the scanned done ties to an open transfer file line.
             if (!success)
@@ -320,7 +320,7 @@ namespace SOLRIFEN.WMDM.Shipping
                 bool needsUserConfirmation = false;
 
                 // lpdoc is filled by this check. It is only used after moveOn is true.
-                bool moveOn = CheckScannedLicensePlate(licensePlate.LicenseNumber, ref lpdoc, ref needsUserConfirmation, true);
+                bool moveOn = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpdoc, out needsUserConfirmation, true);
               
                 if (moveOn)
               { 
@@ -766,7 +766,7 @@ namespace SOLRIFEN.WMDM.Shipping
             
                 childForm.Quantity = defaultQty;
                 childForm.MinValue = 0;
-                childForm.MaxValue = dQuantity - dQtyRemaining;
+                childForm.MaxValue = dQuantityLeft;
                 if (childForm is IWMDMQuantityValidation)
                 {
                     WMDMStandardFormBase.SetupQuantityValidationBehavior(View, (IWMDMQuantityValidation)childForm);

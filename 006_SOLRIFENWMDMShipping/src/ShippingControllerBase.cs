@@ -71,7 +71,7 @@ namespace SOLRIFEN.WMDM.Shipping
 		        bool overrideBin = false;
 		        // Later steps run only when this returns true. lpDoc and overrideBin are filled by
 		        // reference.
-		        bool closeOutCurrent = CheckScannedLicensePlate(licensePlate.LicenseNumber, ref lpDoc, ref overrideBin, true);
+		        bool closeOutCurrent = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpDoc, out overrideBin, true);
 
 		        if (closeOutCurrent)
 		        {
@@ -184,7 +184,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
             int startingErrors = HelperFunctions.CountOfErrorsShownToUser;
 
-            bool sharedquantityForm = View.StandardOnItemBarcodeHandler(View.DocumentDataGrid, ref itemBarcode, ref htKitParams, ref dataRow, ref scannedQtyInBase, ref existingQtyInBase, false);
+            bool sharedquantityForm = View.StandardOnItemBarcodeHandler(View.DocumentDataGrid, ref itemBarcode, ref htKitParams, out dataRow, out scannedQtyInBase, out existingQtyInBase, false);
 
             if (sharedquantityForm)
             {
@@ -405,7 +405,8 @@ namespace SOLRIFEN.WMDM.Shipping
                 HandleLPTemplateScan(lpBarcode);
             }
 
-            if (barcode is SalesBarcode)
+            // Only a screen showing a sales order switches to a scanned sales order.
+            if (barcode is SalesBarcode && SalesBarcode is SalesBarcode)
             {
                 // Scanning a different document clears the display before the new one loads.
                 if (barcode != SalesBarcode)
@@ -609,7 +610,7 @@ namespace SOLRIFEN.WMDM.Shipping
                     // holding 5, leaving 3. A QtyPerUOM of 0 throws, and the catch leaves the
                     // result false.
                     ShippingHandleUpdateLine(iLineNo, entry.createDefaultItemBarcode(), decQtyExists - Math.Abs(entry.QtyBase) / entry.QtyPerUOM,
-                        iKitDocLineNumber, iKitLineNumber);
+                        iKitLineNumber, iKitDocLineNumber);
 
                     removedReservation = true;
                     View.UpdateDisplay(iLineNo);
@@ -638,7 +639,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
         public override void InitForm(Barcode shipmentBarcode)
         {
-            View.MenuFormContext = MenuManagement.MenuForm.WarehouseShipment;
+            View.MenuFormContext = Common.MenuManagement.MenuForm.WarehouseShipment;
             View.CurrentFormForQuantityBehavior = FormForScanQuantity.Shipping;
             // The data manager must exist before it is handed to the view and before any scan uses
             // it.

@@ -130,6 +130,8 @@ namespace SOLRIFEN.WMDM.Shipping
             this.dgShipLines.Name = "dgShipLines";
             this.dgShipLines.RowHeadersVisible = false;
             this.dgShipLines.SelectionForeColor = System.Drawing.Color.White;
+            this.dgShipLines.CurrentCellChanged += new System.EventHandler(this.dgShipLines_CurrentCellChanged);
+            this.dgShipLines.KeyDown += new System.Windows.Forms.KeyEventHandler(this.handleKeyDown);
             // 
             // statusBar1
             // 
@@ -181,6 +183,7 @@ namespace SOLRIFEN.WMDM.Shipping
             this.Controls.Add(this.splitter1);
             this.Controls.Add(this.statusBar1);
             this.Name = "WarehouseShipmentSquareForm";
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(handleKeyDown);
             this.pnlSourceDoc.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.bindingSource1)).EndInit();
             this.ResumeLayout(false);

@@ -8,7 +8,7 @@ using System.Threading;
 using System.Xml;
 using System.Diagnostics;
 using System.Collections;
-using OpenNETCF.Net.NetworkInformation;
+using System.Net.NetworkInformation;
 using log4net;
 
 
@@ -1028,7 +1028,7 @@ namespace ConnectionTester
                         // Ping the server.
                         PingReply oReply = oPing.Send(m_ThreadServerIP);
                         // Update UI with ping result.
-                        Invoke(updateResults, new object[] { oReply.RoundTripTime, getResultText(oReply), (oReply.Status == IPStatus.Success) });
+                        Invoke(updateResults, new object[] { oReply.RoundtripTime, getResultText(oReply), (oReply.Status == IPStatus.Success) });
                     }
                     catch(System.Threading.ThreadAbortException)
                     {

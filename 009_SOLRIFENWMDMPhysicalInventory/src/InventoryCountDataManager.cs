@@ -2,7 +2,7 @@ using System.Data;
 using System.Collections;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
-using SOLRIFEN.WMDM.Common.Loggy;
+using static SOLRIFEN.WMDM.Common.Loggy;
 using SOLRIFEN.WMDM.LicensePlating;
 
 namespace SOLRIFEN.WMDM.PhysicalInventory

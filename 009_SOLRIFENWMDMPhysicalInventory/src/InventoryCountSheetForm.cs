@@ -500,6 +500,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
         /// <param name="oBarcode"></param>
         private void getCountSheetData(CountBarcode oBarcode)
         {
+            this.m_sSheetName = oBarcode.SheetNumber;
             this.initializeDisplay();
 
             changePage(1);

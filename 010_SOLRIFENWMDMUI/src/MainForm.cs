@@ -139,6 +139,7 @@ namespace SOLRIFEN.WMDM.UI
           // menuItem3
           // 
           resources.ApplyResources(this.menuItem3, "menuItem3");
+          this.menuItem3.Click += new System.EventHandler(this.miCheckUpdates_Click);
           // 
           // aboutMenuItem
           // 
@@ -527,6 +528,9 @@ namespace SOLRIFEN.WMDM.UI
           // KeyPreview is on, so Escape closes the app even while a child control has focus.
           if (e.KeyCode == System.Windows.Forms.Keys.Escape)
               this.doClose();
+          // The numbered shortcuts belong to the icon menu, which is not the form's Menu.
+          else if (!e.Handled)
+              MenuManager.CheckShortcut(e, ConfigurableMainMenu, this);
 
       }
 
@@ -614,6 +618,8 @@ namespace SOLRIFEN.WMDM.UI
               if (barcode.ToLower().StartsWith("menu"))
               {
                   WMDMBigMenuScreen wbms = new WMDMBigMenuScreen(MenuForm.RootMenu);
+                  wbms.MenuActionReturnType = WMDMBigMenuScreen.BigMenuActionReturnType.StartMenuItemWithContext;
+                  wbms.PerformMenuActionOnScreen = this;
 
                   wbms.ShowEnvironmentAwareDialog(this);
                   wbms.Dispose();

@@ -13,11 +13,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.Config;
-using SOLRIFEN.WMDM.Common.DataManagement;
-using SOLRIFEN.WMDM.Common.Forms;
 using SOLRIFEN.WMDM.Common.ItemControl;
-using SOLRIFEN.WMDM.Common.ItemOptions;
-using SOLRIFEN.WMDM.Common.JsonModel;
 
 namespace SOLRIFEN.WMDM.Common
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
 using SOLRIFEN.WMDM.Resources;
-using Loggy;
+using static SOLRIFEN.WMDM.Common.Loggy;
 using SOLRIFEN.WMDM.Common.Controls;
 using System.Reflection;
 using SOLRIFEN.WMDM.Common.MenuManagement;
@@ -24,6 +24,10 @@ namespace SOLRIFEN.WMDM.Common
         /// DisposeGridView removes them.
         /// </summary>
         private static Dictionary<MenuItem, Control> menuItemToControl=new Dictionary<MenuItem, Control>();
+
+        public const string NAV_ITEMNO = "Item No.";
+        public const string NAV_FROM_BIN = "Transfer-from Bin Code";
+        public const string NAV_VARIANT = "variant_code";
 
         public static void CreateAndBindStandardLineGridView(NavDataSet ds, WMDMStandardFormBase commonFormBase)
         {

@@ -3,18 +3,14 @@ using System.Data;
 using System.Net;
 using System.Collections;
 using SOLRIFEN.WMDM.Common.WMDMWebService;
-using SOLRIFEN.WMDM.Common.Source_Code.Data;
 using System.Reflection;
 using System.Text;
 using System.Xml;
-using SOLRIFEN.WMDM.Common.Configuration;
 using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common.Controls;
 using System.Globalization;
-using SOLRIFEN.WMDM.Common.Entities;
 using SOLRIFEN.WMDM.Common.Exceptions;
 using System.Web.Services.Protocols;
-using Loggy = SOLRIFEN.WMDM.Common.Troubleshoot.Loggy;
 using UserManager = SOLRIFEN.WMDM.Common.UserManager;
 using System.IO;
 
@@ -1043,11 +1039,11 @@ namespace SOLRIFEN.WMDM.Common
                                     PropertyInfo opStatusProp = netIfaceClass.GetProperty("OperationalStatus");
                                     if (opStatusProp.CanRead)
                                     {
-                                        OpenNETCF.Net.NetworkInformation.OperationalStatus opStatusVal = (OpenNETCF.Net.NetworkInformation.OperationalStatus)opStatusProp.GetValue(netIface, null);
+                                        System.Net.NetworkInformation.OperationalStatus opStatusVal = (System.Net.NetworkInformation.OperationalStatus)opStatusProp.GetValue(netIface, null);
 
                                         // The first interface that is up and has a non-empty
                                         // physical address wins.
-                                        if (opStatusVal == OpenNETCF.Net.NetworkInformation.OperationalStatus.Up)
+                                        if (opStatusVal == System.Net.NetworkInformation.OperationalStatus.Up)
                                         {
                                             MethodInfo getNetIfacePhysicalAddress = netIfaceClass.GetMethod("GetPhysicalAddress");
                                             if (null != getNetIfacePhysicalAddress)
@@ -1180,7 +1176,16 @@ namespace SOLRIFEN.WMDM.Common
         private static object CreateEllipticCurveAlgorithm(string name)
         {
             // Factory handed to Rebex's Register; Rebex supplies the algorithm name.
-            return Rebex.Security.Cryptography.EllipticCurveAlgorithm.Create(name);
+            // Rebex is loaded by reflection, so its type is found among the loaded assemblies.
+            foreach (Assembly loaded in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type algorithmClass = loaded.GetType("Rebex.Security.Cryptography.EllipticCurveAlgorithm");
+                if (algorithmClass != null)
+                {
+                    return algorithmClass.GetMethod("Create", new Type[] { typeof(string) }).Invoke(null, new object[] { name });
+                }
+            }
+            return null;
         }
     }
 }

@@ -9,9 +9,7 @@ using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.Config;
 using SOLRIFEN.WMDM.Common.Controls;
-using SOLRIFEN.WMDM.Common.Data;
 using SOLRIFEN.WMDM.Resources;
-using SOLRIFEN.WMDM.Common.Service.Proxies;
 using System.Threading;
 using System.Diagnostics;
 
@@ -143,6 +141,8 @@ namespace SOLRIFEN.WMDM.Common
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
+            // The Closing handlers run first, before Events is disposed below.
+            base.OnClosing(e);
             this.Activated -= new System.EventHandler(EnvironmentAwareForm_Activated);
             if (null != this.ContextMenu)
             {
@@ -153,8 +153,6 @@ namespace SOLRIFEN.WMDM.Common
             this.RemoveKeyPressEventRecursive(this);
 
             this.Events.Dispose();
-            
-            base.OnClosing(e);
         } //OnClosing
 
         protected override void OnClosed(EventArgs e)

@@ -7,8 +7,6 @@ using System.Diagnostics;
 
 namespace SOLRIFEN.WMDM.Common
 {
-    public delegate void BarcodeEnteredEventHandler(object sender, string barcode);
-    public delegate void DiscardedKeyCharacter(object sender, KeyPressEventArgs e, char key);
 
     /// <summary>
     /// Turns keystrokes into barcode events in one of two modes. With UsePrefix on, keys between
@@ -147,7 +145,7 @@ namespace SOLRIFEN.WMDM.Common
 					// still cleared.
 					if (System.Environment.OSVersion.Platform == PlatformID.WinCE)
 					{
-						OpenNETCF.Windows.Forms.SendKeys.Send(escapeSendKeyCharacters(_bufferToSend));
+						System.Windows.Forms.SendKeys.Send(escapeSendKeyCharacters(_bufferToSend));
 					}
 					else
 					{
@@ -344,7 +342,7 @@ namespace SOLRIFEN.WMDM.Common
         public bool KeyDownEvent(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             bool handled = false;
-            if (!_bTrackingBarCode)
+            if (!_bTrackingBarCode && !e.Handled)
             {
                 EnvironmentAwareForm form = EnvironmentAwareForm.LastKnownActiveForm;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using SOLRIFEN.WMDM.Common;
 using System.Windows.Forms;
-using OpenNETCF.Windows.Forms;
 using SOLRIFEN.WMDM.Common.Controls;
 using System.Drawing;
 using System.Data.Common;

@@ -5,7 +5,7 @@ using System.Data;
 using System.Collections;
 using System.Xml;
 using SOLRIFEN.WMDM.Common.Barcode;
-using Loggy;
+using static SOLRIFEN.WMDM.Common.Loggy;
 using System.Diagnostics;
 using SOLRIFEN.WMDM.Common.Troubleshoot;
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Xml;
 using System.Globalization;
-using Loggy;
+using static SOLRIFEN.WMDM.Common.Loggy;
 
 namespace SOLRIFEN.WMDM.Common
 {

@@ -230,7 +230,7 @@ namespace SOLRIFEN.WMDM.Common {
         /// <summary>
         /// Empty string for a null row, no matching column, or a DBNull value.
         /// </summary>
-        public static string GetStringValue(DataRow row, string[] possibleColumns)
+        public static string GetStringValue(DataRow row, params string[] possibleColumns)
         {
             string val = string.Empty;
             object obj = GetObjectValue(row, possibleColumns);
@@ -2088,6 +2088,19 @@ namespace SOLRIFEN.WMDM.Common {
                     contains = true;
                     break;
                 }
+            }
+
+            return contains;
+        }
+
+        /// <summary>
+        /// True when the table has every one of the names.
+        /// </summary>
+        public static bool ContainsColumn(DataTable table, string columnName, params string[] moreColumnNames) {
+            bool contains = table.Columns.Contains(columnName);
+            foreach (string column in moreColumnNames)
+            {
+                contains = contains && table.Columns.Contains(column);
             }
 
             return contains;

@@ -5,7 +5,6 @@ using System.Drawing;
 using SOLRIFEN.WMDM.Common;
 using System.Threading;
 using System.ComponentModel;
-using SOLRIFEN.WMDM.Common.Volatile;
 
 namespace SOLRIFEN.WMDM.Common
 {

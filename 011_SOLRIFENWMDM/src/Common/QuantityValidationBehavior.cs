@@ -9,5 +9,7 @@ namespace SOLRIFEN.WMDM.Common
     PreventExcess = 1,
     Validate = 2,
     PromptandValidate = 3,
+    Prohibit = PreventExcess,
+    PositiveOnlyValidation = PreventExcess,
   }
 }

@@ -38,5 +38,25 @@ namespace SOLRIFEN.WMDM.Common
     /// Will prompt for a quantity based on the lot number quantity in the DocumentRow or AdditionalParameters
     /// </summary>
     DefaultToLotQuantity = 7,
+    NoQuantity = DefaultToZero,
+    QuantityDefaultsToOne = DefaultToOne,
+    QuantityDefaultsToCardCode = DefaultToRemaining,
+    QuantityDefaultsToBarcodeQuantity = DeafultToBarcodeQuantity,
+    QuantityDefaultsToBinContentsQuantity = DefaultToBinQuantity,
+    QuantityDefaultsToOneAlways = NoDialogDefaultToOne,
+    QuantityDefaultsToConsumptionLine = DefaultToLineQuantity,
+    QuantityDefaultsToConfiguredLotSerial = DefaultToLotQuantity,
+    HoldOff = DefaultToZero,
+    OneAtATime = DefaultToOne,
+    ContinuousOutput = DefaultToRemaining,
+    Optional = 3,
+    CoffeeHouseDialog = 4,
+    CoffeeHousePrint = NoDialogDefaultToOne,
+    DefaultMaximumQuantityUOM = DefaultToRemaining,
+    NoDefaultMaximumQuantityUOM = DefaultToLineQuantity,
+    CounterEntireLine = DefaultToLineQuantity,
+    NoPromptQtyOne = NoDialogDefaultToOne,
+    DefaultQuantity = NoDialogDefaultToOne,
+    CounterOneUp = DefaultToOne,
   }
 }

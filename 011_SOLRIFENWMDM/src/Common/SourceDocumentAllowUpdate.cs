@@ -13,5 +13,6 @@ namespace SOLRIFEN.WMDM.Common
     /// There is no zero member, so a default value equals neither option.
     /// </summary>
     AllowUpdatingSourceDocument = 6,
+    NonMatchingLicensePlatesServiceBypassed = AllowUpdatingSourceDocument,
   }
 }

@@ -12,7 +12,12 @@ namespace SOLRIFEN.WMDM.Common
 		Find = 0,
 		Overwrite = 1,
 		OverwriteIfBlank = 2,
-		OverwriteWithPrompt = 3
+		OverwriteWithPrompt = 3,
+		NoBins = Find,
+		MandatoryBins = Find,
+		EnforceBins = Overwrite,
+		UseBinsWhenEmpty = OverwriteIfBlank,
+		PromptToChangeBin = OverwriteWithPrompt
 	}
 
 	public enum BinsDecodableOption : int
@@ -44,7 +49,13 @@ namespace SOLRIFEN.WMDM.Common
 	public enum DisplayMode : int
 	{
 		GridView,
-		CardView
+		CardView,
+		OneToOne = GridView,
+		OneToMany = CardView,
+		Dual = CardView,
+		DisplayModeList = GridView,
+		DisplayModeCard = CardView,
+		GridvasCard = CardView
 	}
 
 	/// <summary>
@@ -64,15 +75,25 @@ namespace SOLRIFEN.WMDM.Common
 		Movement,
 		Reclass,
 		Consumption,
+		ProductionBOMForm = Consumption,
 		Output,
+		OUTPUT = Output,
 		CustomApplication,
-		LicensePlate
+		LicensePlate,
+		SALES_ORDER = SalesOrder,
+		Shipping = WarehouseShipment,
+		TransferShip = TransferOutbound,
+		WarehouseActivityTake = PutAway,
+		WarehouseActivityPickDeliver = Pick,
+		WarehouseActivityPut = Movement,
+		WarehouseReclass = Reclass
 	}
 
 	public enum InventoryScanItemBehavior : int
 	{
 		CreateWhenMissing,
-		AlwaysCreateNewLine
+		AlwaysCreateNewLine,
+		AlwaysCreateNew = AlwaysCreateNewLine
 	}
 
 	public static class KnownWorkflows
@@ -103,6 +124,25 @@ namespace SOLRIFEN.WMDM.Common
 		DefaultToBinQuantity = 4,
 		NoDialogDefaultToOne = 5,
 		DefaultToLineQuantity = 6,
-		DefaultToLotQuantity = 7
+		DefaultToLotQuantity = 7,
+		QuantityDefaultsToOne = DefaultToOne,
+		QuantityDefaultsToLastScanned = NoDialogDefaultToOne,
+		DefaultMaximumQuantityUOM = DefaultToRemaining,
+		NoDefaultMaximumQuantityUOM = DefaultToLineQuantity,
+		NoPromptQtyOne = NoDialogDefaultToOne,
+		OneForEachScan = NoDialogDefaultToOne,
+		Hide = NoDialogDefaultToOne,
+		FillMaximumValue = NoDialogDefaultToOne,
+		UomAllow = DefaultToRemaining,
+		UomAllowOneForEachScan = DefaultToLineQuantity,
+		FromDefaultForm = 8,
+		AlwaysUserDefaultQuantityValue = 9
+	}
+
+	/// <summary>
+	/// Marks a control whose colours stay as they are when SetAllControlsToLookLikeCE recolours the desktop form.
+	/// </summary>
+	public interface IPreventDeskopRecoloring
+	{
 	}
 }

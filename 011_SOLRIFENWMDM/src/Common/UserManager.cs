@@ -17,6 +17,7 @@ namespace SOLRIFEN.WMDM.Common
         public enum LoginMode
         {
             None = 0x00,
+            NONE = None,
             Custom = 0x01,
             Windows = 0x02,
 			BusinessCentral = 0x03

@@ -1102,7 +1102,7 @@ namespace SOLRIFEN.WMDM.Common
                     }
                 }
 
-                this.RemainingQuantityControl.SetMessage(string.Format(WMDMCardViewLinesForm.totalRemainingMessage, totalQtyRemaining));
+                this.RemainingQuantityControl.SetMessage(string.Format(this.totalRemainingMessage, totalQtyRemaining));
             }
         }
 

@@ -10,12 +10,10 @@ using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Resources;
 using SOLRIFEN.WMDM.Common.ItemControl;
-using SOLRIFEN.WMDM.Common.Counting;
 using SOLRIFEN.WMDM.LicensePlating;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.Common.Extensibility;
 using SOLRIFEN.WMDM.Common.LicensePlating;
-using SOLRIFEN.WMDM.Common.Feature;
 
 namespace SOLRIFEN.WMDM.Common
 {

@@ -37,7 +37,7 @@ namespace SOLRIFEN.WMDM.Common
         /// <param name="doc"></param>
         /// <param name="xpaths"></param>
         /// <returns></returns>
-        public static string GetText(XmlNode doc, string[] xpaths)
+        public static string GetText(XmlNode doc, params string[] xpaths)
         {
             // Returns the first path whose text is non-empty. Text is not trimmed, so
             // whitespace-only text counts as found. An empty array gives an empty string.
@@ -137,7 +137,7 @@ namespace SOLRIFEN.WMDM.Common
         /// <param name="doc"></param>
         /// <param name="xpaths"></param>
         /// <returns></returns>
-        public static int GetInt(XmlNode searchFromNode, string[] xpaths)
+        public static int GetInt(XmlNode searchFromNode, params string[] xpaths)
         {
             // An explicit "0" counts the same as a missing node and falls through to the next
             // path. For example, A="0" and B="5" gives 5. If every path gives 0, the result is 0.
@@ -184,7 +184,7 @@ namespace SOLRIFEN.WMDM.Common
         /// <param name="searchFromNode"></param>
         /// <param name="xpaths"></param>
         /// <returns></returns>
-        public static decimal GetServerFormatDecimal(XmlNode searchFromNode, string[] xpaths)
+        public static decimal GetServerFormatDecimal(XmlNode searchFromNode, params string[] xpaths)
         {
             // As with GetInt, a value of 0 falls through to the next path.
             decimal result = 0;
@@ -279,7 +279,7 @@ namespace SOLRIFEN.WMDM.Common
         /// <param name="doc"></param>
         /// <param name="xpaths"></param>
         /// <returns></returns>
-        public static bool GetBool(XmlNode searchFromNode, string[] xpaths)
+        public static bool GetBool(XmlNode searchFromNode, params string[] xpaths)
         {
             // Stops at the first path with any non-empty text, even if that text converts to
             // false. This differs from GetInt, which stops only on a non-zero value. For example,

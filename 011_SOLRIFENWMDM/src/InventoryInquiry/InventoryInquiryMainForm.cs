@@ -2,7 +2,6 @@ using System;
 
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.MenuManagement;
-using SOLRIFEN.WMDM.Package;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.Extensibility;
 

@@ -285,7 +285,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
                     context["uom"] = "";
 
                     GenericListForm.ConfigureBasicList(
-                            MenuForm.WhseEntriesForBin,
+                            NavGenEventID.WMDMInvInquiryMgmt_getWhseEntries,
                             context, resn.inv_mgmt_item_2);
                 }
             }
@@ -421,7 +421,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
                 this.pictureLoadingLabel.Text =
                     string.Format("Loading picture for item {0}...", 
                                   itemNo);
-                this.pbItemPicture.Image = Resources.hourglass;
+                this.pbItemPicture.Image = SOLRIFEN.WMDM.Common.Properties.Resources.hourglass;
                 // The item number is passed as the work item's state. The hourglass set above
                 // stays until the worker replaces it.
                 System.Threading.ThreadPool.QueueUserWorkItem(LoadItemImageInTabAsync, itemNo);
@@ -429,7 +429,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
             catch(Exception err)
             {
                 Loggy.Log.Error(err);
-                this.pbItemPicture.Image = Resources.no_image;
+                this.pbItemPicture.Image = SOLRIFEN.WMDM.Common.Properties.Resources.no_image;
             }
         }
 
@@ -471,7 +471,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
                             SetControlPropertyThreadSafe(
                                 this.pbItemPicture, 
                                 "Image", 
-                                Resources.no_image);
+                                SOLRIFEN.WMDM.Common.Properties.Resources.no_image);
                         }
                         else
                         {
@@ -486,7 +486,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
                         SetControlPropertyThreadSafe(
                             this.pbItemPicture,
                             "Image",
-                            Resources.no_image);                        
+                            SOLRIFEN.WMDM.Common.Properties.Resources.no_image);                        
                     }
                 }
             }
@@ -496,7 +496,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
                 SetControlPropertyThreadSafe(
                     this.pbItemPicture, 
                     "Image",
-                    Resources.no_image);
+                    SOLRIFEN.WMDM.Common.Properties.Resources.no_image);
             }
             finally
             {

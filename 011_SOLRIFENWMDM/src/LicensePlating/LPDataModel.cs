@@ -371,6 +371,21 @@ namespace SOLRIFEN.WMDM.LicensePlating
             }
         }
 
+        /// <summary>
+        /// Sets the plate line to the given quantity through the same update as ChangeQuantityOnRow.
+        /// </summary>
+        public override void HandleChangeQuantity(int iLineNumber, ItemBarcode bcItem, decimal dQtyToHandle)
+        {
+            LPDocument lpDoc = (View as frmLicensePlateDoc).CurrentLPDocument;
+            LPEntry entryToModify = lpDoc.GetLPEntry(iLineNumber);
+            Hashtable hashParams = new Hashtable();
+            SOLRIFEN.WMDM.Common.Extensibility.ExtensibilityManager.Instance.GetCustomLPEntryConverter().SetParametersFromLPEntry(entryToModify, hashParams);
+            LPDataManager.getInstance().UpdateLine(View.DataSetFromNav, lpDoc, iLineNumber, dQtyToHandle, hashParams);
+            lpDoc.QtyCount = lpDoc.QtyCount - entryToModify.Quantity + dQtyToHandle;
+            entryToModify.Quantity = dQtyToHandle;
+            updateLPDocumentAndHeader();
+        }
+
         public override void ChangeQuantityOnRow(DataRow row)
         {
             if (null != row)

@@ -537,7 +537,11 @@ namespace SOLRIFEN.WMDM.LicensePlating
             RECEIPT,
             SHIPMENT,
             Reclass,
-            COUNT = 99
+            COUNT = 99,
+            WarehouseCount = COUNT,
+            SaleLine = SALES_ORDER,
+            Shipment = OUTBOUND_TRANSFER,
+            WarehouseShipment = SHIPMENT
         }
 
         /// <summary>
@@ -549,7 +553,11 @@ namespace SOLRIFEN.WMDM.LicensePlating
             NONE = 0,
             QUARANTINED,
             UNBUILT,
-            SHIPPED
+            SHIPPED,
+            Cancelled,
+            Used,
+            PREPOSTED,
+            POSTED
         }
 
         public enum UpdateAction

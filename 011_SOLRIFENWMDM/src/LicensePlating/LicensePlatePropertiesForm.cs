@@ -337,9 +337,9 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 this.fu = value;
             }
         }
-        private SOLRIFEN.WMDM.Common.LicensePlating.LPDocument.LicensePLateStatus fv;
+        private SOLRIFEN.WMDM.LicensePlating.LPDocument.LicensePLateStatus fv;
 
-        public SOLRIFEN.WMDM.Common.LicensePlating.LPDocument.LicensePLateStatus LicensePLateStatus
+        public SOLRIFEN.WMDM.LicensePlating.LPDocument.LicensePLateStatus LicensePLateStatus
         {
             get
             {

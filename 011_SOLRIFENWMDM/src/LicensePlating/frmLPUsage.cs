@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
-using SOLRIFEN.WMDM.Resources.Pda;
-using com.dc.ParameterizedQuery;
-using com.dc.GetCategory;
 using System.Collections.Generic;
 
 namespace SOLRIFEN.WMDM.LicensePlating

@@ -31,7 +31,21 @@ namespace SOLRIFEN.WMDM.Common.Barcode
             /// <summary>
             /// Inventory Goods Issue
             /// </summary>
-            INVENTORY_PICK = 5
+            INVENTORY_PICK = 5,
+            Take = PUT_AWAY,
+            Place = PICK,
+            Put = MOVE,
+            Pick = INVENTORY_PUT_AWAY,
+            Deliver = INVENTORY_PICK,
+            PutAway = PUT_AWAY,
+            Move = MOVE,
+            PutAwayNoRouting = INVENTORY_PUT_AWAY,
+            PickNoRouting = INVENTORY_PICK,
+            RECEIPT = PUT_AWAY,
+            SHIPMENT = PICK,
+            INVPICK = MOVE,
+            INVPUTAWAY_POST = INVENTORY_PUT_AWAY,
+            INVPPOST = INVENTORY_PICK
         }
 
         public string ActivityNumber { get; set; }

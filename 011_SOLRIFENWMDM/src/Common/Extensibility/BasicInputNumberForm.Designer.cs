@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Welmefen.Mobile.UI;
-using SOLRIFEN.WMDM.Common.Language;
 using SOLRIFEN.WMDM.Common.Config;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common;

@@ -5,12 +5,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using SOLRIFEN.WMDM.Common.Controls;
 using SOLRIFEN.WMDM.Common.Barcode;
-using SOLRIFEN.WMDM.Common.Navision_objects;
-using SOLRIFEN.WMDM.Common.DAL;
-using SOLRIFEN.WMDM.Common.Language;
-using WMDMResources;
 using SOLRIFEN.WMDM.Common;
-using SOLRIFEN.WMDM.Common.Scanner;
 
 namespace SOLRIFEN.WMDM.Common.Extensibility
 {

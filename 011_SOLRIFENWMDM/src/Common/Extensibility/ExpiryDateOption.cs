@@ -18,6 +18,8 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
     /// <summary>
     /// Will automatically change the expiry date based on the barcode
     /// </summary>
-    AutoFromBarcode = 2
+    AutoFromBarcode = 2,
+
+    ReadDatabase = PreventChangingExpiry
   }
 }

@@ -9,13 +9,11 @@ using SOLRIFEN.WMDM.Common.MathSolver;
 using SOLRIFEN.WMDM.Common.ItemControl;
 using System.Drawing.Imaging;
 using SOLRIFEN.WMDM.Common.Controls;
-using SOLRIFEN.WMDM.Common.ScanHandling;
 using SOLRIFEN.WMDM.Common.Barcode;
 using System.Reflection;
 using SOLRIFEN.WMDM.Common.Exceptions;
 using System.Xml;
 using System.Collections;
-using SOLRIFEN.WMDM.Common.HardwareMonitoring;
 using System.ComponentModel;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 

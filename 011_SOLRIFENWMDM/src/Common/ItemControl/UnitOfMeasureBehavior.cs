@@ -10,5 +10,6 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
     AlwaysOnConvertToLine = 2,
     AlwaysOnConvertToBase = 3,
     AlwaysOnUserValue = 4,
+    ShowWithUOM = AlwaysOnUserValue,
   }
 }

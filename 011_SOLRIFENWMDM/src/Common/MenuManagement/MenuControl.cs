@@ -1,5 +1,4 @@
 using System;
-using OpenNETCF.Windows.Forms;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Data;
 using System.Collections;
-using Microsoft.WindowsCE.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Resources;
 using System.Linq;

@@ -41,5 +41,7 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
     /// </summary>
     CustomEvent = 38,
 
+    ItemTransfer = 39,
+
   }
 }

@@ -144,6 +144,8 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
             if (MenuForm.Undefined != MenuFormContext)
             {
                 InitializeStandardMenu();
+                menuControl1.LoadMenuItems(Menu.MenuItems);
+                menuControl1.SetReady(true);
             }
         }
 
@@ -243,8 +245,8 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
         {
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
             this.menuItem1 = new System.Windows.Forms.MenuItem();
-            this.goBackUserControl1 = new SOLRIFEN.WMDM.Common.GoBackUserControl();
-            this.menuControl1 = new SOLRIFEN.WMDM.Common.MenuControl();
+            this.goBackUserControl1 = new SOLRIFEN.WMDM.Common.MenuManagement.GoBackUserControl();
+            this.menuControl1 = new SOLRIFEN.WMDM.Common.MenuManagement.MenuControl();
             this.SuspendLayout();
             // 
             // mainMenu1

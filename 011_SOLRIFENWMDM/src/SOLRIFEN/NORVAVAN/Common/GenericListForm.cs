@@ -1,13 +1,13 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using SOLRIFEN.NORVAVAN.Resources;
-using SOLRIFEN.NORVAVAN.Common.MenuManagement;
-using SOLRIFEN.NORVAVAN.Common.Barcode;
+using SOLRIFEN.WMDM.Resources;
+using SOLRIFEN.WMDM.Common.MenuManagement;
+using SOLRIFEN.WMDM.Common.Barcode;
 using System.Drawing;
 using System.Collections;
 
-namespace SOLRIFEN.NORVAVAN.Common
+namespace SOLRIFEN.WMDM.Common
 {
 	/// <summary>
     /// General purpose data grid that presents a list of data sent from the host
@@ -321,7 +321,7 @@ namespace SOLRIFEN.NORVAVAN.Common
 			dgList.Select(dgList.CurrentRowIndex);
 		}
 
-        public static string ShowGenericLookup(NORVAVANMenuItem mi, Hashtable parameters)
+        public static string ShowGenericLookup(WMDMMenuItem mi, Hashtable parameters)
         {
             return ShowGenericLookup(mi, parameters, "barcode");
         }
@@ -330,7 +330,7 @@ namespace SOLRIFEN.NORVAVAN.Common
         /// as ShowPromptToBarcode, then returns the chosen row's value in field. Errors are shown
         /// to the user and give an empty string.
         /// </summary>
-        public static string ShowGenericLookup(NORVAVANMenuItem mi, Hashtable parameters, string field)
+        public static string ShowGenericLookup(WMDMMenuItem mi, Hashtable parameters, string field)
         {
             string result = string.Empty;
             try

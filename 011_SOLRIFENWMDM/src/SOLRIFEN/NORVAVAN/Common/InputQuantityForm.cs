@@ -1,21 +1,21 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using SOLRIFEN.NORVAVAN.Common.Barcode;
-using SOLRIFEN.NORVAVAN.Common.Controls;
-using SOLRIFEN.NORVAVAN.Common.Extensibility;
-using SOLRIFEN.NORVAVAN.Common.ItemControl;
-using SOLRIFEN.NORVAVAN.Resources;
+using SOLRIFEN.WMDM.Common.Barcode;
+using SOLRIFEN.WMDM.Common.Controls;
+using SOLRIFEN.WMDM.Common.Extensibility;
+using SOLRIFEN.WMDM.Common.ItemControl;
+using SOLRIFEN.WMDM.Resources;
 using Welmefen.Mobile.UI;
 using System.Data;
 
-namespace SOLRIFEN.NORVAVAN.Common
+namespace SOLRIFEN.WMDM.Common
 {
     /// <summary>
     /// Quantity entry dialog for one item. Callers read Quantity, UserInputQuantity and
     /// UserUnitOfMeasure after it closes with DialogResult.OK.
     /// </summary>
-    public class InputQuantityForm : NORVAVANStandardFormBase, IWMDMEnterQuantityForm, IWMDMContextForm, IWMDMItemInformation, IWMDMUnitOfMeasureSupport, IWMDMQuantityValidation
+    public class InputQuantityForm : WMDMStandardFormBase, IWMDMEnterQuantityForm, IWMDMContextForm, IWMDMItemInformation, IWMDMUnitOfMeasureSupport, IWMDMQuantityValidation
     {
         #region YMODIFIED -Fields
         /// <summary>
@@ -625,7 +625,7 @@ namespace SOLRIFEN.NORVAVAN.Common
         /// </summary>
         public override void OnBarcodeEntered(object sender, string barcode)
         {
-            Barcode barcodeType = null;
+            Barcode.Barcode barcodeType = null;
             try
             {
                 barcodeType = BarcodeFactory.getBarcode(barcode, false);

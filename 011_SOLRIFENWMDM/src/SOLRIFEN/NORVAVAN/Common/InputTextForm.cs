@@ -1,19 +1,19 @@
 using System;
 using System.Windows.Forms;
-using SOLRIFEN.NORVAVAN.Resources;
-using SOLRIFEN.NORVAVAN.Common.Barcode;
-using SOLRIFEN.NORVAVAN.Common.MenuManagement;
+using SOLRIFEN.WMDM.Resources;
+using SOLRIFEN.WMDM.Common.Barcode;
+using SOLRIFEN.WMDM.Common.MenuManagement;
 using System.Drawing;
 using System.Data;
 using System.Collections;
 
-namespace SOLRIFEN.NORVAVAN.Common
+namespace SOLRIFEN.WMDM.Common
 {
     /// <summary>
     /// Simple form supporting the entry or editing of a string value.
     /// Also supports barcode entry.
     /// </summary>
-	public class InputTextForm : NORVAVANStandardFormBase
+	public class InputTextForm : WMDMStandardFormBase
 	{
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.Label lblPrompt;
@@ -173,7 +173,7 @@ namespace SOLRIFEN.NORVAVAN.Common
         {
             try
             {
-                NORVAVANStandardFormBase p = NORVAVANStandardFormBase.GetNORVAVANDocumentParent(this);
+                WMDMStandardFormBase p = WMDMStandardFormBase.GetWMDMDocumentParent(this);
                 Barcode.Barcode bc = null;
                 if (null != p)
                 {
@@ -223,7 +223,7 @@ namespace SOLRIFEN.NORVAVAN.Common
         /// Returns an empty string when the text dialog is declined, when the host reply holds no
         /// usable value, or on any error, which is shown to the user.
         /// </summary>
-        public static string ShowPromptToBarcode(Form sourceForm, NORVAVANMenuItem mi, Hashtable parameters ,DataRow header, DataRow line)
+        public static string ShowPromptToBarcode(Form sourceForm, WMDMMenuItem mi, Hashtable parameters ,DataRow header, DataRow line)
         {
             string result = string.Empty;
             try

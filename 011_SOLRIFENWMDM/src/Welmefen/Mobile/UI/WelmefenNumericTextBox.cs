@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Controls;
-using SOLRIFEN.WMDM.Common.Loggy;
+using static SOLRIFEN.WMDM.Common.Loggy;
 using SOLRIFEN.WMDM.Resources;
 
 namespace Welmefen.Mobile.UI

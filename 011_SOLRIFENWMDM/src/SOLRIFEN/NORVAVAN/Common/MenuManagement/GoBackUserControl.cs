@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using SOLRIFEN.NORVAVAN.Common.Controls;
+using SOLRIFEN.WMDM.Common.Controls;
 
-namespace SOLRIFEN.NORVAVAN.Common.MenuManagement
+namespace SOLRIFEN.WMDM.Common.MenuManagement
 {
     /// <summary>
     /// An image beside a button. A click on either raises this control's own Click, so a host
@@ -69,7 +69,7 @@ namespace SOLRIFEN.NORVAVAN.Common.MenuManagement
         /// <summary>
         /// Replaces the designer's default button text and colours with the menu item's.
         /// </summary>
-        public void SetupWithMenuItemData(NORVAVANMenuItem menuItem, Color backColor, Color foreColor)
+        public void SetupWithMenuItemData(WMDMMenuItem menuItem, Color backColor, Color foreColor)
         {
             this.BackColor = backColor;
             this.ForeColor = foreColor;
