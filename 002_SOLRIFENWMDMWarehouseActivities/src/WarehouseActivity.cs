@@ -45,6 +45,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
         // Summary:
         //     Specifies a production output.
         ProductionOutput = 12,
+
+        Sales = SalesOrder,
     }
 
     // Summary:
@@ -78,6 +80,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
         // Summary:
         //     Specifies a warehouse movement worksheet.
         MOVEMENT_WORKSHEET = 6,
+
+        Shipment = SHIPMENT,
     }
 
     /// <summary>
@@ -95,6 +99,16 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
         WarehouseMove = 3,
         InventoryPutAway = 4,
         InventoryPick = 5
+    }
+
+    /// <summary>
+    /// The line's "Action Type": blank, Take or Place.
+    /// </summary>
+    public enum WhseActionType
+    {
+        None = 0,
+        Take = 1,
+        Place = 2
     }
     #endregion
 

@@ -371,7 +371,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             // set the ignore bin flag if this is the controller
             if (this.Controller is WarehouseActivityController)
             {
-                ((this.Controller as WarehouseActivityController).SetupIgnoreBinFlag());
+                (this.Controller as WarehouseActivityController).SetupIgnoreBinFlag();
             }
 
 			if (DataSetFromNav == null)
@@ -399,7 +399,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
             switch (ConfigurationMode.CurrentActivityType)
             {
-                case ActivityBarcode.ActivityType.Pick:
+                case ActivityBarcode.ActivityType.PICK:
                 case ActivityBarcode.ActivityType.PickNoRouting:
 					this.Text ="Picking";
                     break;

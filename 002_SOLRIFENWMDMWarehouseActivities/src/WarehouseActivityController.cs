@@ -454,9 +454,9 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 this.View.DocumentDataGrid, 
                 ref itemBarcode, 
                 ref ctx, 
-                ref selectedRow, 
-                ref qtyToScan, 
-                ref quantity, 
+                out selectedRow, 
+                out qtyToScan, 
+                out quantityToHandle, 
                 setQuantity
             );
             
@@ -1009,7 +1009,9 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     }
                 }
             }
-			// This and the close event below run even when closing was cancelled above.
+			// Nothing more is done when the user keeps the form open.
+			if (e.Cancel)
+				return;
 			base.EndupCurrentLicensePlating();
           
             Hashtable ctx = new Hashtable();

@@ -145,6 +145,16 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
 		#endregion
 
+		public override bool ProcessMenuClick(SOLRIFEN.WMDM.Common.MenuManagement.WMDMMenuItem mi, System.Data.DataRow drLine)
+		{
+			// Event 20003 flags a manual post before the base class processes the menu item.
+			if (mi.EventGenId == 20003)
+			{
+				ConfigurationMode.PostedManually = true;
+			}
+			return base.ProcessMenuClick(mi, drLine);
+		}
+
 		private void dataGrid1_CurrentCellChanged(object sender, System.EventArgs e)
 		{
             WarehouseActivityCurrentCellChangedHandler();

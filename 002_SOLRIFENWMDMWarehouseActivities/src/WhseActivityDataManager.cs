@@ -22,6 +22,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 		private const int ACTIVITY_REGISTER = 20003;
 		private const int ACTIVITY_CHANGE_BIN = 20004;
 		private const int ACTIVITY_UPDATE_LINE = 20006;
+		private const int ACTIVITY_GET_PUT_AWAY_DOCUMENT = 20007;
 		private const int ACTIVITY_SEARCH_WITH = 20008;
 		private const int RECLASS_REGISTER = 20011;
 		private const int RECLASS_UPDATE_LINE = 20012;
@@ -266,6 +267,28 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 			// The third argument here is false whenever scanning is required. The other calls in
 			// this class always pass true.
 			return MiscDataManager.getInstance().getDataSet(ACTIVITY_GET_DOCUMENT, parameters, !scanningRequired);
+		}
+
+		/// <summary>
+		/// Gets the activity lines of a source document (purchase, sales or transfer). source_type
+		/// is the SourceDocumentType of the barcode: 5 purchase, 1 sales, 9 transfer, else 0.
+		/// </summary>
+		public NavDataSet GetDocumentFromSourceDocument(string itemNumber, SOLRIFEN.WMDM.Common.Barcode.Barcode sourceBarcode, bool scanningRequired)
+		{
+			SourceDocumentType sourceType = SourceDocumentType.Unknown;
+			if (sourceBarcode is PurchaseBarcode)
+				sourceType = SourceDocumentType.PurchaseOrder;
+			else if (sourceBarcode is SalesBarcode)
+				sourceType = SourceDocumentType.SalesOrder;
+			else if (sourceBarcode is TransferBarcode)
+				sourceType = SourceDocumentType.InboundTransfer;
+
+			Hashtable parameters = new Hashtable();
+			parameters["doc_num"] = sourceBarcode is DocumentBarcode ? (sourceBarcode as DocumentBarcode).DocumentNumber : "";
+			parameters["item_number"] = itemNumber;
+			parameters["source_type"] = (int)sourceType;
+
+			return MiscDataManager.getInstance().getDataSet(ACTIVITY_GET_PUT_AWAY_DOCUMENT, parameters, !scanningRequired);
 		}
 
 		public override String PromptUserSearchWithEvent(SOLRIFEN.WMDM.Common.Barcode.Barcode barcode, Hashtable parameters)

@@ -535,8 +535,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                         ItemCheckColumnBehavior checkColumnBehavior = ItemCheckColumnBehavior.CheckValueIsNotEmpty;
 
                         // Item tracking base
-                        ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "Lot Transfer Tracking" }, ref bLotTracked);
-                        ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "SN Transfer Tracking" }, ref bSerialTracked);
+                        ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "Lot Transfer Tracking" }, out bLotTracked);
+                        ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "SN Transfer Tracking" }, out bSerialTracked);
 
                         // Warehouse tracking base
                         if (bLotTracked || bSerialTracked || itemBarcode.LotWarehouseTracked || itemBarcode.SerialWarehouseTracked)
@@ -718,8 +718,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     ItemCheckColumnBehavior checkColumnBehavior = ItemCheckColumnBehavior.CheckValueIsNotEmpty;
 
                     // Item tracking base
-                    ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "Lot Transfer Tracking" }, ref bLotTracked);
-                    ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "SN Transfer Tracking" }, ref bSerialTracked);
+                    ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "Lot Transfer Tracking" }, out bLotTracked);
+                    ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehavior, new String[] { "SN Transfer Tracking" }, out bSerialTracked);
 
                     // Warehouse tracking base
                     if (bLotTracked || bSerialTracked || itemBarcode.LotWarehouseTracked || itemBarcode.SerialWarehouseTracked)
@@ -912,8 +912,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 ItemCheckColumnBehavior checkColumnBehavior = ItemCheckColumnBehavior.CheckValueIsNotEmpty;
 
                 // Item tracking base
-                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(ib.ItemTrackingCode, checkColumnBehavior, new String[] { "Lot Transfer Tracking" }, ref bLotTrackWarehouse);
-                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(ib.ItemTrackingCode, checkColumnBehavior, new String[] { "SN Transfer Tracking" }, ref bSerialTrackWarehouse);
+                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(ib.ItemTrackingCode, checkColumnBehavior, new String[] { "Lot Transfer Tracking" }, out bLotTrackWarehouse);
+                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(ib.ItemTrackingCode, checkColumnBehavior, new String[] { "SN Transfer Tracking" }, out bSerialTrackWarehouse);
 
                 // Warehouse tracking base
                 if (bLotTrackWarehouse || bSerialTrackWarehouse || ib.LotWarehouseTracked || ib.SerialWarehouseTracked)
@@ -1256,8 +1256,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 ItemCheckColumnBehavior checkColumnBehaviour = ItemCheckColumnBehavior.CheckValueIsNotEmpty;
 
                 // Item tracking base
-                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehaviour, new String[] { "Lot Transfer Tracking" }, ref bLotTracked);
-                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehaviour, new String[] { "SN Transfer Tracking" }, ref bSerialTracked);
+                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehaviour, new String[] { "Lot Transfer Tracking" }, out bLotTracked);
+                ItemTrackingCodeManagement.Instance.GetCachedTrackingValue(itemBarcode.ItemTrackingCode, checkColumnBehaviour, new String[] { "SN Transfer Tracking" }, out bSerialTracked);
 
                 // Warehouse tracking base
                 if (bLotTracked || bSerialTracked || itemBarcode.LotWarehouseTracked || itemBarcode.SerialWarehouseTracked)

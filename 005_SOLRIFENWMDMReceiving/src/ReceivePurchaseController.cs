@@ -168,7 +168,7 @@ namespace SOLRIFEN.WMDM.Receiving
                 
                 // 1.8.1.0
 
-                QuantityValidationBehavior iBehavior = QuantityValidationBehavior.NoValidation;
+                QuantityValidationBehavior iBehavior = View.CurrentFormDefaultBehavior.QuantityValidationBehavior;
                 if (newOutstanding < 0 && iBehavior == QuantityValidationBehavior.ReportWarningAndPreventOverReceipt)
                 {
                     throw new Exception(Resources.resn.receive_5);    // "You are not allowed to exceed the ordered quantity."
@@ -306,7 +306,7 @@ namespace SOLRIFEN.WMDM.Receiving
             decimal scanQuantity = 0;
             decimal sourceQuantity = 0;
             bool result = View.StandardOnItemBarcodeHandler(View.DocumentDataGrid, ref itemBarcode, ref formContext,
-                                                            ref dataRow, ref scanQuantity, ref sourceQuantity, false);
+                                                            out dataRow, out scanQuantity, out sourceQuantity, false);
             if (result)
             {
                 int lineNo = NavTable.GetLineNo(dataRow);
@@ -380,9 +380,9 @@ namespace SOLRIFEN.WMDM.Receiving
 
                 // Shared code will throw errors if it needs to & allow the user to repeat scan or whatever
                 bool bWasReplaced = false;
-                // licensePlatingDoc is filled in through ref and is used below only when this
+                // licensePlatingDoc is filled in through out and is used below only when this
                 // returns true.
-                bool result = CheckScannedLicensePlate(licensePlate.LicenseNumber, ref licensePlatingDoc, ref bWasReplaced, true);
+                bool result = CheckScannedLicensePlate(licensePlate.LicenseNumber, out licensePlatingDoc, out bWasReplaced, true);
 
                 if (result)
                 {

@@ -269,7 +269,7 @@ namespace SOLRIFEN.WMDM.Receiving
 			bool bSuccess = true;
 
 			//select quicker way, using sql
-			DataRow selLine = View.TryFindLineUsingSelect(itemBarcode, ref bSuccess);
+			DataRow selLine = View.TryFindLineUsingSelect(itemBarcode, out bSuccess);
 			// The select based lookup can reject the scan outright. A null row with success means
 			// the slower grid search below is tried.
 			if (!bSuccess)
@@ -346,7 +346,7 @@ namespace SOLRIFEN.WMDM.Receiving
 				bool isReservedForOther = false;
 				// doc is filled through the ref argument and is read only after the plate is
 				// confirmed.
-				bool confirmed = base.CheckScannedLicensePlate(licensePlate.LicenseNumber, ref doc, ref isReservedForOther, true);
+				bool confirmed = base.CheckScannedLicensePlate(licensePlate.LicenseNumber, out doc, out isReservedForOther, true);
 				// Show Form with options
 				if (confirmed)
 				{
@@ -562,7 +562,7 @@ namespace SOLRIFEN.WMDM.Receiving
                     try
                     {
                         m_mgr.updateTransferLine(View.DataSetFromNav, iLineNo, null, dQty,
-                            View.GetCurrentBinCode(), true, false,
+                            View.GetCurrentBinCode(), false, false,
                             View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber,
                             ((EnvironmentAwareForm)View).FormContext);
                         View.UpdateDisplay(iLineNo);

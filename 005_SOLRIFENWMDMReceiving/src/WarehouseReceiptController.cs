@@ -117,14 +117,14 @@ namespace SOLRIFEN.WMDM.Receiving
         /// <param name="bcLicensePlate">The license plate barcode</param>
         public void HandleLicensePlateScan(LPBarcode bcLicensePlate)
         {
-            // Filled in by CheckScannedLicensePlate through the ref argument.
+            // Filled in by CheckScannedLicensePlate through the out argument.
             LPDoc licensePlate = null;
             try
             {
                 bool bLicensePlateAlreadyCreated = false;
                 //If its a valid license plate, then parse it and add it
                 bool bValidLicensePlate =
-                    CheckScannedLicensePlate(bcLicensePlate.LicenseNumber, ref licensePlate, ref bLicensePlateAlreadyCreated, true);
+                    CheckScannedLicensePlate(bcLicensePlate.LicenseNumber, out licensePlate, out bLicensePlateAlreadyCreated, true);
                 if (bValidLicensePlate)
                 {
                     // determine the lines and quantities and fields to populate.  This will determine how to interact with the
@@ -335,7 +335,7 @@ namespace SOLRIFEN.WMDM.Receiving
             // The error count is captured first so the "no line" message appears only when the
             // standard handler has not already shown its own error.
             int countOfErrors = HelperFunctions.CountOfErrorsShownToUser;
-            bool BarcodeHandled = View.StandardOnItemBarcodeHandler(View.DocumentDataGrid, ref itemBarcode, ref htContext, ref row, ref qtyReceivable, ref qtyScanned, false);
+            bool BarcodeHandled = View.StandardOnItemBarcodeHandler(View.DocumentDataGrid, ref itemBarcode, ref htContext, out row, out qtyScanned, out qtyReceivable, false);
 
             // no qty means no line, so fail.
             if (row == null && !BarcodeHandled && HelperFunctions.CountOfErrorsShownToUser <= countOfErrors)

@@ -159,7 +159,8 @@ namespace SOLRIFEN.WMDM.Common
             if (desiredPath.StartsWith("file:", StringComparison.InvariantCultureIgnoreCase))
             {
                 // probably need this on the pocket pc file://
-                Uri desiredFileURI = new Uri(desiredPath);
+                // Under Mono, Path.GetDirectoryName folds "file:///" to "file:/", which Uri cannot read.
+                Uri desiredFileURI = new Uri(System.Text.RegularExpressions.Regex.Replace(desiredPath, "^file:/+", "file:///", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
                 desiredPath = desiredFileURI.LocalPath;
             }
             return desiredPath;

@@ -409,6 +409,15 @@ namespace SOLRIFEN.WMDM.Common
         }
 
         public class FieldsToUpdate : Dictionary<string, string> { }
+
+        /// <summary>
+        /// Event ids that callers reach by name. The form-closing event has no NavGenEventID name.
+        /// </summary>
+        public static class DataOp
+        {
+            public const int ReceivingDataFetch = NavGenEventID.WMDMReceivingMgmt_getReceiptDocument;
+            public const int ReceivingFormClosing = 971;
+        }
         
         public class MiscResult
         {

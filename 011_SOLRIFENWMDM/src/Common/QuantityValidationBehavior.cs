@@ -9,6 +9,9 @@ namespace SOLRIFEN.WMDM.Common
     PreventExcess = 1,
     Validate = 2,
     PromptandValidate = 3,
+    ReportWarningAndPreventOverReceipt = PreventExcess,
+    ShowErrorIfGreaterThanAllowedQty = PreventExcess,
+    NormalCheck = PreventExcess,
     Prohibit = PreventExcess,
     PositiveOnlyValidation = PreventExcess,
   }

@@ -17,5 +17,9 @@ namespace SOLRIFEN.WMDM.Common
     /// The line number specified in the barcode will only be used if the most recently selected document was another one of the same type
     /// </summary>
     Always = 2,
+    None = Never,
+    IGNORE_WMDM_DEFAULT = Never,
+    NotRequired = Never,
+    Hide = Never,
   }
 }

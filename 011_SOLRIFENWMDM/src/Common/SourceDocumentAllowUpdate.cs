@@ -13,6 +13,7 @@ namespace SOLRIFEN.WMDM.Common
     /// There is no zero member, so a default value equals neither option.
     /// </summary>
     AllowUpdatingSourceDocument = 6,
+    NeverAddNewEntries = AllowUpdatingSourceDocument,
     NonMatchingLicensePlatesServiceBypassed = AllowUpdatingSourceDocument,
   }
 }

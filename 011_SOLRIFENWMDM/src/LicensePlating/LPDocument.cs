@@ -538,10 +538,21 @@ namespace SOLRIFEN.WMDM.LicensePlating
             SHIPMENT,
             Reclass,
             COUNT = 99,
+            PurchaseOrder = PURCHASE_ORDER,
+            PURCHASE = PURCHASE_ORDER,
+            Receiving = INBOUND_TRANSFER,
+            WarehouseReceipt = RECEIPT,
             WarehouseCount = COUNT,
             SaleLine = SALES_ORDER,
             Shipment = OUTBOUND_TRANSFER,
-            WarehouseShipment = SHIPMENT
+            WarehouseShipment = SHIPMENT,
+            None = NONE,
+            WarehouseTakePut = PUT_AWAY,
+            WarehousePlacePick = PICK,
+            WarehousePlacePut = MOVEMENT,
+            WarehouseTakeReceiveShip = INV_PUT_AWAY,
+            WarehousePlaceReceiveShip = INV_PICK,
+            Reclassification = Reclass
         }
 
         /// <summary>

@@ -45,7 +45,11 @@ namespace SOLRIFEN.WMDM.Common.Barcode
             SHIPMENT = PICK,
             INVPICK = MOVE,
             INVPUTAWAY_POST = INVENTORY_PUT_AWAY,
-            INVPPOST = INVENTORY_PICK
+            INVPPOST = INVENTORY_PICK,
+            Transfer = MOVE,
+            Consumption = 6,
+            PriceLabelSLT = 7,
+            ActivityCount = 8
         }
 
         public string ActivityNumber { get; set; }

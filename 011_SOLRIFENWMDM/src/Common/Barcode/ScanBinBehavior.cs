@@ -8,5 +8,10 @@ namespace SOLRIFEN.WMDM.Common.Barcode
     JustChangesBinContext = 0,
     ChangesTheBinOnTheLine = 3,
     ChangesTheBinDocumentScans = 6,
+    Ignore = JustChangesBinContext,
+    ApplyAlways = ChangesTheBinOnTheLine,
+    ApplyToEntireDocument = ChangesTheBinDocumentScans,
+    NewAlwaysUpdate = ChangesTheBinOnTheLine,
+    NewUpdateIfDifferent = ChangesTheBinDocumentScans,
   }
 }

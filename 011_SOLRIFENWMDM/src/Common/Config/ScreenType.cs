@@ -50,5 +50,7 @@ namespace SOLRIFEN.WMDM.Common.Config
     /// 
     /// </summary>
     Square = 2,
+    UI320x240 = RectanglePortrait,
+    UI240x320 = Square,
   }
 }

@@ -19,7 +19,12 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
     /// Will automatically change the expiry date based on the barcode
     /// </summary>
     AutoFromBarcode = 2,
+    Mandatory = AllowChangingExpiry,
+    ShowHHZero_IfDefaulted = AutoFromBarcode,
+    Skip = PreventChangingExpiry,
 
-    ReadDatabase = PreventChangingExpiry
+    ReadDatabase = PreventChangingExpiry,
+    PickActivity = AllowChangingExpiry,
+    PlaceActivity = PreventChangingExpiry
   }
 }

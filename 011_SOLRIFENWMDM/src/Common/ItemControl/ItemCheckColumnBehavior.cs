@@ -10,5 +10,6 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
     /// </summary>
     CheckAllColumns = 0,
     FirstMatch = 1,
+    CheckValueIsNotEmpty = CheckAllColumns,
   }
 }

@@ -11,5 +11,7 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
     AlwaysOnConvertToBase = 3,
     AlwaysOnUserValue = 4,
     ShowWithUOM = AlwaysOnUserValue,
+    DisplayAndAllowChanges = AlwaysOnConvertToLine,
+    AlwaysUseUOMFromFormDefault = AlwaysOnConvertToLine,
   }
 }

@@ -12,9 +12,13 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
     TransferOutbound = 2,
     TransferShipScreenForm = TransferOutbound,
     PurchaseOrder = 3,
+    PURCHASE_RECEIPT = PurchaseOrder,
     WarehouseReceipt = 4,
     WarehouseReceiving = WarehouseReceipt,
+    WAREHOUSE_RECEIPT = WarehouseReceipt,
+    Receiving = WarehouseReceipt,
     TransferInbound = 5,
+    Transfer = TransferInbound,
     PutAway = 6,
     WarehouseActivityTake = PutAway,
     WarehousePutaway = PutAway,
@@ -44,6 +48,7 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
     CustomMainMenu = 27,
     RootMenu = CustomMainMenu,
     Scratchpad = 28,
+    SCRATCHPAD = Scratchpad,
     LicensePlate = 29
   }
 }
