@@ -8,4 +8,5 @@ mono bin/ErpStandIn.exe 8090 stubs/ErpStandIn/erp-data.xml bin/erp-standin.log &
 standin=$!
 trap 'kill $standin' EXIT
 cd bin
-MONO_IOMAP=all xvfb-run -a -s "-screen 0 480x640x24" mono SOLRIFENWMDMUI.exe "$@"
+# A window manager activates the main form, whose first activation loads the configuration.
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 480x640x24" sh -c 'matchbox-window-manager -use_titlebar yes & exec mono SOLRIFENWMDMUI.exe "$@"' sh "$@"

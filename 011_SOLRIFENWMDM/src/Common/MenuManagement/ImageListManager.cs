@@ -93,10 +93,8 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
 
 			if (!stringToIndexMap.ContainsKey(key))
 			{
-				using (System.Drawing.Image image = MenuItemHelper.GetImageForMenu(menuItem, dMultiplier))
-				{
-					CommonBigImageList.Images.Add(image);
-				}
+				// The image list keeps the image itself until its handle is made, so it is not disposed here.
+				CommonBigImageList.Images.Add(MenuItemHelper.GetImageForMenu(menuItem, dMultiplier));
 				// Add appends to the list, so the new image's index is Count - 1.
 				stringToIndexMap[key] = CommonBigImageList.Images.Count - 1;
 			}
