@@ -230,6 +230,8 @@ namespace SOLRIFEN.WMDM.Common.Controls
 
         public static void SetInputMode(Control ctrl, InputMode mode)
         {
+            // Mono on Unix has no user32 window functions; the setting only changes the look.
+            if (Environment.OSVersion.Platform == PlatformID.Unix) return;
 			// Taking capture makes this control the capture window so GetCapture can return its
 			// native handle. Capture is released straight after, so the control does not keep
 			// receiving mouse input.
@@ -281,6 +283,8 @@ namespace SOLRIFEN.WMDM.Common.Controls
 		/// <param name="inputControl"> Button control on which changes need to be done! </param>
         public static void MakeControlMultiLine(Control inputControl)
 		{
+            // Mono on Unix has no user32 window functions; the setting only changes the look.
+            if (Environment.OSVersion.Platform == PlatformID.Unix) return;
 			// Reading Handle creates the native window if it does not exist yet.
 			IntPtr hWnd = inputControl.Handle;
 			int style   = ControlHelper.GetWindowLong(hWnd, ControlHelper.GWL_STYLE);

@@ -1,0 +1,173 @@
+// ERP stand-in for tests and trial runs: the data file, the request and the reply writers that the event handlers share.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security;
+using System.Text;
+using System.Xml;
+
+namespace ErpStandIn
+{
+    /// <summary>
+    /// One request: its event id and its keys in the order they came.
+    /// </summary>
+    public class Request
+    {
+        public int EventId;
+        public List<KeyValuePair<string, string>> Keys = new List<KeyValuePair<string, string>>();
+
+        /// <summary>
+        /// The value of a key (name compared without case), or "" when the request has none.
+        /// </summary>
+        public string Key(string name)
+        {
+            foreach (KeyValuePair<string, string> key in Keys)
+            {
+                if (string.Equals(key.Key, name, StringComparison.OrdinalIgnoreCase)) return key.Value;
+            }
+            return "";
+        }
+    }
+
+    /// <summary>
+    /// The data file, held in memory: &lt;data&gt; with &lt;table name=".."&gt; elements whose &lt;row&gt;
+    /// attributes are the fields. A handler that changes data sets row attributes; the file is not rewritten.
+    /// </summary>
+    public static class Data
+    {
+        public static XmlDocument Doc = new XmlDocument();
+        public static string Folder;
+
+        public static void Load(string path)
+        {
+            Doc.Load(path);
+            Folder = Path.GetDirectoryName(Path.GetFullPath(path));
+        }
+
+        public static XmlElement Table(string name)
+        {
+            foreach (XmlElement table in Doc.DocumentElement.GetElementsByTagName("table"))
+            {
+                if (table.GetAttribute("name") == name) return table;
+            }
+            throw new Exception("The stand-in's data has no table " + name + ".");
+        }
+
+        public static List<XmlElement> Rows(string table)
+        {
+            List<XmlElement> rows = new List<XmlElement>();
+            foreach (XmlNode node in Table(table).ChildNodes)
+            {
+                if (node.Name == "row") rows.Add((XmlElement)node);
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// The rows whose attribute equals the value (compared without case, like ERP codes).
+        /// </summary>
+        public static List<XmlElement> Select(string table, string attribute, string value)
+        {
+            return Rows(table).FindAll(row => string.Equals(row.GetAttribute(attribute), value, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The first row whose attribute equals the value, or null.
+        /// </summary>
+        public static XmlElement Find(string table, string attribute, string value)
+        {
+            List<XmlElement> rows = Select(table, attribute, value);
+            return rows.Count > 0 ? rows[0] : null;
+        }
+    }
+
+    /// <summary>
+    /// Writers for the reply shapes the program parses.
+    /// </summary>
+    public static class Reply
+    {
+        public static string X(string text)
+        {
+            return SecurityElement.Escape(text ?? "");
+        }
+
+        public static string Error(string message)
+        {
+            return "<ERROR><MSG>" + X(message) + "</MSG></ERROR>";
+        }
+
+        public static string Value(string value)
+        {
+            return "<VALUE>" + X(value) + "</VALUE>";
+        }
+
+        public static string Option(string key, string value)
+        {
+            return "<OPTION key=\"" + X(key) + "\" value=\"" + X(value) + "\"/>";
+        }
+
+        /// <summary>
+        /// A row's attributes as name/value pairs, without the ones named in skip. Setting a pair again
+        /// keeps its place, so a second row can override the first.
+        /// </summary>
+        public static Dictionary<string, string> Fields(XmlElement row, params string[] skip)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            foreach (XmlAttribute attribute in row.Attributes)
+            {
+                if (Array.IndexOf(skip, attribute.Name) < 0) fields[attribute.Name] = attribute.Value;
+            }
+            return fields;
+        }
+
+        /// <summary>
+        /// One element holding a child element per field: &lt;ITEM&gt;&lt;NUMBER&gt;1000&lt;/NUMBER&gt;..&lt;/ITEM&gt;.
+        /// </summary>
+        public static string Element(string name, Dictionary<string, string> fields)
+        {
+            StringBuilder xml = new StringBuilder("<" + name + ">");
+            foreach (KeyValuePair<string, string> field in fields)
+            {
+                xml.Append("<" + field.Key + ">" + X(field.Value) + "</" + field.Key + ">");
+            }
+            return xml.Append("</" + name + ">").ToString();
+        }
+
+        /// <summary>
+        /// A NavDataSet table: &lt;TABLE id="table"&gt;&lt;C t=".." n=".."/&gt;..&lt;R&gt;&lt;F&gt;v&lt;/F&gt;..&lt;/R&gt;&lt;/TABLE&gt;.
+        /// The columns are the table's &lt;C&gt; elements in the data; a column's value is the row attribute
+        /// named by its a attribute (else by n), or its d attribute when the row lacks it (else 0 for the
+        /// number and bool types, "" for the others), so int columns are never empty.
+        /// </summary>
+        public static string Table(string table, IEnumerable<XmlElement> rows)
+        {
+            List<XmlElement> columns = new List<XmlElement>();
+            StringBuilder xml = new StringBuilder("<TABLE id=\"" + X(table) + "\">");
+            foreach (XmlNode node in Data.Table(table).ChildNodes)
+            {
+                if (node.Name != "C") continue;
+                columns.Add((XmlElement)node);
+                xml.Append("<C");
+                foreach (XmlAttribute attribute in node.Attributes)
+                {
+                    if (attribute.Name != "a" && attribute.Name != "d") xml.Append(" " + attribute.Name + "=\"" + X(attribute.Value) + "\"");
+                }
+                xml.Append("/>");
+            }
+            foreach (XmlElement row in rows)
+            {
+                xml.Append("<R>");
+                foreach (XmlElement column in columns)
+                {
+                    string attribute = column.HasAttribute("a") ? column.GetAttribute("a") : column.GetAttribute("n");
+                    string type = column.HasAttribute("t") ? column.GetAttribute("t").ToLower() : "s";
+                    string value = column.HasAttribute("d") ? column.GetAttribute("d") : (type == "i" || type == "d" || type == "b" ? "0" : "");
+                    if (row.HasAttribute(attribute)) value = row.GetAttribute(attribute);
+                    xml.Append("<F>" + X(value) + "</F>");
+                }
+                xml.Append("</R>");
+            }
+            return xml.Append("</TABLE>").ToString();
+        }
+    }
+}
