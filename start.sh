@@ -9,4 +9,4 @@ standin=$!
 trap 'kill $standin' EXIT
 cd bin
 # A window manager activates the main form, whose first activation loads the configuration.
-MONO_IOMAP=all xvfb-run -a -s "-screen 0 480x640x24" sh -c 'matchbox-window-manager -use_titlebar yes & exec mono SOLRIFENWMDMUI.exe "$@"' sh "$@"
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 480x640x24" sh -c 'matchbox-window-manager -use_titlebar no & exec mono SOLRIFENWMDMUI.exe "$@"' sh "$@"

@@ -243,7 +243,8 @@ namespace SOLRIFEN.WMDM.Common
                 {
                     //this is how we make regular forms look like CE forms
                     SetControlPropertyThreadSafe(form, "BackColor", Color.White);
-                    SetControlPropertyThreadSafe(form, "FormBorderStyle", FormBorderStyle.FixedToolWindow); //newness
+                    // Mono draws no menu on a tool window, so there the soft-key menu needs a plain border.
+                    SetControlPropertyThreadSafe(form, "FormBorderStyle", Environment.OSVersion.Platform == PlatformID.Unix ? FormBorderStyle.FixedSingle : FormBorderStyle.FixedToolWindow); //newness
 
                     // Without a caller form the window goes to the top-left of the desktop; with
                     // one it covers the caller, like a full-screen CE window.
