@@ -1,0 +1,43 @@
+using System.Data;
+using SOLRIFEN.WMDM.Common;
+using SOLRIFEN.WMDM.Common.Exceptions;
+using Xunit;
+
+namespace WMDM.Tests
+{
+    public class ReplyTests
+    {
+        [Fact]
+        public void ErrorReplyThrowsItsMessage()
+        {
+            string reply = "<ERROR><MSG>Unknown Event ID: 962</MSG></ERROR>";
+
+            WMDMDataException ex = Assert.Throws<WMDMDataException>(() => HelperFunctions.CheckForXmlError(ref reply));
+            Assert.Equal("Unknown Event ID: 962", ex.Message);
+        }
+
+        [Fact]
+        public void EmptyReplyThrows()
+        {
+            string reply = " ";
+
+            Assert.Throws<WMDMEmptyException>(() => HelperFunctions.CheckForXmlError(ref reply));
+        }
+
+        [Fact]
+        public void TableReplyBecomesTypedColumnsAndRows()
+        {
+            string reply = "<TABLE id=\"LINE\"><C t=\"i\" n=\"Line No.\"/><C t=\"s\" n=\"Variant\"/><C t=\"d\" n=\"Quantity\"/>"
+                + "<R><F>10000</F><F>RED</F><F>2.5</F></R><R><F>20000</F><F i=\"2\">1</F></R></TABLE>";
+
+            NavDataSet data = FastReader.ReadXml(reply, false);
+
+            NavTable lines = data.getTableByName("line");
+            Assert.Equal(2, lines.Rows.Count);
+            Assert.Equal(10000, lines.Rows[0]["Line No."]);
+            Assert.Equal("RED", lines.Rows[0]["variant_code"]);
+            Assert.Equal(2.5m, lines.Rows[0]["Quantity"]);
+            Assert.Equal(1m, lines.Rows[1]["Quantity"]);
+        }
+    }
+}
