@@ -1,6 +1,9 @@
 using SOLRIFEN.WMDM.Common.Barcode;
 using Xunit;
 
+// The program's settings and data managers are process-wide singletons, as on the device: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WMDM.Tests
 {
     public class BarcodeTests
