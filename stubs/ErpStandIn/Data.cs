@@ -1,6 +1,7 @@
 // ERP stand-in for tests and trial runs: the data file, the request and the reply writers that the event handlers share.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Security;
 using System.Text;
@@ -31,7 +32,9 @@ namespace ErpStandIn
 
     /// <summary>
     /// The data file, held in memory: &lt;data&gt; with &lt;table name=".."&gt; elements whose &lt;row&gt;
-    /// attributes are the fields. A handler that changes data sets row attributes; the file is not rewritten.
+    /// attributes are the fields, and &lt;include file=".."/&gt; elements naming further files (relative to it)
+    /// whose tables are merged in: rows of a table that already exists are added to it. A handler that changes
+    /// data sets row attributes; the files are not rewritten.
     /// </summary>
     public static class Data
     {
@@ -42,6 +45,17 @@ namespace ErpStandIn
         {
             Doc.Load(path);
             Folder = Path.GetDirectoryName(Path.GetFullPath(path));
+            foreach (XmlElement include in Doc.DocumentElement.SelectNodes("include"))
+            {
+                XmlDocument part = new XmlDocument();
+                part.Load(Path.Combine(Folder, include.GetAttribute("file")));
+                foreach (XmlElement table in part.DocumentElement.SelectNodes("table"))
+                {
+                    XmlElement existing = (XmlElement)Doc.DocumentElement.SelectSingleNode("table[@name='" + table.GetAttribute("name") + "']");
+                    if (null == existing) Doc.DocumentElement.AppendChild(Doc.ImportNode(table, true));
+                    else foreach (XmlNode row in table.ChildNodes) existing.AppendChild(Doc.ImportNode(row, true));
+                }
+            }
         }
 
         public static XmlElement Table(string name)
@@ -69,6 +83,46 @@ namespace ErpStandIn
         public static List<XmlElement> Select(string table, string attribute, string value)
         {
             return Rows(table).FindAll(row => string.Equals(row.GetAttribute(attribute), value, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Adds a (signed) quantity to a bin content row of the location, bin, item, variant, lot and serial number,
+        /// creating the row when there is none, and returns the new quantity. The postings of all areas go through here.
+        /// </summary>
+        public static decimal Book(string location, string bin, string item, string variant, string lot, string serial, decimal quantity)
+        {
+            XmlElement content = Rows("bincontent").Find(row => Same(row, "location", location) && Same(row, "bin", bin) && Same(row, "item", item)
+                && Same(row, "variant", variant) && Same(row, "lot", lot) && Same(row, "serial", serial));
+            if (null == content)
+            {
+                content = Doc.CreateElement("row");
+                content.SetAttribute("location", location);
+                content.SetAttribute("bin", bin);
+                content.SetAttribute("item", item);
+                content.SetAttribute("variant", variant ?? "");
+                content.SetAttribute("uom", "PCS");
+                content.SetAttribute("quantity", "0");
+                content.SetAttribute("lot", lot ?? "");
+                content.SetAttribute("serial", serial ?? "");
+                Table("bincontent").AppendChild(content);
+            }
+            decimal total = Number(content.GetAttribute("quantity")) + quantity;
+            content.SetAttribute("quantity", total.ToString(CultureInfo.InvariantCulture));
+            return total;
+        }
+
+        static bool Same(XmlElement row, string attribute, string value)
+        {
+            return string.Equals(row.GetAttribute(attribute), value ?? "", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// A number as the data and the program's requests write it (invariant, "" = 0).
+        /// </summary>
+        public static decimal Number(string text)
+        {
+            decimal number;
+            return decimal.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out number) ? number : 0;
         }
 
         /// <summary>

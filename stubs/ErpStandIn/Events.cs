@@ -27,6 +27,19 @@ namespace ErpStandIn
             { 80000, GenerateMenu },
         };
 
+        /// <summary>
+        /// Each area's events, in a file of its own, join the table here.
+        /// </summary>
+        static Events()
+        {
+            foreach (Dictionary<int, Func<Request, string>> area in new[] { ItemEvents.Handlers, InquiryEvents.Handlers, LicensePlateEvents.Handlers,
+                ReceivingEvents.Handlers, ShippingEvents.Handlers, ActivityEvents.Handlers, CountEvents.Handlers, ProductionEvents.Handlers,
+                ScratchpadEvents.Handlers, WorkflowEvents.Handlers })
+            {
+                foreach (KeyValuePair<int, Func<Request, string>> handler in area) Handlers.Add(handler.Key, handler.Value);
+            }
+        }
+
         public static string Execute(Request request)
         {
             Func<Request, string> handler;
@@ -138,11 +151,13 @@ namespace ErpStandIn
 
         /// <summary>
         /// 80000 generateMenu: the menu rows of the request's form_id, parents before children. For the main
-        /// menu (27) no rows makes the program show its default module menu.
+        /// menu (27) no rows makes the program show its default module menu. A row with a pda attribute goes
+        /// only to that PDA configuration (pda_id), so one scanner can have a server menu and another the default.
         /// </summary>
         static string GenerateMenu(Request request)
         {
-            List<XmlElement> rows = Data.Select("menu", "form", request.Key("form_id"));
+            List<XmlElement> rows = Data.Select("menu", "form", request.Key("form_id")).FindAll(row => !row.HasAttribute("pda")
+                || string.Equals(row.GetAttribute("pda"), request.Key("pda_id"), StringComparison.OrdinalIgnoreCase));
             List<XmlElement> ordered = new List<XmlElement>();
             List<string> placed = new List<string> { "0", "" };
             while (rows.Count > 0)
