@@ -528,8 +528,9 @@ namespace SOLRIFEN.WMDM.UI
           // KeyPreview is on, so Escape closes the app even while a child control has focus.
           if (e.KeyCode == System.Windows.Forms.Keys.Escape)
               this.doClose();
-          // The numbered shortcuts belong to the icon menu, which is not the form's Menu.
-          else if (!e.Handled)
+          // The numbered shortcuts belong to the icon menu, which is not the form's Menu. The digits
+          // of a barcode being scanned are no shortcuts.
+          else if (!e.Handled && !KeyEventManager.IsTrackingBarcode)
               MenuManager.CheckShortcut(e, ConfigurableMainMenu, this);
 
       }
@@ -784,6 +785,9 @@ namespace SOLRIFEN.WMDM.UI
           Loggy.Log.Debug("Application Close");
           log4net.LogManager.Shutdown();
           Application.Exit();
+          // Under Mono the message loop ends only when the main form's HandleDestroyed handlers run,
+          // and EnvironmentAwareForm.OnClosing has disposed them, so the process is ended here.
+          Environment.Exit(0);
       }
 
    }

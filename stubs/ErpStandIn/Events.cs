@@ -102,11 +102,15 @@ namespace ErpStandIn
 
         /// <summary>
         /// 600 getPDAConfig: CONFIG with an OPTION per config row and a QUANTITYBEHAVIOR per quantitybehavior row.
+        /// A config row with a pda attribute goes only to that PDA configuration (pda_id).
         /// </summary>
         static string GetPdaConfig(Request request)
         {
             string xml = "<CONFIG>";
-            foreach (XmlElement row in Data.Rows("config")) xml += Reply.Option(row.GetAttribute("key"), row.GetAttribute("value"));
+            foreach (XmlElement row in Data.Rows("config").FindAll(option => ForPda(option, request)))
+            {
+                xml += Reply.Option(row.GetAttribute("key"), row.GetAttribute("value"));
+            }
             foreach (XmlElement row in Data.Rows("quantitybehavior")) xml += Reply.Element("QUANTITYBEHAVIOR", Reply.Fields(row));
             return xml + "</CONFIG>";
         }
@@ -156,8 +160,7 @@ namespace ErpStandIn
         /// </summary>
         static string GenerateMenu(Request request)
         {
-            List<XmlElement> rows = Data.Select("menu", "form", request.Key("form_id")).FindAll(row => !row.HasAttribute("pda")
-                || string.Equals(row.GetAttribute("pda"), request.Key("pda_id"), StringComparison.OrdinalIgnoreCase));
+            List<XmlElement> rows = Data.Select("menu", "form", request.Key("form_id")).FindAll(row => ForPda(row, request));
             List<XmlElement> ordered = new List<XmlElement>();
             List<string> placed = new List<string> { "0", "" };
             while (rows.Count > 0)
@@ -169,6 +172,14 @@ namespace ErpStandIn
                 rows = rows.FindAll(row => !next.Contains(row));
             }
             return Reply.Table("menu", ordered);
+        }
+
+        /// <summary>
+        /// True when the row has no pda attribute or names the request's PDA configuration (pda_id).
+        /// </summary>
+        static bool ForPda(XmlElement row, Request request)
+        {
+            return !row.HasAttribute("pda") || string.Equals(row.GetAttribute("pda"), request.Key("pda_id"), StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

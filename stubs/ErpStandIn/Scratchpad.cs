@@ -9,6 +9,22 @@ namespace ErpStandIn
     {
         public static readonly Dictionary<int, Func<Request, string>> Handlers = new Dictionary<int, Func<Request, string>>
         {
+            { 1000, ScratchpadSend },
         };
+
+        /// <summary>
+        /// 1000 scratchpadSend: records the entry (category, job, bin, barcode, quantity, comment) as a row of the
+        /// scratchentry table; an entry without barcode or job is refused.
+        /// </summary>
+        static string ScratchpadSend(Request request)
+        {
+            if ("" == request.Key("barcode").Trim()) return Reply.Error("The scratchpad entry of job " + request.Key("job") + " has no barcode.");
+            if ("" == request.Key("job").Trim()) return Reply.Error("The scratchpad entry " + request.Key("barcode") + " has no job.");
+            XmlElement entry = Data.Doc.CreateElement("row");
+            foreach (string key in new[] { "category", "job", "bin", "barcode", "quantity", "comment" }) entry.SetAttribute(key, request.Key(key));
+            entry.SetAttribute("user", request.Key("user_name"));
+            Data.Table("scratchentry").AppendChild(entry);
+            return Reply.Value("OK");
+        }
     }
 }

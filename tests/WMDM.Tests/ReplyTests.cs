@@ -25,6 +25,23 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void MessageBesideDataIsReturnedAndTheReplyWrapped()
+        {
+            string reply = "<MESSAGE>Line posted.</MESSAGE><VALUE>1</VALUE>";
+
+            Assert.Equal(new[] { "Line posted." }, HelperFunctions.CheckForXmlErrorAndMessages(ref reply, false));
+            Assert.Equal("<wrapper><MESSAGE>Line posted.</MESSAGE><VALUE>1</VALUE></wrapper>", reply);
+        }
+
+        [Fact]
+        public void ErrorInATableReplyThrowsItsMessage()
+        {
+            WMDMDataException ex = Assert.Throws<WMDMDataException>(() => FastReader.ReadXml("<ERROR><MSG>No such document.</MSG></ERROR>", false));
+
+            Assert.Equal("No such document.", ex.Message);
+        }
+
+        [Fact]
         public void TableReplyBecomesTypedColumnsAndRows()
         {
             string reply = "<TABLE id=\"LINE\"><C t=\"i\" n=\"Line No.\"/><C t=\"s\" n=\"Variant\"/><C t=\"d\" n=\"Quantity\"/>"

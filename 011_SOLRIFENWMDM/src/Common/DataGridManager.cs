@@ -932,6 +932,12 @@ namespace SOLRIFEN.WMDM.Common
                     }
                     grid.TableStyles.Clear();
                 }
+                // Taken off its parent first, a focused grid gives up the focus while it still has
+                // its data source: its Leave handling needs the binding.
+                if (null != grid.Parent)
+                {
+                    grid.Parent.Controls.Remove(grid);
+                }
                 // The data source is cleared before Dispose so the grid drops its binding to the
                 // table.
                 grid.DataSource = null;

@@ -42,6 +42,14 @@ namespace SOLRIFEN.WMDM.Common
 
         public string LastScannedBarcode { get; set; }
         public string LastScannedBarcodeWithCase { get; set; }
+
+        /// <summary>
+        /// True between a barcode's prefix and its suffix, while the scanned keys are collected.
+        /// </summary>
+        public bool IsTrackingBarcode
+        {
+            get { return _bTrackingBarCode; }
+        }
         private long KeyStrokeInterval { get; set; }
         private bool BufferKeyStrokes { get; set; }
         private bool UsePrefix { get; set; }

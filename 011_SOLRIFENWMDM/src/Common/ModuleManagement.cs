@@ -89,7 +89,7 @@ namespace SOLRIFEN.WMDM.Common
 			bool rv = true;
 			object nullSubtype = null;
 
-			if (barcode is LPBarcode)
+			if (barcode is LPBarcode || barcode is LPTemplateBarcode)
 			{
 				rv = ModuleManagement.StartModule(SOLRIFEN.WMDM.Common.MenuManagement.MenuForm.LicensePlate, owner, context, barcode, nullSubtype);
 			}

@@ -205,7 +205,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
             // 
             resources.ApplyResources(this.edtItem, "edtItem");
             this.edtItem.Name = "edtItem";
-            this.edtItem.KeyDown += new System.Windows.Forms.KeyEventHandler(this.handleKeyDown);
+            this.edtItem.KeyDown += new System.Windows.Forms.KeyEventHandler(this.handleKeyDownSearch);
             this.edtItem.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.handleKeyPress);
             // 
             // btnSearch

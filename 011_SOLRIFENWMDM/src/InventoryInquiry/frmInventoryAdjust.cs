@@ -163,7 +163,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			{
 				if (e.KeyCode == Keys.Enter)
 				{
-					doGetItemDetailsForSpecificBin(currentItemBarcode);
+					btnSearch_Click(sender, e);
 				}
 			}
 			catch (Exception ex)
@@ -290,7 +290,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 						// Entries are fetched only for warehouse-tracked lots or serials. A null
 						// result sends updateControls down the variant path.
 						warehouseEntries = m_mgr.GetWarehouseEntries(this.s_bin.BinNumber, this.m_itemNumber,
-																		this.cbVariant.SelectedText, string.Empty);
+																		this.cbVariant.Text, string.Empty);
 					}
 
 					#endregion

@@ -126,6 +126,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			// Reset the screen.
 
 			miWhseEntries.Enabled = false;
+			miAdjustInventory.Enabled = false;
 			// A shelf has no BinBarcode (LastBarcode is null), so Warehouse Entries must stay
 			// disabled here.
 			m_bBinsRequired = false;

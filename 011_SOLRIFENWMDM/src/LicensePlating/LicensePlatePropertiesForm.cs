@@ -141,6 +141,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         string originalShipmentDate = string.Empty;
         string oringinalEDISentDate = string.Empty;
         EDISentStatus oringinalEDIStatus = EDISentStatus.None;
+        string[] ediChoiceList = new string[0];
         /// <summary>
         /// Maps each unit code to its QtyPerUOM. This is filled once in OnFirstLoad and read by
         /// updateShipmentCubage.
@@ -218,9 +219,9 @@ namespace SOLRIFEN.WMDM.LicensePlating
                         NavTable.SetStringValue(propertiesRow, NavTable.PackageTrackingNo, this.tbPackageTrackingNo.Text);
                     }
 
-                    // The EDI sent date is written only while index 9 of the status list is
-                    // selected. With any other index, the row keeps its stored sent date.
-                    if (9 == this.cbEDIStatus.SelectedIndex)
+                    // The EDI sent date is written only while the chosen status is Sent (position 9
+                    // of the full option list). With any other status, the row keeps its stored sent date.
+                    if ((int)EDISentStatus.Sent == Array.IndexOf(ediChoiceList, this.cbEDIStatus.SelectedItem))
                     {
                         NavTable.SetStringValue(propertiesRow, NavTable.EdiSentDate, this.dpEDISentDate.Value.ToShortDateString());
                     }
@@ -473,7 +474,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                                 DataColumn valueOptions = table.Columns[optionColIndex];
 
                                 string optionString = NavTable.GetOptionString(valueOptions);
-                                string[] choiceList = optionString.Split(',');
+                                string[] choiceList = ediChoiceList = optionString.Split(',');
 
                                 foreach(string choice in choiceList)
                                 {
@@ -592,7 +593,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                     this.dpEDISentDate.Format = DateTimePickerFormat.Short;
 
                 //If the EDI Sent status was changed from anything else to Sent, then set todays date (and time) as the Sent Date.
-                if (9 == this.cbEDIStatus.SelectedIndex && EDISentStatus.Sent != oringinalEDIStatus)
+                if ((int)EDISentStatus.Sent == Array.IndexOf(ediChoiceList, this.cbEDIStatus.SelectedItem) && EDISentStatus.Sent != oringinalEDIStatus)
                 {
                     //If there was no date provided.
                     if (string.IsNullOrEmpty(this.dpEDISentDate.Value.ToString()))
@@ -603,7 +604,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
            
                 // When the plate was already sent at load, choosing that status again restores the
                 // stored sent date instead of keeping a new one.
-                if (9 == this.cbEDIStatus.SelectedIndex && EDISentStatus.Sent == oringinalEDIStatus)
+                if ((int)EDISentStatus.Sent == Array.IndexOf(ediChoiceList, this.cbEDIStatus.SelectedItem) && EDISentStatus.Sent == oringinalEDIStatus)
                 {
                     if (false == string.IsNullOrEmpty(oringinalEDISentDate))
                     {                  
@@ -613,7 +614,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
                 // Any other status blanks the sent date display. DoOk does not write the date in
                 // that case.
-                if (9 != this.cbEDIStatus.SelectedIndex)
+                if ((int)EDISentStatus.Sent != Array.IndexOf(ediChoiceList, this.cbEDIStatus.SelectedItem))
                 {
                     this.dpEDISentDate.CustomFormat = " ";
                 }

@@ -162,9 +162,9 @@ namespace SOLRIFEN.WMDM.LicensePlating
 							LPDataManager.getInstance().removeLPUsage(oLPDocument, m_sSourceNumber);
 						else
 							LPDataManager.getInstance().removeLPUsage(oLPDocument, "");
-						// Only the list row is removed; m_alLPDocuments keeps the document until
-						// the next reload.
+						// The list row and the loaded document are both removed.
 						lvHeader.Items.Remove(oSelectedItem);
+						m_alLPDocuments.Remove(oLPDocument);
 					}
 					catch (Exception ex)
 					{
@@ -204,7 +204,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
 		{
 			if (lvHeader.Items.Count > 0)
 			{
-                // The call is made once, with the first plate's document; the list is then
+                // The call is made for every plate in the list; the list is then
                 // reloaded so every checkbox shows the stored flags.
                 ListViewHelpers.SelectFirstItem(lvHeader);
 
@@ -212,7 +212,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
 				LPDocument oLPDocument = (LPDocument)oItem.Tag;
 				try
 				{
-					LPDataManager.getInstance().setUnbuildOnReceipt(oLPDocument, true, true);
+					foreach (LPDocument oPlate in m_alLPDocuments) LPDataManager.getInstance().setUnbuildOnReceipt(oPlate, true, true);
 					// The reload goes through updateDisplay with m_bLoading set, so refreshed
 					// checks are not sent back again.
 					getLPData(m_eSourceDocument, m_sSourceNumber);

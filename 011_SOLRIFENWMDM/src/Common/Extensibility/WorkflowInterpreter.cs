@@ -973,6 +973,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
             Application.DoEvents();
             if (null != Form)
             {
+                Form.DialogResult = DialogResult.OK;
                 Form.Close();
             }
             return false;
@@ -1922,8 +1923,8 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
         private static bool compareStrings(string actualValueOfA, string actualValueOfB, string compareType)
         {
             bool result = false;
-            // eq and neq ignore case, while lt, lte, gt and gte compare lengths only. So "zz" lt
-            // "aaa" is true and "abc" gte "ABD" is true.
+            // All six ignore case; lt, lte, gt and gte order the texts alphabetically. So "aaa" lt
+            // "zz" is true and "abc" gte "ABD" is false.
             int compared = string.Compare(actualValueOfA, actualValueOfB, true);
             switch (compareType.ToLower())
             {
@@ -1934,16 +1935,16 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
                     result = !(compared == 0);
                     break;
                 case "lt":
-                    result = (actualValueOfA.Length < actualValueOfB.Length);
+                    result = (compared < 0);
                     break;
                 case "lte":
-                    result = (actualValueOfA.Length <= actualValueOfB.Length);
+                    result = (compared <= 0);
                     break;
                 case "gt":
-                    result = (actualValueOfA.Length > actualValueOfB.Length);
+                    result = (compared > 0);
                     break;
                 case "gte":
-                    result = (actualValueOfA.Length >= actualValueOfB.Length);
+                    result = (compared >= 0);
                     break;
                 default:
                     throw new WMDMWorkflowException("do not know how to compare string " + compareType);

@@ -111,6 +111,7 @@ namespace SOLRIFEN.WMDM.Common.Troubleshoot
             try
             {
                 ConfigManager.Instance.SetValueInConfigFile(ConfigFTPAutoSend, autoSendFlag);
+                ConfigManager.Instance.SetDictionaryValue(ConfigFTPAutoSend, autoSendFlag);
                 ConfigManager.Instance.SaveXML();
             }
             catch (Exception ex)

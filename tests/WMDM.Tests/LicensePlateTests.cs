@@ -1,0 +1,303 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SOLRIFEN.WMDM.Common;
+using SOLRIFEN.WMDM.Common.Barcode;
+using SOLRIFEN.WMDM.Common.ItemControl;
+using SOLRIFEN.WMDM.Common.MenuManagement;
+using SOLRIFEN.WMDM.LicensePlating;
+using SOLRIFEN.WMDM.Receiving;
+using Xunit;
+
+namespace WMDM.Tests
+{
+    /// <summary>
+    /// License plates (L1-L5) against the stand-in's plates: LP0003 (quarantined), LP0013 (lines), LP0002 (bin, status, print, properties),
+    /// LP0011 -> LP0012 (transfer), LP0004/LP0005 (used by purchase order PO1001), LP0006 (chosen on PO1001) and new plates.
+    /// </summary>
+    public class LicensePlateTests
+    {
+        [Fact]
+        public void PlateIsFoundAndOpenedAndTemplateMakesANewOne()
+        {
+            StandIn.Start();
+            LPDocument opened = null, plate = null;
+            Dialogs.Answer(() =>
+                {
+                    using (frmLicensePlateMain main = new frmLicensePlateMain())
+                    {
+                        Search(main).SearchText = "hold";
+                        main.DoLookup();
+                    }
+                },
+                Dialogs.Result(DialogResult.OK), doc =>
+                {
+                    opened = ((frmLicensePlateDoc)doc).CurrentLPDocument;
+                    doc.Close();
+                });
+            Assert.Equal("LP0003", opened.LicenseNumber);
+            Assert.Equal(LPDocument.LicensePLateStatus.QUARANTINED, opened.Status);
+            Assert.Equal("3000 SN0001 1", Entries(opened).Single());
+            Assert.Contains("filter=hold", StandIn.Requests().Last(line => line.Contains("event=95007")));
+
+            Dialogs.Answer(() =>
+                {
+                    using (frmLicensePlateDoc created = new frmLicensePlateDoc(new LPTemplateBarcode("EURO"))) plate = created.CurrentLPDocument;
+                });
+            Assert.StartsWith("LP", plate.LicenseNumber);
+            Assert.Equal(new object[] { "Euro pallet", 120m, 0 }, new object[] { plate.Description, plate.Length, plate.LineCount });
+            Assert.Equal(plate.LicenseNumber, LPDataManager.getInstance().GetDocument(plate.LicenseNumber).LicenseNumber);
+        }
+
+        [Fact]
+        public void ItemsAreAddedChangedAndDeleted()
+        {
+            StandIn.Start();
+            frmLicensePlateDoc doc = null;
+            Dialogs.Answer(() =>
+                {
+                    doc = new frmLicensePlateDoc(new LPBarcode("LP0013"));
+                    doc.Show();
+                    doc.Controller.HandleItemBarcode(Item("5702000000000"));
+                },
+                Dialogs.LotSerial("LOT0001", "", 4));
+            LPDocument plate = doc.CurrentLPDocument;
+            Assert.Equal(new[] { "1000  3", "2000 LOT0001 4" }, Entries(plate));
+            Assert.Equal(7m, plate.QtyCount);
+
+            doc.Controller.HandleChangeQuantity(10000, Item("5701000000001"), 1);
+            LPDataManager.getInstance().deleteLine(plate, plate.GetLPEntry(20000));
+            Assert.Equal(new[] { "1000  1" }, Entries(LPDataManager.getInstance().GetDocument("LP0013")));
+            doc.Dispose();
+        }
+
+        [Fact]
+        public void BinStatusPrintAndPropertiesAreKept()
+        {
+            StandIn.Start();
+            decimal before = InBin("W-02-0001", "1000", "");
+            Dialogs.Answer(() =>
+                {
+                    using (frmLicensePlateDoc doc = new frmLicensePlateDoc(new LPBarcode("LP0002")))
+                    {
+                        LicensePlateController controller = (LicensePlateController)doc.Controller;
+                        controller.AutoChangeBin = true;
+                        controller.HandleBinBarcode(new BinBarcode("W-02-0001"));
+                        LPDataManager.getInstance().changeStatus(doc.CurrentLPDocument, (int)LPDocument.LicensePLateStatus.QUARANTINED);
+                        LPDataManager.getInstance().doPrint(doc.CurrentLPDocument);
+                    }
+                });
+            LPDocument plate = LPDataManager.getInstance().GetDocument("LP0002");
+            Assert.Equal("W-02-0001", plate.BinCode);
+            Assert.Equal(LPDocument.LicensePLateStatus.QUARANTINED, plate.Status);
+            Assert.Equal(before + plate.QtyCount, InBin("W-02-0001", "1000", ""));
+            Assert.Contains("LP0002", Sent("95006", "lp_number"));
+
+            // The EDI status combo holds the non-empty options only; choosing Sent must still write the sent date.
+            Dialogs.Answer(() =>
+                {
+                    using (LicensePlatePropertiesForm properties = new LicensePlatePropertiesForm("LP0002", "", plate.Status))
+                    {
+                        properties.OnFirstLoad();
+                        properties.Controls.Find("tbPackageTrackingNo", true)[0].Text = "PKG-77";
+                        ((ComboBox)properties.Controls.Find("cbEDIStatus", true)[0]).SelectedItem = "Sent";
+                        properties.DoOk();
+                    }
+                });
+            DataRow saved = LPDataManager.getInstance().getLPProperties("LP0002").getTableByName("LPProperties").Rows[0];
+            Assert.Equal("PKG-77", saved["Package Tracking Number"]);
+            Assert.Equal("9", saved["EDI Status"]);
+            Assert.NotEqual("", saved["EDI Sent Date"]);
+        }
+
+        [Fact]
+        public void ChosenQuantityIsTransferredToTheOtherPlate()
+        {
+            StandIn.Start();
+            decimal source = InBin("W-01-0002", "2000", "LOT0002"), target = InBin("W-02-0001", "2000", "LOT0002");
+            string[] left = null;
+            Dialogs.Answer(() =>
+                {
+                    using (frmLicensePlateDoc doc = new frmLicensePlateDoc(new LPBarcode("LP0011")))
+                    {
+                        doc.ProcessMenuClick(new WMDMMenuItem { Custom1 = "F3 - Transfer" }, null);
+                        left = Entries(doc.CurrentLPDocument);
+                    }
+                },
+                    select => select.BeginInvoke((Action)(() =>
+                    {
+                        Field<ListView>(select, "lvPlateLines").Items[0].Checked = true;
+                        Invoke(select, "miChangeQty_Click");
+                        Invoke(select, "miOK_Click");
+                    })),
+                    Dialogs.Quantity(4),
+                    choose =>
+                    {
+                        ((LPChooseTransfer)choose).TransferLPNumber = "LP0012";
+                        choose.DialogResult = DialogResult.OK;
+                    });
+            Assert.Equal(new[] { "2000 LOT0002 6", "1000  3" }, left);
+            Assert.Equal(new[] { "2000 LOT0002 4" }, Entries(LPDataManager.getInstance().GetDocument("LP0012")));
+            Assert.Equal(new[] { source - 4, target + 4 }, new[] { InBin("W-01-0002", "2000", "LOT0002"), InBin("W-02-0001", "2000", "LOT0002") });
+        }
+
+        [Fact]
+        public void PlatesOfADocumentAreRemovedAndUnbuiltAndOneIsChosen()
+        {
+            StandIn.Start();
+            Dialogs.Answer(() =>
+                {
+                    using (frmLPUsage usage = new frmLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1001")) usage.ShowDialog();
+                },
+                usage =>
+                {
+                    ListView plates = Field<ListView>(usage, "lvHeader");
+                    Assert.Equal(new[] { "LP0004", "LP0005" }, plates.Items.Cast<ListViewItem>().Select(item => item.Text));
+                    Invoke(usage, "miUnbuildAll_Click");
+                    ListViewHelpers.SelectFirstItem(plates);
+                    Invoke(usage, "miRemove_Click");
+                    Invoke(usage, "miUnbuildAll_Click");
+                    usage.Close();
+                });
+            Assert.Equal("LP0004", Sent("95009", "lp_number").Last());
+            Assert.Equal(new[] { "LP0004", "LP0005", "LP0005" }, Sent("95012", "lp_number"));
+            LPDocument left = (LPDocument)LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1001").Cast<LPDocument>().Single();
+            Assert.Equal("LP0005", left.LicenseNumber);
+            Assert.True(left.UnbuildOnReceipt);
+
+            bool chosen = false;
+            string summary = null;
+            LPDocument plate = LPDataManager.getInstance().GetDocument("LP0006");
+            Dialogs.Answer(() =>
+                {
+                    using (ReceivePurchaseForm order = new ReceivePurchaseForm(new PurchaseBarcode("PO1001")))
+                        chosen = LPDataManager.getInstance().showLPSelectForm(plate, new Dictionary<ItemVariantPair, decimal> { { new ItemVariantPair { ItemNumber = "1000", VariantCode = "" }, 20 } }, true, order);
+                },
+                select =>
+                {
+                    summary = string.Join(" ", Field<ListView>(select, "lvSummary").Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text));
+                    Invoke(select, "miOK_Click");
+                });
+            Assert.True(chosen);
+            Assert.Equal("1000  5 5 20 PCS", summary);
+            Assert.Equal(LPDocument.UpdateAction.REMOVE_EXCESS, plate.UpdatingAction);
+        }
+
+        [Fact]
+        public void QuarantinedPlateAndPlateOfADocumentAreRefused()
+        {
+            StandIn.Start();
+            bool chosen = true;
+            List<string> texts = Dialogs.Answer(() =>
+                {
+                    using (ReceivePurchaseForm order = new ReceivePurchaseForm(new PurchaseBarcode("PO1001")))
+                        chosen = LPDataManager.getInstance().showLPSelectForm(LPDataManager.getInstance().GetDocument("LP0003"), null, true, order);
+                },
+                Dialogs.Result(DialogResult.OK));
+            Assert.False(chosen);
+            Assert.Contains("LP0003", texts[0]);
+
+            bool editable = true;
+            texts = Dialogs.Answer(() =>
+                {
+                    using (frmLicensePlateDoc doc = new frmLicensePlateDoc(new LPBarcode("LP0005"))) editable = doc.TestEditable();
+                },
+                Dialogs.Result(DialogResult.OK));
+            Assert.False(editable);
+        }
+
+        [Fact]
+        public void NormalizeReadsHeaderLinesAndUsageAndNeedsAllThree()
+        {
+            string header = "<TABLE id=\"header\"><C t=\"s\" n=\"LP No.\"/><C t=\"i\" n=\"Status\"/><C t=\"i\" n=\"Source Document\"/><C t=\"s\" n=\"Source No.\"/>"
+                + "<C t=\"s\" n=\"Bin Code\"/><R><F>LP9</F><F>3</F><F>99</F><F>CS-1</F><F>B1</F></R></TABLE>";
+            string lines = "<TABLE id=\"line\"><C t=\"i\" n=\"Line No.\"/><C t=\"s\" n=\"Item No.\"/><C t=\"d\" n=\"Quantity\"/><C t=\"s\" n=\"Lot No.\"/>"
+                + "<R><F>10000</F><F>1000</F><F>2.5</F><F>L1</F></R></TABLE>";
+            string usage = "<TABLE id=\"usage\"><C t=\"i\" n=\"License Plate Line No.\"/><C t=\"i\" n=\"Source Line No.\"/><R><F>10000</F><F>30000</F></R></TABLE>";
+
+            LPDocument plate = LPDocument.Normalize(FastReader.ReadXml("<DATASET>" + header + lines + usage + "</DATASET>", false));
+            Assert.Equal(new object[] { "LP9", LPDocument.LicensePLateStatus.SHIPPED, LPDocument.SourceDocument.WarehouseCount, "CS-1", "B1" },
+                new object[] { plate.LicenseNumber, plate.Status, plate.SourceDoc, plate.SourceNumber, plate.BinCode });
+            Assert.Equal("1000 L1 2.5", Entries(plate).Single());
+            Assert.True(plate.isSrcLineAssigned(30000));
+
+            Assert.ThrowsAny<Exception>(() => LPDocument.Normalize(FastReader.ReadXml("<DATASET>" + header + lines + "</DATASET>", false)));
+            Assert.Null(LPDocument.Normalize(FastReader.ReadXml("<DATASET>" + header.Replace("<R><F>LP9</F><F>3</F><F>99</F><F>CS-1</F><F>B1</F></R>", "") + lines + usage + "</DATASET>", false)));
+            LPDocument bare = LPDocument.Normalize(FastReader.ReadXml("<DATASET><TABLE id=\"header\"><C t=\"s\" n=\"LP No.\"/><R><F>LP8</F></R></TABLE>" + lines + usage + "</DATASET>", false));
+            Assert.Equal(-1, (int)bare.Status);
+            Assert.Equal(-1, (int)bare.SourceDoc);
+        }
+
+        [Fact]
+        public void UntickedLinesTransferNothingAndTickedOnesTheirWholeQuantity()
+        {
+            StandIn.Start();
+            LPDocument plate = LPDataManager.getInstance().GetDocument("LP0001");
+            frmLPTransferSelect select = null;
+            Dialogs.Answer(() =>
+                {
+                    select = new frmLPTransferSelect(plate);
+                    Field<ListView>(select, "lvPlateLines").Items[1].Checked = true;
+                    Invoke(select, "miOK_Click");
+                });
+            LPEntry ticked = plate.Entries[1], unticked = plate.Entries[0];
+            Assert.Equal(new[] { 0m, ticked.Quantity }, new[] { unticked.SelectedQty, ticked.SelectedQty });
+            Assert.Equal(ticked.Quantity, select.UserInputQuantity[ticked]);
+            Assert.Equal(ticked.UnitOfMeasure, select.UserSelectedUOM[ticked]);
+            Assert.False(select.UserInputQuantity.ContainsKey(unticked));
+            select.Dispose();
+        }
+
+        static ItemBarcode Item(string barcode)
+        {
+            return (ItemBarcode)BarcodeFactory.getBarcode(barcode);
+        }
+
+        /// <summary>
+        /// "item lot/serial quantity" for each line of a plate.
+        /// </summary>
+        static string[] Entries(LPDocument plate)
+        {
+            return plate.Entries.Select(entry => entry.ItemNumber + " " + entry.LotNumber + entry.SerialNumber + " " + entry.Quantity.ToString("0.##")).ToArray();
+        }
+
+        /// <summary>
+        /// The quantity of an item (lot) in a bin, as the item details event (702) gives it.
+        /// </summary>
+        static decimal InBin(string bin, string item, string lot)
+        {
+            ItemBarcode details = new ItemBarcode(item) { BinCode = bin, LotNumber = lot };
+            MiscDataManager.getInstance().UpdateItemDetails(details);
+            return details.BinQuantity;
+        }
+
+        static List<string> Sent(string eventId, string key)
+        {
+            return StandIn.Requests().Select(line => line.Split('\t')).Where(fields => fields.Contains("event=" + eventId))
+                .Select(fields => fields.FirstOrDefault(field => field.StartsWith(key + "="))).Where(field => null != field)
+                .Select(field => field.Substring(key.Length + 1)).ToList();
+        }
+
+        static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+        }
+
+        static SOLRIFEN.WMDM.Common.Controls.ManualSearchControl Search(frmLicensePlateMain main)
+        {
+            return Field<SOLRIFEN.WMDM.Common.Controls.ManualSearchControl>(main, "manualSearchControl1");
+        }
+
+        /// <summary>
+        /// Runs a menu handler of a form as a click on that menu item does.
+        /// </summary>
+        static void Invoke(Form form, string handler)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, EventArgs.Empty });
+        }
+    }
+}
