@@ -1,4 +1,4 @@
-// ERP stand-in for tests and trial runs: the shared item and document events (701, 702, 800, 900, 910, 920, 950, 960, 971), answered from data/items.xml and the shared tables.
+// ERP stand-in for tests and trial runs: the shared item and document events (412 lookup, 701, 702, 800, 900, 910, 920, 950, 960, 971), answered from data/items.xml and the shared tables.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,6 +11,7 @@ namespace ErpStandIn
     {
         public static readonly Dictionary<int, Func<Request, string>> Handlers = new Dictionary<int, Func<Request, string>>
         {
+            { 412, GenericTableLookup },
             { 701, GetLotSerialInformation },
             { 702, GetItemDetails },
             { 800, AutoCreateLotSerialNo },
@@ -28,6 +29,48 @@ namespace ErpStandIn
         public static XmlElement Item(Request request)
         {
             return Data.Find("item", "NUMBER", request.Key("item_number"));
+        }
+
+        /// <summary>
+        /// 412 genericTableLookup: the rows of the data table that the lookup row of table_id names, filtered by
+        /// table_filter's Field=CONST(value) terms, as table list with a column per table_fields name (space-separated)
+        /// and the column barcode, which is lookupformat with %1, %2, .. replaced by those fields' values.
+        /// </summary>
+        static string GenericTableLookup(Request request)
+        {
+            XmlElement lookup = Data.Find("lookup", "id", request.Key("table_id"));
+            if (null == lookup) return Reply.Error("There is no lookup of table " + request.Key("table_id") + ".");
+            Dictionary<string, string> attributes = new Dictionary<string, string>();
+            foreach (string pair in lookup.GetAttribute("fields").Split(','))
+            {
+                attributes[pair.Substring(0, pair.IndexOf('='))] = pair.Substring(pair.IndexOf('=') + 1);
+            }
+            string[] fields = request.Key("table_fields").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string xml = "<TABLE id=\"list\">";
+            foreach (string field in fields) xml += "<C t=\"s\" n=\"" + Reply.X(field) + "\"/>";
+            xml += "<C t=\"s\" n=\"barcode\" v=\"0\"/>";
+            MatchCollection terms = Regex.Matches(request.Key("table_filter"), @"([^(,]+)=CONST\(([^)]*)\)");
+            foreach (XmlElement row in Data.Rows(lookup.GetAttribute("table")))
+            {
+                bool match = true;
+                foreach (Match term in terms)
+                {
+                    string attribute;
+                    if (attributes.TryGetValue(term.Groups[1].Value.Trim(), out attribute) && !string.Equals(row.GetAttribute(attribute), term.Groups[2].Value, StringComparison.OrdinalIgnoreCase)) match = false;
+                }
+                if (!match) continue;
+                string barcode = request.Key("lookupformat");
+                xml += "<R>";
+                for (int i = 0; i < fields.Length; i++)
+                {
+                    string attribute;
+                    string value = attributes.TryGetValue(fields[i], out attribute) ? row.GetAttribute(attribute) : "";
+                    barcode = barcode.Replace("%" + (i + 1), value);
+                    xml += "<F>" + Reply.X(value) + "</F>";
+                }
+                xml += "<F>" + Reply.X(barcode) + "</F></R>";
+            }
+            return xml + "</TABLE>";
         }
 
         static string NoItem(Request request)

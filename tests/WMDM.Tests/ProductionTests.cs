@@ -49,7 +49,12 @@ namespace WMDM.Tests
             frmConsumptionJournal journal = OpenJournal("PRD-1002 10000");
             decimal inBin = BinQuantity("W-02-0001", "4100");
             decimal consumed = Component("PRD-1002", "10000").Select(row => ErpStandIn.Data.Number(row.GetAttribute("consumed"))).Single();
-            Dialogs.Answer(() => Scan(journal, "W-02-0001", "5704100000003"), Dialogs.Quantity(5));
+            Dialogs.Answer(() => Menu(journal, "Choose Bin"), bins =>
+                {
+                    DataGridManager.SelectRow((DataGrid)bins.Controls.Find("dgList", true)[0], 2);
+                    ((GenericListForm)bins).doOK();
+                });
+            Dialogs.Answer(() => Scan(journal, "5704100000003"), Dialogs.Quantity(5));
             Dialogs.Answer(() => Scan(journal, "5704100000003"), Dialogs.Quantity(2));
             ((Button)journal.Controls.Find("btnViewBOM", true)[0]).PerformClick();
             ListView lines = (ListView)journal.Controls.Find("lvJournalLines", true)[0];
