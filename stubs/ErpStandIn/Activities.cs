@@ -53,8 +53,8 @@ namespace ErpStandIn
         static string GetActivityFromSource(Request request)
         {
             string source = request.Key("doc_num"), item = request.Key("item_number");
-            XmlElement line = Data.Rows("activityline").Find(row => source != "" ? Same(row, "sourceno", source) && (item == "" || Same(row, "item", item))
-                : item != "" && Same(row, "item", item) && Outstanding(row) > 0);
+            XmlElement line = Data.Rows("activityline").Find(row => source != "" ? Data.Same(row, "sourceno", source) && (item == "" || Data.Same(row, "item", item))
+                : item != "" && Data.Same(row, "item", item) && Outstanding(row) > 0);
             if (null == line) return Reply.Error("There is no warehouse activity for " + (source != "" ? "source document " + source : "item " + item) + ".");
             return Activity(Header(line.GetAttribute("doc")));
         }
@@ -73,7 +73,7 @@ namespace ErpStandIn
                 string no = header.GetAttribute("no");
                 List<XmlElement> lines = Data.Select("activityline", "doc", no);
                 if (types.IndexOf(header.GetAttribute("type")) < 0) continue;
-                if (item != "") { if (!lines.Exists(line => Same(line, "item", item) && Outstanding(line) > 0)) continue; }
+                if (item != "") { if (!lines.Exists(line => Data.Same(line, "item", item) && Outstanding(line) > 0)) continue; }
                 else if (filter != "" && !Holds(no, filter) && !Holds(header.GetAttribute("description"), filter) && !lines.Exists(line => Holds(line.GetAttribute("sourceno"), filter))) continue;
                 XmlElement entry = (XmlElement)header.CloneNode(false);
                 entry.SetAttribute("barcode", "%a%" + no + " " + header.GetAttribute("type"));
@@ -114,7 +114,7 @@ namespace ErpStandIn
             }
             foreach (XmlElement row in changed)
             {
-                row.SetAttribute("tohandle", Text(quantity));
+                row.SetAttribute("tohandle", Data.Text(quantity));
                 if (request.Key("lot_number") != "") row.SetAttribute("lot", request.Key("lot_number"));
                 if (request.Key("serial_number") != "") row.SetAttribute("serial", request.Key("serial_number"));
             }
@@ -158,7 +158,7 @@ namespace ErpStandIn
                 decimal quantity = Data.Number(line.GetAttribute("tohandle"));
                 Data.Book(Location(line), line.GetAttribute("bin"), line.GetAttribute("item"), line.GetAttribute("variant"), line.GetAttribute("lot"),
                     line.GetAttribute("serial"), line.GetAttribute("action") == "1" ? -quantity : quantity);
-                line.SetAttribute("handled", Text(Data.Number(line.GetAttribute("handled")) + quantity));
+                line.SetAttribute("handled", Data.Text(Data.Number(line.GetAttribute("handled")) + quantity));
                 line.SetAttribute("tohandle", "0");
             }
             if (lines.TrueForAll(line => Outstanding(line) <= 0))
@@ -181,7 +181,7 @@ namespace ErpStandIn
             foreach (XmlElement line in Data.Select("activityline", "doc", request.Key("doc_num")))
             {
                 bool chosen = Data.Number(request.Key("line_number")) > 0 ? line.GetAttribute("line") == request.Key("line_number")
-                    : line.GetAttribute("action") == action && (request.Key("bin_code") == "" || Same(line, "bin", request.Key("bin_code")));
+                    : line.GetAttribute("action") == action && (request.Key("bin_code") == "" || Data.Same(line, "bin", request.Key("bin_code")));
                 if (chosen && Outstanding(line) > 0) line.SetAttribute("lp", request.Key("lp_number"));
             }
             return Result;
@@ -341,7 +341,7 @@ namespace ErpStandIn
         static XmlElement ActivityView(XmlElement line)
         {
             XmlElement view = ItemView(line);
-            view.SetAttribute("outstanding", Text(Outstanding(line)));
+            view.SetAttribute("outstanding", Data.Text(Outstanding(line)));
             return view;
         }
 
@@ -368,9 +368,9 @@ namespace ErpStandIn
         // Whether the lot or serial number given fits the line: null if so, else the message.
         static string Tracking(XmlElement line, string lot, string serial, decimal quantity)
         {
-            if (lot != "" && line.GetAttribute("lot") != "" && !Same(line, "lot", lot))
+            if (lot != "" && line.GetAttribute("lot") != "" && !Data.Same(line, "lot", lot))
                 return "Lot " + lot + " is not the lot " + line.GetAttribute("lot") + " of line " + line.GetAttribute("line") + ".";
-            if (serial != "" && line.GetAttribute("serial") != "" && !Same(line, "serial", serial))
+            if (serial != "" && line.GetAttribute("serial") != "" && !Data.Same(line, "serial", serial))
                 return "Serial number " + serial + " is not the serial number " + line.GetAttribute("serial") + " of line " + line.GetAttribute("line") + ".";
             if (Tracked(line.GetAttribute("item"), "SN_TRACKED") && quantity > 1)
                 return "A serial-numbered item is handled one at a time (line " + line.GetAttribute("line") + ").";
@@ -397,8 +397,8 @@ namespace ErpStandIn
             decimal total = 0;
             foreach (XmlElement content in Data.Rows("bincontent"))
             {
-                if (Same(content, "location", Location(line)) && Same(content, "bin", line.GetAttribute("bin")) && Same(content, "item", line.GetAttribute("item"))
-                    && Same(content, "variant", line.GetAttribute("variant")) && Same(content, "lot", line.GetAttribute("lot")) && Same(content, "serial", line.GetAttribute("serial")))
+                if (Data.Same(content, "location", Location(line)) && Data.Same(content, "bin", line.GetAttribute("bin")) && Data.Same(content, "item", line.GetAttribute("item"))
+                    && Data.Same(content, "variant", line.GetAttribute("variant")) && Data.Same(content, "lot", line.GetAttribute("lot")) && Data.Same(content, "serial", line.GetAttribute("serial")))
                     total += Data.Number(content.GetAttribute("quantity"));
             }
             return total;
@@ -411,7 +411,7 @@ namespace ErpStandIn
 
         static bool BinExists(string location, string bin)
         {
-            return Data.Select("bin", "code", bin).Exists(row => Same(row, "location", location));
+            return Data.Select("bin", "code", bin).Exists(row => Data.Same(row, "location", location));
         }
 
         static string Setting(string key)
@@ -422,7 +422,7 @@ namespace ErpStandIn
 
         static decimal PerUnit(string item, string uom)
         {
-            XmlElement row = Data.Select("itemuom", "item", item).Find(unit => Same(unit, "CODE", uom));
+            XmlElement row = Data.Select("itemuom", "item", item).Find(unit => Data.Same(unit, "CODE", uom));
             return null == row ? 1 : Data.Number(row.GetAttribute("QTYPERBASE"));
         }
 
@@ -454,7 +454,7 @@ namespace ErpStandIn
         {
             XmlElement line = JournalLine(request);
             XmlElement changed = (XmlElement)line.CloneNode(false);
-            changed.SetAttribute("qty", Text(Data.Number(request.Key("qty"))));
+            changed.SetAttribute("qty", Data.Text(Data.Number(request.Key("qty"))));
             if (request.Key("lot_number") != "") changed.SetAttribute("lot", request.Key("lot_number"));
             if (request.Key("serial_number") != "") changed.SetAttribute("serial", request.Key("serial_number"));
             string refused = Data.Number(request.Key("qty")) < 0 ? "The quantity cannot be negative." : Tracking(changed, "", "", Data.Number(request.Key("qty"))) ?? Covered(changed);
@@ -477,13 +477,13 @@ namespace ErpStandIn
             line.SetAttribute("lot", request.Key("lot_number"));
             line.SetAttribute("serial", request.Key("serial_number"));
             line.SetAttribute("uom", request.Key("uom") != "" ? request.Key("uom") : itemRow.GetAttribute("BASEUOM"));
-            line.SetAttribute("qty", Text(Data.Number(request.Key("qty"))));
+            line.SetAttribute("qty", Data.Text(Data.Number(request.Key("qty"))));
             line.SetAttribute("doc", request.Key("doc_num"));
             string bin = request.Key("bin_code");
             if (bin == "" && request.Key("default_bin") == "1")
             {
-                XmlElement content = Data.Rows("bincontent").Find(row => Same(row, "location", Location(line)) && Same(row, "item", item)
-                    && Data.Number(row.GetAttribute("quantity")) > 0 && (request.Key("lot_number") == "" || Same(row, "lot", request.Key("lot_number"))));
+                XmlElement content = Data.Rows("bincontent").Find(row => Data.Same(row, "location", Location(line)) && Data.Same(row, "item", item)
+                    && Data.Number(row.GetAttribute("quantity")) > 0 && (request.Key("lot_number") == "" || Data.Same(row, "lot", request.Key("lot_number"))));
                 if (null != content) bin = content.GetAttribute("bin");
             }
             if (bin != "" && !BinExists(Location(line), bin)) return Reply.Error("Bin " + bin + " does not exist in location " + Location(line) + ".");
@@ -522,7 +522,7 @@ namespace ErpStandIn
             XmlElement header = Header(no);
             if (batch == "") return Reply.Error("No reclass batch is set up for this scanner.");
             if (null == header) return Reply.Error("Document " + no + " does not exist.");
-            if (Data.Select("reclassline", "batch", batch).Exists(row => Same(row, "doc", no))) return Reply.Error("Document " + no + " is already in the journal.");
+            if (Data.Select("reclassline", "batch", batch).Exists(row => Data.Same(row, "doc", no))) return Reply.Error("Document " + no + " is already in the journal.");
             int last = 0;
             foreach (XmlElement row in Data.Select("reclassline", "batch", batch)) last = Math.Max(last, int.Parse(row.GetAttribute("line")));
             List<XmlElement> takes = Data.Select("activityline", "doc", no).FindAll(row => row.GetAttribute("action") == "1" && Outstanding(row) > 0);
@@ -534,7 +534,7 @@ namespace ErpStandIn
                 line.SetAttribute("batch", batch);
                 line.SetAttribute("line", (last += 10000).ToString());
                 foreach (string field in new[] { "item", "variant", "lot", "serial", "uom" }) line.SetAttribute(field, take.GetAttribute(field));
-                line.SetAttribute("qty", Text(Outstanding(take)));
+                line.SetAttribute("qty", Data.Text(Outstanding(take)));
                 line.SetAttribute("bin", take.GetAttribute("bin") != "" ? take.GetAttribute("bin") : request.Key("bin_code"));
                 line.SetAttribute("newbin", request.Key("new_bin_code") != "" ? request.Key("new_bin_code") : null == pair ? "" : pair.GetAttribute("bin"));
                 line.SetAttribute("location", Location(take));
@@ -610,28 +610,18 @@ namespace ErpStandIn
             if (row.HasAttribute("batch") && row.GetAttribute("lot") + row.GetAttribute("serial") != "")
             {
                 decimal perUnit = PerUnit(row.GetAttribute("item"), row.GetAttribute("uom"));
-                string quantity = Text(Data.Number(row.GetAttribute("qty")) * perUnit);
+                string quantity = Data.Text(Data.Number(row.GetAttribute("qty")) * perUnit);
                 xml.Append("<LINE><ENTRY_NUMBER>" + row.GetAttribute("line") + "</ENTRY_NUMBER><ITEM_NUMBER>" + Reply.X(row.GetAttribute("item")) + "</ITEM_NUMBER><SERIAL_NUMBER>"
                     + Reply.X(row.GetAttribute("serial")) + "</SERIAL_NUMBER><SOURCE_ID>" + Reply.X(row.GetAttribute("batch")) + "</SOURCE_ID><SOURCE_REF_NUMBER>" + row.GetAttribute("line")
                     + "</SOURCE_REF_NUMBER><POSITIVE>0</POSITIVE><QTY_BASE>" + quantity + "</QTY_BASE><QTY_HANDLE_BASE>" + quantity + "</QTY_HANDLE_BASE><LOT_NUMBER>"
-                    + Reply.X(row.GetAttribute("lot")) + "</LOT_NUMBER><EXP></EXP><QTY_PER_UOM>" + Text(perUnit) + "</QTY_PER_UOM></LINE>");
+                    + Reply.X(row.GetAttribute("lot")) + "</LOT_NUMBER><EXP></EXP><QTY_PER_UOM>" + Data.Text(perUnit) + "</QTY_PER_UOM></LINE>");
             }
             return xml.Append("</R>").ToString();
-        }
-
-        static bool Same(XmlElement row, string attribute, string value)
-        {
-            return string.Equals(row.GetAttribute(attribute), value ?? "", StringComparison.OrdinalIgnoreCase);
         }
 
         static bool Holds(string text, string part)
         {
             return text.IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
-        }
-
-        static string Text(decimal number)
-        {
-            return number.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

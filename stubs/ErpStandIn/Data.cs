@@ -111,9 +111,20 @@ namespace ErpStandIn
             return total;
         }
 
-        static bool Same(XmlElement row, string attribute, string value)
+        /// <summary>
+        /// Whether the row's attribute equals the value (compared without case; null counts as "").
+        /// </summary>
+        public static bool Same(XmlElement row, string attribute, string value)
         {
             return string.Equals(row.GetAttribute(attribute), value ?? "", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// A number as the data keeps it (invariant).
+        /// </summary>
+        public static string Text(decimal number)
+        {
+            return number.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>

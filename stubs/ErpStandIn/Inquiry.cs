@@ -32,16 +32,16 @@ namespace ErpStandIn
         {
             XmlElement item = ItemEvents.Item(request);
             if (null == item) return Reply.Error("There is no item " + request.Key("item_number") + ".");
-            List<XmlElement> contents = Contents(request).FindAll(row => Same(row, "item", item.GetAttribute("NUMBER"))
-                && (request.Key("variant_code") == "" || Same(row, "variant", request.Key("variant_code"))));
+            List<XmlElement> contents = Contents(request).FindAll(row => Data.Same(row, "item", item.GetAttribute("NUMBER"))
+                && (request.Key("variant_code") == "" || Data.Same(row, "variant", request.Key("variant_code"))));
             decimal total = 0, tracked = 0;
             Dictionary<string, XmlElement> bins = new Dictionary<string, XmlElement>();
             foreach (XmlElement content in contents)
             {
                 decimal quantity = Data.Number(content.GetAttribute("quantity"));
                 total += quantity;
-                if ((request.Key("lot_number") != "" || request.Key("serial_number") != "") && (request.Key("lot_number") == "" || Same(content, "lot", request.Key("lot_number")))
-                    && (request.Key("serial_number") == "" || Same(content, "serial", request.Key("serial_number")))) tracked += quantity;
+                if ((request.Key("lot_number") != "" || request.Key("serial_number") != "") && (request.Key("lot_number") == "" || Data.Same(content, "lot", request.Key("lot_number")))
+                    && (request.Key("serial_number") == "" || Data.Same(content, "serial", request.Key("serial_number")))) tracked += quantity;
                 string key = content.GetAttribute("bin") + "\t" + content.GetAttribute("variant");
                 if (!bins.ContainsKey(key)) bins[key] = Row("bin", content.GetAttribute("bin"), "variant", content.GetAttribute("variant"), "quantity", "0", "uom", item.GetAttribute("BASEUOM"));
                 bins[key].SetAttribute("quantity", (Data.Number(bins[key].GetAttribute("quantity")) + quantity).ToString(CultureInfo.InvariantCulture));
@@ -49,7 +49,7 @@ namespace ErpStandIn
             XmlElement row = Row("variant", request.Key("variant_code"), "LocationQty", total.ToString(CultureInfo.InvariantCulture), "LotSerialQty", tracked.ToString(CultureInfo.InvariantCulture));
             foreach (KeyValuePair<string, string> field in Reply.Fields(item)) row.SetAttribute(field.Key, field.Value);
             List<XmlElement> entries = Entries(request, "", item.GetAttribute("NUMBER"), request.Key("variant_code"));
-            entries = entries.FindAll(entry => (request.Key("lot_number") == "" || Same(entry, "lot", request.Key("lot_number"))) && (request.Key("serial_number") == "" || Same(entry, "serial", request.Key("serial_number"))));
+            entries = entries.FindAll(entry => (request.Key("lot_number") == "" || Data.Same(entry, "lot", request.Key("lot_number"))) && (request.Key("serial_number") == "" || Data.Same(entry, "serial", request.Key("serial_number"))));
             return "<DATASET>" + Named(Reply.Table("iteminfo", new[] { row }), "iteminfo", "item") + Named(Reply.Table("itembin", new List<XmlElement>(bins.Values).FindAll(bin => Data.Number(bin.GetAttribute("quantity")) != 0)), "itembin", "bins")
                 + Named(Reply.Table("whseentry", entries), "whseentry", "transactions") + "</DATASET>";
         }
@@ -63,7 +63,7 @@ namespace ErpStandIn
             XmlElement bin = Bin(request, request.Key("bin_code"));
             if (null == bin) return Reply.Error("There is no bin " + request.Key("bin_code") + " in location " + request.Key("location") + ".");
             List<XmlElement> plates = null == Data.Doc.DocumentElement.SelectSingleNode("table[@name='lp']") ? new List<XmlElement>()
-                : Data.Rows("lp").FindAll(plate => Same(plate, "bin", bin.GetAttribute("code")));
+                : Data.Rows("lp").FindAll(plate => Data.Same(plate, "bin", bin.GetAttribute("code")));
             return "<DATASET>" + Named(Reply.Table("bininfo", new[] { bin }), "bininfo", "bin") + Named(Reply.Table("inqcontent", BinContents(request, bin.GetAttribute("code"))), "inqcontent", "contents")
                 + Named(Reply.Table("binlp", plates), "binlp", "licenseplates") + "</DATASET>";
         }
@@ -79,7 +79,7 @@ namespace ErpStandIn
             foreach (XmlElement item in items)
             {
                 decimal quantity = 0;
-                foreach (XmlElement content in Contents(request)) if (Same(content, "item", item.GetAttribute("NUMBER"))) quantity += Data.Number(content.GetAttribute("quantity"));
+                foreach (XmlElement content in Contents(request)) if (Data.Same(content, "item", item.GetAttribute("NUMBER"))) quantity += Data.Number(content.GetAttribute("quantity"));
                 rows.Add(Row("item", item.GetAttribute("NUMBER"), "description", item.GetAttribute("DESCR"), "quantity", quantity.ToString(CultureInfo.InvariantCulture), "uom", item.GetAttribute("BASEUOM")));
             }
             return "<DATASET>" + Named(Reply.Table("inqcontent", rows), "inqcontent", "contents") + "</DATASET>";
@@ -105,8 +105,8 @@ namespace ErpStandIn
             decimal quantity = 0;
             foreach (XmlElement content in BinContents(request, request.Key("bin_code")))
             {
-                if (Same(content, "item", item.GetAttribute("NUMBER")) && Same(content, "variant", request.Key("variant_code"))
-                    && (request.Key("lot_number") == "" || Same(content, "lot", request.Key("lot_number"))) && (request.Key("serial_number") == "" || Same(content, "serial", request.Key("serial_number"))))
+                if (Data.Same(content, "item", item.GetAttribute("NUMBER")) && Data.Same(content, "variant", request.Key("variant_code"))
+                    && (request.Key("lot_number") == "" || Data.Same(content, "lot", request.Key("lot_number"))) && (request.Key("serial_number") == "" || Data.Same(content, "serial", request.Key("serial_number"))))
                     quantity += Data.Number(content.GetAttribute("quantity"));
             }
             return "<DATASET>" + Named(Reply.Table("itembin", new[] { Row("bin", request.Key("bin_code"), "variant", request.Key("variant_code"), "quantity", quantity.ToString(CultureInfo.InvariantCulture), "uom", item.GetAttribute("BASEUOM")) }), "itembin", "bins") + "</DATASET>";
@@ -140,7 +140,7 @@ namespace ErpStandIn
             decimal before = 0;
             foreach (XmlElement content in BinContents(request, request.Key("bin_code")))
             {
-                if (Same(content, "item", item.GetAttribute("NUMBER")) && Same(content, "variant", request.Key("variant_code")) && Same(content, "lot", lot) && Same(content, "serial", serial))
+                if (Data.Same(content, "item", item.GetAttribute("NUMBER")) && Data.Same(content, "variant", request.Key("variant_code")) && Data.Same(content, "lot", lot) && Data.Same(content, "serial", serial))
                     before += Data.Number(content.GetAttribute("quantity"));
             }
             if (before + quantity < 0) return Reply.Error("Only " + before.ToString(CultureInfo.InvariantCulture) + " of item " + item.GetAttribute("NUMBER") + " are in bin " + request.Key("bin_code") + ".");
@@ -203,14 +203,14 @@ namespace ErpStandIn
             foreach (XmlElement content in Contents(request))
             {
                 string number = content.GetAttribute(attribute);
-                if (number == "" || !Same(content, "item", request.Key("item_number"))) continue;
+                if (number == "" || !Data.Same(content, "item", request.Key("item_number"))) continue;
                 quantities[number] = (quantities.ContainsKey(number) ? quantities[number] : 0) + Data.Number(content.GetAttribute("quantity"));
             }
             StringBuilder xml = new StringBuilder("<" + root + ">");
             foreach (KeyValuePair<string, decimal> number in quantities)
             {
                 if (number.Value <= 0) continue;
-                bool reserved = Data.Rows("reservation").Exists(row => Same(row, "item", request.Key("item_number")) && Same(row, attribute, number.Key));
+                bool reserved = Data.Rows("reservation").Exists(row => Data.Same(row, "item", request.Key("item_number")) && Data.Same(row, attribute, number.Key));
                 xml.Append("<ENTRY><" + tag + ">" + Reply.X(number.Key) + "</" + tag + "><RESERVED>" + (reserved ? "1" : "0") + "</RESERVED><QTY>"
                     + number.Value.ToString(CultureInfo.InvariantCulture) + "</QTY></ENTRY>");
             }
@@ -222,7 +222,7 @@ namespace ErpStandIn
         /// </summary>
         static XmlElement Bin(Request request, string code)
         {
-            return Data.Select("bin", "code", code).Find(bin => request.Key("location") == "" || Same(bin, "location", request.Key("location")));
+            return Data.Select("bin", "code", code).Find(bin => request.Key("location") == "" || Data.Same(bin, "location", request.Key("location")));
         }
 
         /// <summary>
@@ -230,12 +230,12 @@ namespace ErpStandIn
         /// </summary>
         static List<XmlElement> Contents(Request request)
         {
-            return Data.Rows("bincontent").FindAll(row => request.Key("location") == "" || Same(row, "location", request.Key("location")));
+            return Data.Rows("bincontent").FindAll(row => request.Key("location") == "" || Data.Same(row, "location", request.Key("location")));
         }
 
         static List<XmlElement> BinContents(Request request, string bin)
         {
-            return Contents(request).FindAll(row => Same(row, "bin", bin) && Data.Number(row.GetAttribute("quantity")) != 0);
+            return Contents(request).FindAll(row => Data.Same(row, "bin", bin) && Data.Number(row.GetAttribute("quantity")) != 0);
         }
 
         /// <summary>
@@ -245,16 +245,16 @@ namespace ErpStandIn
         /// </summary>
         static List<XmlElement> Entries(Request request, string bin, string item, string variant)
         {
-            Func<XmlElement, bool> match = row => (request.Key("location") == "" || Same(row, "location", request.Key("location"))) && (bin == "" || Same(row, "bin", bin))
-                && Same(row, "item", item) && (variant == "" || Same(row, "variant", variant));
+            Func<XmlElement, bool> match = row => (request.Key("location") == "" || Data.Same(row, "location", request.Key("location"))) && (bin == "" || Data.Same(row, "bin", bin))
+                && Data.Same(row, "item", item) && (variant == "" || Data.Same(row, "variant", variant));
             List<XmlElement> entries = Data.Rows("whseentry").FindAll(row => match(row));
             foreach (XmlElement content in Data.Rows("bincontent").FindAll(row => match(row)))
             {
                 decimal booked = 0;
                 foreach (XmlElement entry in entries)
                 {
-                    if (Same(entry, "bin", content.GetAttribute("bin")) && Same(entry, "variant", content.GetAttribute("variant")) && Same(entry, "lot", content.GetAttribute("lot"))
-                        && Same(entry, "serial", content.GetAttribute("serial"))) booked += Data.Number(entry.GetAttribute("quantity"));
+                    if (Data.Same(entry, "bin", content.GetAttribute("bin")) && Data.Same(entry, "variant", content.GetAttribute("variant")) && Data.Same(entry, "lot", content.GetAttribute("lot"))
+                        && Data.Same(entry, "serial", content.GetAttribute("serial"))) booked += Data.Number(entry.GetAttribute("quantity"));
                 }
                 decimal difference = Data.Number(content.GetAttribute("quantity")) - booked;
                 if (difference != 0) entries.Add(Row("type", "Balance", "bin", content.GetAttribute("bin"), "item", item, "variant", content.GetAttribute("variant"), "lot", content.GetAttribute("lot"),
@@ -279,11 +279,6 @@ namespace ErpStandIn
         static string Named(string table, string from, string to)
         {
             return table.Replace("<TABLE id=\"" + from + "\">", "<TABLE id=\"" + to + "\">");
-        }
-
-        static bool Same(XmlElement row, string attribute, string value)
-        {
-            return string.Equals(row.GetAttribute(attribute), value ?? "", StringComparison.OrdinalIgnoreCase);
         }
     }
 }

@@ -87,16 +87,16 @@ namespace ErpStandIn
             XmlElement item = Item(request);
             if (null == item) return NoItem(request);
             Dictionary<string, string> fields = Reply.Fields(item);
-            XmlElement lot = Data.Rows("lotinfo").Find(row => Same(row, "item", request.Key("item_number")) && Same(row, "lot", request.Key("lot_number")));
+            XmlElement lot = Data.Rows("lotinfo").Find(row => Data.Same(row, "item", request.Key("item_number")) && Data.Same(row, "lot", request.Key("lot_number")));
             if (request.Key("lot_number") != "" && null != lot) fields["EXP"] = lot.GetAttribute("expiration");
             if (request.Key("bin_code") != "")
             {
                 decimal quantity = 0;
                 foreach (XmlElement content in Data.Select("bincontent", "bin", request.Key("bin_code")))
                 {
-                    if (Same(content, "item", request.Key("item_number")) && Same(content, "variant", request.Key("variant_code"))
-                        && (request.Key("lot_number") == "" || Same(content, "lot", request.Key("lot_number")))
-                        && (request.Key("serial_number") == "" || Same(content, "serial", request.Key("serial_number"))))
+                    if (Data.Same(content, "item", request.Key("item_number")) && Data.Same(content, "variant", request.Key("variant_code"))
+                        && (request.Key("lot_number") == "" || Data.Same(content, "lot", request.Key("lot_number")))
+                        && (request.Key("serial_number") == "" || Data.Same(content, "serial", request.Key("serial_number"))))
                         quantity += Data.Number(content.GetAttribute("quantity"));
                 }
                 fields["BIN"] = request.Key("bin_code");
@@ -125,8 +125,8 @@ namespace ErpStandIn
         static string ConvertUnitOfMeasure(Request request)
         {
             List<XmlElement> units = Data.Select("itemuom", "item", request.Key("item_number"));
-            XmlElement from = units.Find(row => Same(row, "CODE", request.Key("from_uom")));
-            XmlElement to = units.Find(row => Same(row, "CODE", request.Key("to_uom")));
+            XmlElement from = units.Find(row => Data.Same(row, "CODE", request.Key("from_uom")));
+            XmlElement to = units.Find(row => Data.Same(row, "CODE", request.Key("to_uom")));
             if (null == from || null == to) return Reply.Error("Item " + request.Key("item_number") + " has no unit of measure " + (null == from ? request.Key("from_uom") : request.Key("to_uom")) + ".");
             decimal value = Data.Number(request.Key("value_to_convert")) * Data.Number(from.GetAttribute("QTYPERBASE")) / Data.Number(to.GetAttribute("QTYPERBASE"));
             return Reply.Value(value.ToString(CultureInfo.InvariantCulture));
@@ -194,8 +194,8 @@ namespace ErpStandIn
             if (null == Item(request)) return NoItem(request);
             bool lot = request.Key("lot_number") != "";
             string table = lot ? "lotinfo" : "serialinfo";
-            List<XmlElement> rows = Data.Rows(table).FindAll(row => Same(row, "item", request.Key("item_number")) && (row.GetAttribute("variant") == "" || request.Key("variant_code") == "" || Same(row, "variant", request.Key("variant_code")))
-                && Same(row, lot ? "lot" : "serial", request.Key(lot ? "lot_number" : "serial_number")));
+            List<XmlElement> rows = Data.Rows(table).FindAll(row => Data.Same(row, "item", request.Key("item_number")) && (row.GetAttribute("variant") == "" || request.Key("variant_code") == "" || Data.Same(row, "variant", request.Key("variant_code")))
+                && Data.Same(row, lot ? "lot" : "serial", request.Key(lot ? "lot_number" : "serial_number")));
             return "<DATASET>" + Reply.Table(table, rows) + "</DATASET>";
         }
 
@@ -225,7 +225,7 @@ namespace ErpStandIn
                 foreach (Match match in Regex.Matches(request.Key("setview"), @"([^,(]+)=CONST\(([^)]*)\)")) filter[Column(table, match.Groups[1].Value.Trim())] = match.Groups[2].Value;
                 XmlElement row = Data.Rows(table).Find(candidate =>
                 {
-                    foreach (KeyValuePair<string, string> pair in filter) if (null != pair.Key && !Same(candidate, pair.Key, pair.Value) && !(pair.Key == "variant" && candidate.GetAttribute("variant") == "")) return false;
+                    foreach (KeyValuePair<string, string> pair in filter) if (null != pair.Key && !Data.Same(candidate, pair.Key, pair.Value) && !(pair.Key == "variant" && candidate.GetAttribute("variant") == "")) return false;
                     return true;
                 });
                 if (null == row)
@@ -281,11 +281,6 @@ namespace ErpStandIn
         static string GetLPDimensionUOM(Request request)
         {
             return "<DATASET>" + Reply.Table("uom", Data.Rows("uom")) + "</DATASET>";
-        }
-
-        static bool Same(XmlElement row, string attribute, string value)
-        {
-            return string.Equals(row.GetAttribute(attribute), value ?? "", StringComparison.OrdinalIgnoreCase);
         }
     }
 }

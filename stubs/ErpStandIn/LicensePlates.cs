@@ -52,16 +52,6 @@ namespace ErpStandIn
             return Lines(plate).Find(row => row.GetAttribute("line") == line);
         }
 
-        static bool Same(XmlElement row, string attribute, string value)
-        {
-            return string.Equals(row.GetAttribute(attribute), value ?? "", StringComparison.OrdinalIgnoreCase);
-        }
-
-        static string Text(decimal number)
-        {
-            return number.ToString(CultureInfo.InvariantCulture);
-        }
-
         /// <summary>
         /// Why a plate's contents cannot change (unbuilt or shipped), or null.
         /// </summary>
@@ -115,11 +105,11 @@ namespace ErpStandIn
                     line.SetAttribute("lot_tracked", item.GetAttribute("LOT_TRACKED"));
                     line.SetAttribute("sn_tracked", item.GetAttribute("SN_TRACKED"));
                 }
-                XmlElement unit = Data.Select("itemuom", "item", line.GetAttribute("item")).Find(row => Same(row, "CODE", line.GetAttribute("uom")));
+                XmlElement unit = Data.Select("itemuom", "item", line.GetAttribute("item")).Find(row => Data.Same(row, "CODE", line.GetAttribute("uom")));
                 line.SetAttribute("qty_per_uom", null == unit ? "1" : unit.GetAttribute("QTYPERBASE"));
                 count += Data.Number(line.GetAttribute("quantity"));
             }
-            plate.SetAttribute("qty_count", Text(count));
+            plate.SetAttribute("qty_count", Data.Text(count));
             plate.SetAttribute("barcode", "%LP%" + plate.GetAttribute("no"));
 
             foreach (XmlElement record in Data.Select("recordvalue", "settable", "23044505"))
@@ -239,10 +229,10 @@ namespace ErpStandIn
             if (null != error) return null;
             if (null == item) error = "There is no item " + request.Key("item_number") + ".";
             else if (quantity <= 0) error = "The quantity must be greater than 0.";
-            else if (null == Data.Select("itemuom", "item", item.GetAttribute("NUMBER")).Find(row => Same(row, "CODE", uom))) error = "Item " + item.GetAttribute("NUMBER") + " has no unit of measure " + uom + ".";
+            else if (null == Data.Select("itemuom", "item", item.GetAttribute("NUMBER")).Find(row => Data.Same(row, "CODE", uom))) error = "Item " + item.GetAttribute("NUMBER") + " has no unit of measure " + uom + ".";
             else if (item.GetAttribute("LOT_TRACKED") == "1" && request.Key("lot_number") == "") error = "Item " + item.GetAttribute("NUMBER") + " needs a lot number.";
             else if (item.GetAttribute("SN_TRACKED") == "1" && request.Key("serial_number") == "") error = "Item " + item.GetAttribute("NUMBER") + " needs a serial number.";
-            else if (request.Key("serial_number") != "" && Data.Rows("lpline").Exists(row => Same(row, "item", request.Key("item_number")) && Same(row, "serial", request.Key("serial_number"))))
+            else if (request.Key("serial_number") != "" && Data.Rows("lpline").Exists(row => Data.Same(row, "item", request.Key("item_number")) && Data.Same(row, "serial", request.Key("serial_number"))))
                 error = "Serial number " + request.Key("serial_number") + " is already on a license plate.";
             if (null != error) return null;
 
@@ -253,7 +243,7 @@ namespace ErpStandIn
             line.SetAttribute("line", next.ToString());
             line.SetAttribute("item", item.GetAttribute("NUMBER"));
             line.SetAttribute("variant", request.Key("variant_code"));
-            line.SetAttribute("quantity", Text(quantity));
+            line.SetAttribute("quantity", Data.Text(quantity));
             line.SetAttribute("uom", uom);
             line.SetAttribute("lot", request.Key("lot_number"));
             line.SetAttribute("serial", request.Key("serial_number"));
@@ -291,9 +281,9 @@ namespace ErpStandIn
             if (quantity < 0) return Reply.Error("The quantity cannot be negative.");
             if (line.GetAttribute("serial") != "" && quantity > 1) return Reply.Error("A line with a serial number holds one piece.");
             string uom = request.Key("uom");
-            if (uom != "" && null == Data.Select("itemuom", "item", line.GetAttribute("item")).Find(row => Same(row, "CODE", uom))) return Reply.Error("Item " + line.GetAttribute("item") + " has no unit of measure " + uom + ".");
+            if (uom != "" && null == Data.Select("itemuom", "item", line.GetAttribute("item")).Find(row => Data.Same(row, "CODE", uom))) return Reply.Error("Item " + line.GetAttribute("item") + " has no unit of measure " + uom + ".");
             if (uom != "") line.SetAttribute("uom", uom);
-            line.SetAttribute("quantity", Text(quantity));
+            line.SetAttribute("quantity", Data.Text(quantity));
             return LineReply(plate, line);
         }
 
@@ -339,9 +329,9 @@ namespace ErpStandIn
             List<XmlElement> plates = Data.Rows("lp").FindAll(plate =>
                 (filter == "" || plate.GetAttribute("no").IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0
                     || plate.GetAttribute("description").IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0
-                    || Lines(plate).Exists(line => Same(line, "item", item)))
+                    || Lines(plate).Exists(line => Data.Same(line, "item", item)))
                 && (request.Key("unassigned") != "1" || plate.GetAttribute("source_no") == "")
-                && (request.Key("lp_source_doc") == "" || Same(plate, "source_no", request.Key("lp_source_doc"))));
+                && (request.Key("lp_source_doc") == "" || Data.Same(plate, "source_no", request.Key("lp_source_doc"))));
             foreach (XmlElement plate in plates) Refresh(plate);
             return "<DATASET>" + Reply.Table("lplist", plates).Replace("<TABLE id=\"lplist\">", "<TABLE id=\"list\">") + "</DATASET>";
         }
@@ -354,7 +344,7 @@ namespace ErpStandIn
             string xml = "<DATASETS>";
             foreach (XmlElement plate in Data.Rows("lp"))
             {
-                if (Same(plate, "source_doc", request.Key("source_doc")) && Same(plate, "source_no", request.Key("source_number"))) xml += "<DATASET>" + Tables(plate) + "</DATASET>";
+                if (Data.Same(plate, "source_doc", request.Key("source_doc")) && Data.Same(plate, "source_no", request.Key("source_number"))) xml += "<DATASET>" + Tables(plate) + "</DATASET>";
             }
             return xml + "</DATASETS>";
         }
@@ -395,8 +385,8 @@ namespace ErpStandIn
             if (null == plate) return NoPlate(request.Key("lp_number"));
             foreach (XmlElement row in Data.Rows("lp"))
             {
-                if (row == plate || (request.Key("apply_all") == "1" && plate.GetAttribute("source_no") != "" && Same(row, "source_doc", plate.GetAttribute("source_doc"))
-                    && Same(row, "source_no", plate.GetAttribute("source_no"))))
+                if (row == plate || (request.Key("apply_all") == "1" && plate.GetAttribute("source_no") != "" && Data.Same(row, "source_doc", plate.GetAttribute("source_doc"))
+                    && Data.Same(row, "source_no", plate.GetAttribute("source_no"))))
                     row.SetAttribute("unbuild", request.Key("unbuild") == "1" ? "1" : "0");
             }
             return Done;
@@ -410,11 +400,11 @@ namespace ErpStandIn
         {
             XmlElement plate = Plate(request.Key("lp_number"));
             if (null == plate) return NoPlate(request.Key("lp_number"));
-            XmlElement line = Lines(plate).Find(row => Same(row, "item", request.Key("item_number")) && Same(row, "variant", request.Key("variant_code"))
-                && Same(row, "lot", request.Key("lot_number")) && Same(row, "serial", request.Key("serial_number"))
-                && (request.Key("uom") == "" || Same(row, "uom", request.Key("uom"))));
+            XmlElement line = Lines(plate).Find(row => Data.Same(row, "item", request.Key("item_number")) && Data.Same(row, "variant", request.Key("variant_code"))
+                && Data.Same(row, "lot", request.Key("lot_number")) && Data.Same(row, "serial", request.Key("serial_number"))
+                && (request.Key("uom") == "" || Data.Same(row, "uom", request.Key("uom"))));
             string error = Locked(plate);
-            if (null != line && null == error) line.SetAttribute("quantity", Text(Data.Number(line.GetAttribute("quantity")) + Data.Number(request.Key("quantity"))));
+            if (null != line && null == error) line.SetAttribute("quantity", Data.Text(Data.Number(line.GetAttribute("quantity")) + Data.Number(request.Key("quantity"))));
             else if (null == error) NewLine(plate, request, Data.Number(request.Key("quantity")), out error);
             return null == error ? Done : Reply.Error(error);
         }
@@ -425,7 +415,7 @@ namespace ErpStandIn
         static void Move(XmlElement plate, XmlElement line, decimal quantity, string from, string to)
         {
             if (from == "" || to == "" || string.Equals(from, to, StringComparison.OrdinalIgnoreCase)) return;
-            XmlElement unit = Data.Select("itemuom", "item", line.GetAttribute("item")).Find(row => Same(row, "CODE", line.GetAttribute("uom")));
+            XmlElement unit = Data.Select("itemuom", "item", line.GetAttribute("item")).Find(row => Data.Same(row, "CODE", line.GetAttribute("uom")));
             decimal baseQuantity = quantity * (null == unit ? 1 : Data.Number(unit.GetAttribute("QTYPERBASE")));
             string location = plate.GetAttribute("location");
             Data.Book(location, from, line.GetAttribute("item"), line.GetAttribute("variant"), line.GetAttribute("lot"), line.GetAttribute("serial"), -baseQuantity);
@@ -440,7 +430,7 @@ namespace ErpStandIn
             XmlElement plate = Plate(request.Key("lp_number"));
             if (null == plate) return NoPlate(request.Key("lp_number"));
             if (null != Locked(plate)) return Reply.Error(Locked(plate));
-            XmlElement bin = Data.Select("bin", "code", request.Key("bin")).Find(row => plate.GetAttribute("location") == "" || Same(row, "location", plate.GetAttribute("location")));
+            XmlElement bin = Data.Select("bin", "code", request.Key("bin")).Find(row => plate.GetAttribute("location") == "" || Data.Same(row, "location", plate.GetAttribute("location")));
             if (null == bin) return Reply.Error("Bin " + request.Key("bin") + " does not exist in location " + plate.GetAttribute("location") + ".");
             foreach (XmlElement line in Lines(plate)) Move(plate, line, Data.Number(line.GetAttribute("quantity")), plate.GetAttribute("bin"), bin.GetAttribute("code"));
             plate.SetAttribute("bin", bin.GetAttribute("code"));
@@ -457,7 +447,7 @@ namespace ErpStandIn
             List<string> numbers = new List<string>();
             foreach (XmlElement row in Data.Rows("lp"))
             {
-                if (row != plate && row.GetAttribute("status") == "0" && Same(row, "location", plate.GetAttribute("location"))) numbers.Add(row.GetAttribute("no"));
+                if (row != plate && row.GetAttribute("status") == "0" && Data.Same(row, "location", plate.GetAttribute("location"))) numbers.Add(row.GetAttribute("no"));
             }
             return string.Join(",", numbers.ToArray());
         }
@@ -480,13 +470,13 @@ namespace ErpStandIn
             if (null == line) return Reply.Error("License plate " + source.GetAttribute("no") + " has no line " + request.Key("source_line_number") + ".");
             decimal quantity = Data.Number(request.Key("transfer_qty"));
             decimal onLine = Data.Number(line.GetAttribute("quantity"));
-            if (quantity <= 0 || quantity > onLine) return Reply.Error("The quantity to transfer must be above 0 and at most " + Text(onLine) + ".");
+            if (quantity <= 0 || quantity > onLine) return Reply.Error("The quantity to transfer must be above 0 and at most " + Data.Text(onLine) + ".");
             string uom = request.Key("transfer_to_uom") != "" ? request.Key("transfer_to_uom") : line.GetAttribute("uom");
             decimal toQuantity = request.Key("transfer_to_uom") != "" ? Data.Number(request.Key("transfer_to_qty")) : quantity;
 
             Move(source, line, quantity, source.GetAttribute("bin"), target.GetAttribute("bin"));
-            XmlElement targetLine = Lines(target).Find(row => Same(row, "item", line.GetAttribute("item")) && Same(row, "variant", line.GetAttribute("variant"))
-                && Same(row, "lot", line.GetAttribute("lot")) && Same(row, "serial", line.GetAttribute("serial")) && Same(row, "uom", uom));
+            XmlElement targetLine = Lines(target).Find(row => Data.Same(row, "item", line.GetAttribute("item")) && Data.Same(row, "variant", line.GetAttribute("variant"))
+                && Data.Same(row, "lot", line.GetAttribute("lot")) && Data.Same(row, "serial", line.GetAttribute("serial")) && Data.Same(row, "uom", uom));
             if (null == targetLine)
             {
                 targetLine = (XmlElement)line.CloneNode(false);
@@ -498,13 +488,13 @@ namespace ErpStandIn
                 targetLine.SetAttribute("quantity", "0");
                 Data.Table("lpline").AppendChild(targetLine);
             }
-            targetLine.SetAttribute("quantity", Text(Data.Number(targetLine.GetAttribute("quantity")) + toQuantity));
+            targetLine.SetAttribute("quantity", Data.Text(Data.Number(targetLine.GetAttribute("quantity")) + toQuantity));
             if (quantity == onLine)
             {
                 line.ParentNode.RemoveChild(line);
                 foreach (XmlElement usage in Data.Select("lpusage", "lp", source.GetAttribute("no"))) if (usage.GetAttribute("lp_line") == line.GetAttribute("line")) usage.ParentNode.RemoveChild(usage);
             }
-            else line.SetAttribute("quantity", Text(onLine - quantity));
+            else line.SetAttribute("quantity", Data.Text(onLine - quantity));
             return Done;
         }
 
@@ -513,9 +503,9 @@ namespace ErpStandIn
         /// </summary>
         static string FindUsage(Request request)
         {
-            XmlElement line = Data.Rows("lpline").Find(row => Same(row, "item", request.Key("item_number")) && Same(row, "variant", request.Key("variant_code"))
-                && (request.Key("lot_number") == "" || Same(row, "lot", request.Key("lot_number")))
-                && (request.Key("serial_number") == "" || Same(row, "serial", request.Key("serial_number"))));
+            XmlElement line = Data.Rows("lpline").Find(row => Data.Same(row, "item", request.Key("item_number")) && Data.Same(row, "variant", request.Key("variant_code"))
+                && (request.Key("lot_number") == "" || Data.Same(row, "lot", request.Key("lot_number")))
+                && (request.Key("serial_number") == "" || Data.Same(row, "serial", request.Key("serial_number"))));
             return Reply.Value(null == line ? "" : line.GetAttribute("lp"));
         }
 

@@ -103,8 +103,8 @@ namespace ErpStandIn
                 {
                     if (line.GetAttribute("comp_line") == component.GetAttribute("comp_line")) used += Data.Number(line.GetAttribute("quantity"));
                 }
-                component.SetAttribute("remaining", Text(Data.Number(component.GetAttribute("expected")) - Data.Number(component.GetAttribute("consumed"))));
-                component.SetAttribute("used", Text(used));
+                component.SetAttribute("remaining", Data.Text(Data.Number(component.GetAttribute("expected")) - Data.Number(component.GetAttribute("consumed"))));
+                component.SetAttribute("used", Data.Text(used));
             }
             return Table("lines", "prodcomponent", components);
         }
@@ -157,10 +157,10 @@ namespace ErpStandIn
                 int count = Data.Rows("bincontent").FindAll(row => Same(row.GetAttribute("item"), order.GetAttribute("item"))).Count + 1;
                 if (lot == "" && item.GetAttribute("LOT_TRACKED") == "1") lot = "L-" + order.GetAttribute("no") + "-" + count;
                 if (serial == "" && item.GetAttribute("SN_TRACKED") == "1") serial = "S-" + order.GetAttribute("no") + "-" + count;
-                order.SetAttribute("finished", Text(Data.Number(order.GetAttribute("finished")) + output));
+                order.SetAttribute("finished", Data.Text(Data.Number(order.GetAttribute("finished")) + output));
                 Data.Book(Location(request), order.GetAttribute("bin"), order.GetAttribute("item"), "", lot, serial, output);
             }
-            if (null != operation) operation.SetAttribute("remaining", Text(Data.Number(operation.GetAttribute("remaining")) - output - scrap));
+            if (null != operation) operation.SetAttribute("remaining", Data.Text(Data.Number(operation.GetAttribute("remaining")) - output - scrap));
             return Reply.Value(serial + "," + lot);
         }
 
@@ -171,7 +171,7 @@ namespace ErpStandIn
         {
             XmlElement order = Order(request.Key("doc_num"), request.Key("line_number"));
             if (null == order) return Reply.Error("Production order " + request.Key("doc_num") + " does not exist or is not released.");
-            order.SetAttribute("printed", Text(Data.Number(order.GetAttribute("printed")) + 1));
+            order.SetAttribute("printed", Data.Text(Data.Number(order.GetAttribute("printed")) + 1));
             return Reply.Value("OK");
         }
 
@@ -200,7 +200,7 @@ namespace ErpStandIn
                 Data.Book(Location(request), line.GetAttribute("bin"), line.GetAttribute("item"), line.GetAttribute("variant"), line.GetAttribute("lot"), line.GetAttribute("serial"), -quantity);
                 XmlElement component = Data.Rows("prodcomponent").Find(row => Same(row.GetAttribute("order"), line.GetAttribute("order")) && row.GetAttribute("line") == line.GetAttribute("line")
                     && row.GetAttribute("comp_line") == line.GetAttribute("comp_line"));
-                if (null != component) component.SetAttribute("consumed", Text(Data.Number(component.GetAttribute("consumed")) + quantity));
+                if (null != component) component.SetAttribute("consumed", Data.Text(Data.Number(component.GetAttribute("consumed")) + quantity));
                 line.ParentNode.RemoveChild(line);
             }
             return Reply.Value("OK");
@@ -218,7 +218,7 @@ namespace ErpStandIn
                     && Same(row.GetAttribute("variant"), request.Key("variant_code")) && Same(row.GetAttribute("lot"), request.Key("lot_number")))
                     quantity += Data.Number(row.GetAttribute("quantity"));
             }
-            return Reply.Value(Text(quantity));
+            return Reply.Value(Data.Text(quantity));
         }
 
         static XmlElement Order(string number, string line)
@@ -276,11 +276,6 @@ namespace ErpStandIn
         static bool Same(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
-        }
-
-        static string Text(decimal number)
-        {
-            return number.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

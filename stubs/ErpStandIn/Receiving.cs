@@ -40,10 +40,6 @@ namespace ErpStandIn
         static readonly Kind Transfer = new Kind { Header = "transferheader", Line = "transferline", Name = "Transfer order", Prefix = "%t%", Expected = true };
         static readonly Kind Receipt = new Kind { Header = "receiptheader", Line = "receiptline", Name = "Warehouse receipt", Prefix = "%r%" };
 
-        static string Text(decimal number)
-        {
-            return number.ToString(CultureInfo.InvariantCulture);
-        }
 
         static decimal Field(XmlElement row, string attribute)
         {
@@ -180,7 +176,7 @@ namespace ErpStandIn
             decimal outstanding = Field(line, "quantity") - Field(line, "received");
             if (quantity < 0) return Reply.Error("Qty. to Receive must not be negative.");
             if (quantity > outstanding)
-                return Reply.Error("Qty. to Receive must not be greater than " + Text(outstanding) + " on line " + lineNo + " of " + document + ".");
+                return Reply.Error("Qty. to Receive must not be greater than " + Data.Text(outstanding) + " on line " + lineNo + " of " + document + ".");
             decimal change = quantity - Field(line, "to_receive");
             string tracking = line.GetAttribute("tracking");
             if (tracking != "" && change != 0)
@@ -208,13 +204,13 @@ namespace ErpStandIn
                 }
                 decimal handle = Field(entry, "handle") + change;
                 if (handle < 0 || (kind.Expected && handle > Field(entry, "qty")) || (serials && handle > 1))
-                    return Reply.Error((serials ? "Serial number " + serial : "Lot " + lot) + " cannot take " + Text(handle) + " on line " + lineNo + ".");
-                entry.SetAttribute("handle", Text(handle));
+                    return Reply.Error((serials ? "Serial number " + serial : "Lot " + lot) + " cannot take " + Data.Text(handle) + " on line " + lineNo + ".");
+                entry.SetAttribute("handle", Data.Text(handle));
                 if (request.Key("exp_date") != "") entry.SetAttribute("exp", request.Key("exp_date"));
-                if (!kind.Expected) entry.SetAttribute("qty", Text(handle));
+                if (!kind.Expected) entry.SetAttribute("qty", Data.Text(handle));
                 if (!kind.Expected && handle == 0) entry.ParentNode.RemoveChild(entry);
             }
-            line.SetAttribute("to_receive", Text(quantity));
+            line.SetAttribute("to_receive", Data.Text(quantity));
             if (request.Key("bin") != "") line.SetAttribute("bin", request.Key("bin"));
             return Table("lines", kind.Line, new[] { line }, false);
         }
@@ -266,12 +262,12 @@ namespace ErpStandIn
                     decimal handle = Field(entry, "handle");
                     if (handle > 0)
                         Data.Book(location, line.GetAttribute("bin"), line.GetAttribute("item"), line.GetAttribute("variant"), entry.GetAttribute("lot"), entry.GetAttribute("serial"), handle);
-                    entry.SetAttribute("qty", Text(Field(entry, "qty") - handle));
+                    entry.SetAttribute("qty", Data.Text(Field(entry, "qty") - handle));
                     entry.SetAttribute("handle", "0");
                     if (!kind.Expected || Field(entry, "qty") <= 0) entry.ParentNode.RemoveChild(entry);
                 }
-                line.SetAttribute("received", Text(Field(line, "received") + quantity));
-                line.SetAttribute("outstanding", Text(Field(line, "quantity") - Field(line, "received")));
+                line.SetAttribute("received", Data.Text(Field(line, "received") + quantity));
+                line.SetAttribute("outstanding", Data.Text(Field(line, "quantity") - Field(line, "received")));
                 line.SetAttribute("to_receive", "0");
             }
             return Reply.Value(document);

@@ -40,10 +40,6 @@ namespace ErpStandIn
         static readonly Kind Shipment = new Kind { Header = "shipmentheader", Line = "shipmentline", Name = "Warehouse shipment", Prefix = "%ws%" };
         static readonly Kind Transfer = new Kind { Header = "shiptransferheader", Line = "shiptransferline", Name = "Transfer order", Prefix = "%t%" };
 
-        static string Text(decimal number)
-        {
-            return number.ToString(CultureInfo.InvariantCulture);
-        }
 
         static decimal Field(XmlElement row, string attribute)
         {
@@ -111,8 +107,8 @@ namespace ErpStandIn
                     fields["POSITIVE"] = "0";
                     fields["SERIAL_NUMBER"] = entry.GetAttribute("serial");
                     fields["LOT_NUMBER"] = entry.GetAttribute("lot");
-                    fields["QTY_BASE"] = Text(-Field(entry, "qty"));
-                    fields["QTY_HANDLE_BASE"] = Text(-Field(entry, "qty"));
+                    fields["QTY_BASE"] = Data.Text(-Field(entry, "qty"));
+                    fields["QTY_HANDLE_BASE"] = Data.Text(-Field(entry, "qty"));
                     fields["QTY_PER_UOM"] = "1";
                     fields["EXP"] = "";
                     xml.Append(Reply.Element("LINE", fields));
@@ -200,7 +196,7 @@ namespace ErpStandIn
             decimal outstanding = Field(line, "quantity") - Field(line, "shipped");
             if (quantity < 0) return "Qty. to Ship must not be negative.";
             if (quantity > outstanding)
-                return "Qty. to Ship must not be greater than " + Text(outstanding) + " on line " + lineNo + " of " + document + ".";
+                return "Qty. to Ship must not be greater than " + Data.Text(outstanding) + " on line " + lineNo + " of " + document + ".";
             decimal change = quantity - Field(line, "to_ship");
             if (line.GetAttribute("tracking") != "")
             {
@@ -218,7 +214,7 @@ namespace ErpStandIn
                     if (serial != "" && taken > 1) return name + " is already on line " + lineNo + ".";
                     decimal available = Available(location, line.GetAttribute("bin"), item, line.GetAttribute("variant"), lot, serial, entry);
                     if (available <= 0) return name + " of item " + item + " is not available in bin " + line.GetAttribute("bin") + ".";
-                    if (taken > available) return name + " of item " + item + ": bin " + line.GetAttribute("bin") + " has only " + Text(available) + " left to ship.";
+                    if (taken > available) return name + " of item " + item + ": bin " + line.GetAttribute("bin") + " has only " + Data.Text(available) + " left to ship.";
                     if (null == entry)
                     {
                         int next = 7001;
@@ -233,15 +229,15 @@ namespace ErpStandIn
                         entry.SetAttribute("serial", serial);
                         Data.Table("shiptracking").AppendChild(entry);
                     }
-                    entry.SetAttribute("qty", Text(taken));
+                    entry.SetAttribute("qty", Data.Text(taken));
                     if (taken == 0) entry.ParentNode.RemoveChild(entry);
                 }
             }
             else if (quantity > Available(location, line.GetAttribute("bin"), item, line.GetAttribute("variant"), "", "", null))
             {
-                return "Bin " + line.GetAttribute("bin") + " does not hold " + Text(quantity) + " of item " + item + ".";
+                return "Bin " + line.GetAttribute("bin") + " does not hold " + Data.Text(quantity) + " of item " + item + ".";
             }
-            line.SetAttribute("to_ship", Text(quantity));
+            line.SetAttribute("to_ship", Data.Text(quantity));
             return null;
         }
 
@@ -319,8 +315,8 @@ namespace ErpStandIn
             line.SetAttribute("uom", item.GetAttribute("UOM"));
             line.SetAttribute("tracking", item.GetAttribute("ITEMTRACKINGCODE"));
             line.SetAttribute("bin", bin);
-            line.SetAttribute("quantity", Text(quantity));
-            line.SetAttribute("outstanding", Text(quantity));
+            line.SetAttribute("quantity", Data.Text(quantity));
+            line.SetAttribute("outstanding", Data.Text(quantity));
             string error = SetToShip(Sales, line, quantity, lot, serial, location);
             if (null != error) return Reply.Error(error);
             Data.Table(Sales.Line).AppendChild(line);
@@ -350,21 +346,21 @@ namespace ErpStandIn
                     Data.Book(location, bin, item, variant, entry.GetAttribute("lot"), entry.GetAttribute("serial"), -Field(entry, "qty"));
                     entry.ParentNode.RemoveChild(entry);
                 }
-                line.SetAttribute("shipped", Text(Field(line, "shipped") + quantity));
-                line.SetAttribute("outstanding", Text(Field(line, "quantity") - Field(line, "shipped")));
+                line.SetAttribute("shipped", Data.Text(Field(line, "shipped") + quantity));
+                line.SetAttribute("outstanding", Data.Text(Field(line, "quantity") - Field(line, "shipped")));
                 line.SetAttribute("to_ship", "0");
                 if (kind == Shipment)
                 {
                     XmlElement source = Lines(Sales, line.GetAttribute("source_no")).Find(row => row.GetAttribute("line") == line.GetAttribute("source_line"));
                     if (null != source)
                     {
-                        source.SetAttribute("shipped", Text(Field(source, "shipped") + quantity));
-                        source.SetAttribute("outstanding", Text(Field(source, "quantity") - Field(source, "shipped")));
+                        source.SetAttribute("shipped", Data.Text(Field(source, "shipped") + quantity));
+                        source.SetAttribute("outstanding", Data.Text(Field(source, "quantity") - Field(source, "shipped")));
                     }
                 }
                 total += quantity;
             }
-            return "<MESSAGE>" + Reply.X(kind.Name + " " + document + ": " + Text(total) + " shipped on " + lines.Count + " line(s).") + "</MESSAGE>";
+            return "<MESSAGE>" + Reply.X(kind.Name + " " + document + ": " + Data.Text(total) + " shipped on " + lines.Count + " line(s).") + "</MESSAGE>";
         }
 
         /// <summary>
@@ -439,7 +435,7 @@ namespace ErpStandIn
                 if (available <= 0 || rows.Exists(row => Same(row.GetAttribute("bin"), content.GetAttribute("bin")) && Same(row.GetAttribute("lot"), content.GetAttribute("lot"))
                     && Same(row.GetAttribute("serial"), content.GetAttribute("serial")))) continue;
                 XmlElement suggestion = (XmlElement)content.CloneNode(false);
-                suggestion.SetAttribute("quantity", Text(available));
+                suggestion.SetAttribute("quantity", Data.Text(available));
                 rows.Add(suggestion);
             }
             if (rows.Count == 0) return Reply.Error("No lot or serial number of item " + request.Key("item_number") + " is in stock at " + location + ".");
@@ -469,7 +465,7 @@ namespace ErpStandIn
                 string item = entry.GetAttribute("item");
                 XmlElement line = Lines(kind, document).Find(row => Same(row.GetAttribute("item"), item) && Same(row.GetAttribute("variant"), entry.GetAttribute("variant"))
                     && Field(row, "quantity") - Field(row, "shipped") - Field(row, "to_ship") >= quantity);
-                if (null == line) return Reply.Error(document + " has no line of item " + item + " that takes " + Text(quantity) + " more from license plate " + plateNo + ".");
+                if (null == line) return Reply.Error(document + " has no line of item " + item + " that takes " + Data.Text(quantity) + " more from license plate " + plateNo + ".");
                 string error = SetToShip(kind, line, Field(line, "to_ship") + quantity, entry.GetAttribute("lot"), entry.GetAttribute("serial"), header.GetAttribute("location"));
                 if (null != error) return Reply.Error(error);
             }

@@ -81,13 +81,13 @@ namespace ErpStandIn
                         available += Data.Number(content.GetAttribute("quantity"));
                 }
                 if (available < Data.Number(line.GetAttribute("to_handle")))
-                    return Reply.Error("Bin " + header.GetAttribute("bin") + " holds only " + Text(available) + " of item " + line.GetAttribute("item") + ".");
+                    return Reply.Error("Bin " + header.GetAttribute("bin") + " holds only " + Data.Text(available) + " of item " + line.GetAttribute("item") + ".");
             }
             foreach (XmlElement line in lines)
             {
                 decimal quantity = Data.Number(line.GetAttribute("to_handle"));
                 Data.Book(Location(request), header.GetAttribute("bin"), line.GetAttribute("item"), "", "", "", -quantity);
-                line.SetAttribute("handled", Text(Data.Number(line.GetAttribute("handled")) + quantity));
+                line.SetAttribute("handled", Data.Text(Data.Number(line.GetAttribute("handled")) + quantity));
                 line.SetAttribute("to_handle", "0");
             }
             if (Data.Select("issueline", "doc", header.GetAttribute("no")).TrueForAll(line => Data.Number(line.GetAttribute("handled")) >= Data.Number(line.GetAttribute("quantity"))))
@@ -105,8 +105,8 @@ namespace ErpStandIn
             if (null == line) return Reply.Error("Material issue " + request.Key("Document No.") + " has no line " + request.Key("Line No.") + ".");
             decimal quantity = Data.Number(request.Key("quantity"));
             if (quantity < 0 || quantity + Data.Number(line.GetAttribute("handled")) > Data.Number(line.GetAttribute("quantity")))
-                return Reply.Error("Item " + line.GetAttribute("item") + ": " + Text(quantity) + " is more than the " + Text(Data.Number(line.GetAttribute("quantity")) - Data.Number(line.GetAttribute("handled"))) + " still to issue.");
-            line.SetAttribute("to_handle", Text(quantity));
+                return Reply.Error("Item " + line.GetAttribute("item") + ": " + Data.Text(quantity) + " is more than the " + Data.Text(Data.Number(line.GetAttribute("quantity")) - Data.Number(line.GetAttribute("handled"))) + " still to issue.");
+            line.SetAttribute("to_handle", Data.Text(quantity));
             StringBuilder xml = new StringBuilder("<LINES><R>");
             foreach (XmlNode column in Data.Table("issueline").ChildNodes)
             {
@@ -133,11 +133,6 @@ namespace ErpStandIn
         static bool Same(string a, string b)
         {
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
-        }
-
-        static string Text(decimal number)
-        {
-            return number.ToString(CultureInfo.InvariantCulture);
         }
     }
 }
