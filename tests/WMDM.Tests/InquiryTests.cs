@@ -106,24 +106,17 @@ namespace WMDM.Tests
                 Dialogs.Answer(() => Field<MenuItem>(item, "miLotInfo").PerformClick(), card =>
                 {
                     fields = ((LotInformationCardForm)card).DataToInspect.Rows.Cast<DataRow>().Select(row => row[0] + "=" + row[1]).ToArray();
-                    card.DialogResult = DialogResult.Cancel;
+                    card.Controls.Find("lotInforDataGrid", true)[0].Controls.Cast<Control>().First(editor => editor.GetType() == typeof(TextBox)).Text = "Checked resin";
+                    Field<MenuItem>(card, "miSave").PerformClick();
                 });
                 Assert.Equal(new[] { "Item No.=2300", "Lot No.=LOT2302", "Description=Resin batch 2" }, fields.Take(3));
             }
-            // The card's Save hands its key and edited rows (key rows under their column names) to the data manager.
-            DataTable saved = new DataTable();
-            saved.Columns.Add("Field");
-            saved.Columns.Add("Value");
-            saved.Rows.Add("Description", "Checked resin");
-            saved.Rows.Add("Item No.", "2300");
-            saved.Rows.Add("variant_code", "A");
-            saved.Rows.Add("Lot No.", "LOT2302");
-            new LotInformationDataManager().SaveLotInformation(saved);
+            // The card's Save sends its key and editable rows (key rows under their column names).
             string save = StandIn.Requests().Last(line => line.Contains("\tevent=920\t"));
             Assert.Contains("\tsettable=6505\t", save);
             Assert.Contains("\tsetfldDescription=Checked resin\t", save);
             Assert.Contains("Lot No.=CONST(LOT2302)", save);
-            Assert.Contains("Checked resin", Read(701, "item_number=2300", "variant_code=A", "lot_number=LOT2302"));
+            Assert.Contains("Checked resin", Read(701, "item_number=2300", "lot_number=LOT2302"));
         }
 
         [Fact]

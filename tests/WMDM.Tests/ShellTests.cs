@@ -32,7 +32,7 @@ namespace WMDM.Tests
 
             using (MainForm form = NewMainForm())
             {
-                Assert.Empty(Answer(() => Call(form, "reloadConfiguration")));
+                Assert.Empty(Dialogs.Answer(() => Call(form, "reloadConfiguration")));
 
                 Assert.Equal(10, Get<MainMenu>(form, "ConfigurableMainMenu").MenuItems.Count);
                 Assert.True(ConfigManager.Instance.IsLoadedFromNav);
@@ -56,13 +56,24 @@ namespace WMDM.Tests
                 using (MainForm form = NewMainForm())
                 {
                     string details = null;
-                    List<string> dialogs = Answer(() => Call(form, "reloadConfiguration"),
-                        logOn => { ((LogOnForm)logOn).User = "ADMIN"; ((LogOnForm)logOn).Password = "wrong"; Get<MenuItem>(logOn, "miLogin").PerformClick(); },
-                        error => { Get<CheckBox>(error, "cbShowDetailed").Checked = true; details = Get<TextBox>(error, "edtDetailedMsg").Text; error.Close(); },
-                        logOn => Scan((LogOnForm)logOn, "%bg%ADMIN secret"));
+                    LogOnForm refused = null;
+                    bool badge = false;
+                    // The refused log-on screen stays open under the error and comes back to the top after it, where
+                    // the badge is scanned; the shared helper answers each dialog once, so that return is answered here.
+                    List<string> dialogs = Dialogs.Answer(() => Call(form, "reloadConfiguration"),
+                        Later(logOn => { refused = (LogOnForm)logOn; refused.User = "ADMIN"; refused.Password = "wrong"; Get<MenuItem>(logOn, "miLogin").PerformClick(); }),
+                        error =>
+                        {
+                            Get<CheckBox>(error, "cbShowDetailed").Checked = true;
+                            details = Get<TextBox>(error, "edtDetailedMsg").Text;
+                            error.Close();
+                            Again(refused, logOn => { badge = true; Scan((LogOnForm)logOn, "%bg%ADMIN secret"); });
+                        });
 
-                    Assert.Equal(3, dialogs.Count);
+                    Assert.Equal(2, dialogs.Count);
+                    Assert.StartsWith("LogOnForm", dialogs[0]);
                     Assert.Contains("Unable to connect to NAV. Invalid user name or password.", dialogs[1]);
+                    Assert.True(badge);
                     Assert.Equal("Invalid username or password.", details);
                     Assert.True(UserManager.LoggedIn);
                     Assert.Equal("ADMIN", UserManager.UserID);
@@ -84,8 +95,8 @@ namespace WMDM.Tests
             {
                 using (MainForm form = LoadedMainForm())
                 {
-                    List<string> dialogs = Answer(() => Get<MenuItem>(form, "configureMenuItem").PerformClick(),
-                        configure =>
+                    List<string> dialogs = Dialogs.Answer(() => Get<MenuItem>(form, "configureMenuItem").PerformClick(),
+                        Later(configure =>
                         {
                             Scan((EnvironmentAwareForm)configure, "%config%login_mode=1");
                             Scan((EnvironmentAwareForm)configure, "%config%default_user=CLERK");
@@ -93,8 +104,8 @@ namespace WMDM.Tests
                             Get<TextBox>(configure, "ftpHostTextBox").Text = "127.0.0.1:2121";
                             Assert.Equal(8, Get<TabControl>(configure, "tcConfigTabs").TabPages.Count);
                             Get<MenuItem>(configure, "closeMenuItem").PerformClick();
-                        },
-                        save => save.DialogResult = DialogResult.Yes,
+                        }),
+                        Dialogs.Result(DialogResult.Yes),
                         logOn => Get<MenuItem>(logOn, "miLogin").PerformClick());
 
                     Assert.StartsWith("LogOnForm", dialogs[2]);
@@ -120,7 +131,7 @@ namespace WMDM.Tests
             {
                 int before = StandIn.Requests().Length;
 
-                List<string> dialogs = Answer(() => Get<MenuItem>(form, "reloadConfigMenuItem").PerformClick(), info => info.DialogResult = DialogResult.OK);
+                List<string> dialogs = Dialogs.Answer(() => Get<MenuItem>(form, "reloadConfigMenuItem").PerformClick(), Dialogs.Result(DialogResult.OK));
 
                 Assert.Contains("The configuration was reloaded.", Assert.Single(dialogs));
                 Assert.Contains(StandIn.Requests().Skip(before), line => line.Contains("event=600"));
@@ -134,7 +145,7 @@ namespace WMDM.Tests
             using (MainForm form = LoadedMainForm())
             {
                 string nas = null;
-                Answer(() => Get<MenuItem>(form, "troubleshootMenuItem").PerformClick(), tester =>
+                Dialogs.Answer(() => Get<MenuItem>(form, "troubleshootMenuItem").PerformClick(), tester =>
                 {
                     Get<TextBox>(tester, "edtWebServiceURL").Text = ConfigManager.Instance.GetValue("webservice");
                     Get<TextBox>(tester, "edtNavCompany").Text = "CRONUS";
@@ -158,7 +169,7 @@ namespace WMDM.Tests
             using (MainForm form = LoadedMainForm())
             {
                 string about = null;
-                Answer(() => Get<MenuItem>(form, "aboutMenuItem").PerformClick(), box => { Activated((EnvironmentAwareForm)box); about = Get<TextBox>(box, "textBox1").Text; Get<MenuItem>(box, "closeMenuItem").PerformClick(); });
+                Dialogs.Answer(() => Get<MenuItem>(form, "aboutMenuItem").PerformClick(), box => { about = Get<TextBox>(box, "textBox1").Text; Get<MenuItem>(box, "closeMenuItem").PerformClick(); });
 
                 Assert.Contains(ConfigManager.Instance.GetValue("webservice"), about);
                 Assert.Contains("CRONUS", about);
@@ -175,8 +186,8 @@ namespace WMDM.Tests
             {
                 using (MainForm form = NewMainForm())
                 {
-                    List<string> dialogs = Answer(() => Call(form, "reloadConfiguration"),
-                        confirm => confirm.DialogResult = DialogResult.Yes, info => info.DialogResult = DialogResult.OK);
+                    List<string> dialogs = Dialogs.Answer(() => Call(form, "reloadConfiguration"),
+                        Dialogs.Result(DialogResult.Yes), Dialogs.Result(DialogResult.OK));
 
                     Assert.Contains("99.0.0.0", dialogs[0]);
                     Assert.Equal(File.ReadAllBytes(Path.Combine(Repository(), "stubs", "ErpStandIn", "files", "update.cab")), File.ReadAllBytes(cab));
@@ -230,8 +241,8 @@ namespace WMDM.Tests
             using (MainForm form = LoadedMainForm())
             {
                 int items = -1;
-                List<string> dialogs = Answer(() => Scan(form, "menu"),
-                    menu => { Activated((EnvironmentAwareForm)menu); items = Get<ListView>(Get<Control>(menu, "menuControl1"), "listView1").Items.Count; menu.DialogResult = DialogResult.Cancel; });
+                List<string> dialogs = Dialogs.Answer(() => Scan(form, "menu"),
+                    menu => { items = Get<ListView>(Get<Control>(menu, "menuControl1"), "listView1").Items.Count; menu.DialogResult = DialogResult.Cancel; });
 
                 Assert.Equal(10, items);
                 Assert.StartsWith("WMDMBigMenuScreen", Assert.Single(dialogs));
@@ -271,7 +282,7 @@ namespace WMDM.Tests
             {
                 using (MainForm form = NewMainForm())
                 {
-                    List<string> dialogs = Answer(() => Call(form, "reloadConfiguration"), error =>
+                    List<string> dialogs = Dialogs.Answer(() => Call(form, "reloadConfiguration"), error =>
                     {
                         ConfigManager.Instance.SetValueInConfigFile("webservice", webService);
                         Get<Button>(error, "tryAgainButton").PerformClick();
@@ -294,7 +305,7 @@ namespace WMDM.Tests
         static MainForm LoadedMainForm()
         {
             MainForm form = NewMainForm();
-            Assert.Empty(Answer(() => Call(form, "reloadConfiguration")));
+            Assert.Empty(Dialogs.Answer(() => Call(form, "reloadConfiguration")));
             return form;
         }
 
@@ -317,14 +328,6 @@ namespace WMDM.Tests
         }
 
         /// <summary>
-        /// What the window manager's first activation of a screen runs in the program (the tests' display has none).
-        /// </summary>
-        static void Activated(EnvironmentAwareForm form)
-        {
-            form.OnFirstLoad();
-        }
-
-        /// <summary>
         /// A scan as the wedge scanner types it: prefix, text, suffix.
         /// </summary>
         static void Scan(EnvironmentAwareForm form, string barcode)
@@ -336,47 +339,29 @@ namespace WMDM.Tests
         }
 
         /// <summary>
-        /// Runs a user action and answers the modal dialogs it opens, one answer to each dialog as it comes to the top,
-        /// found by a timer (which the dialogs' own loops run); a dialog beyond the answers is cancelled and fails the test.
-        /// Returns "Type: texts" of each dialog. The program counts as running, as after its start.
+        /// An answer run after the helper's tick, for an answer whose closing opens a dialog of its own (closing runs at
+        /// once, inside the tick, and the helper's timer does not tick again until the tick returns).
         /// </summary>
-        static List<string> Answer(Action action, params Action<Form>[] answers)
+        static Action<Form> Later(Action<Form> answer)
         {
-            List<string> dialogs = new List<string>();
-            Form last = null;
+            return dialog => dialog.BeginInvoke((MethodInvoker)(() => answer(dialog)));
+        }
+
+        /// <summary>
+        /// Answers a dialog that was answered once and stays open, when it comes back to the top (the shared helper
+        /// answers each dialog once), from a timer of its own; returns at once.
+        /// </summary>
+        static void Again(Form dialog, Action<Form> answer)
+        {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
-                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal && form.Visible);
-                if (null == top || top == last) return;
-                last = top;
-                dialogs.Add(top.GetType().Name + ": " + Texts(top).Trim());
-                Action<Form> answer = dialogs.Count <= answers.Length ? answers[dialogs.Count - 1] : dialog => dialog.DialogResult = DialogResult.Cancel;
-                // Answered after the tick, so that a dialog the answer opens gets ticks of its own.
-                top.BeginInvoke((MethodInvoker)(() => answer(top)));
-            };
-            bool running = ConfigManager.IsApplicationRunning;
-            ConfigManager.IsApplicationRunning = true;
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
+                if (!dialog.IsDisposed && Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal && form.Visible) != dialog) return;
+                timer.Stop();
                 timer.Dispose();
-                ConfigManager.IsApplicationRunning = running;
-            }
-            Assert.True(dialogs.Count <= answers.Length, "dialogs: " + string.Join(" | ", dialogs));
-            return dialogs;
-        }
-
-        static string Texts(Control control)
-        {
-            FieldInfo message = control.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-            string text = null != message ? message.GetValue(control) + " " : control is Label || control is TextBoxBase ? control.Text + " " : "";
-            foreach (Control child in control.Controls) text += Texts(child);
-            return text;
+                if (!dialog.IsDisposed) answer(dialog);
+            };
+            timer.Start();
         }
 
         static T Get<T>(object owner, string name)

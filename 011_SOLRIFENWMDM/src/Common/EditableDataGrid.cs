@@ -395,8 +395,10 @@ namespace SOLRIFEN.WMDM.Common
                     this.grid.Controls.Remove(ctl);
                 }
             }
-            // Clear also removes any child controls of the grid that are not in the map.
-            this.grid.Controls.Clear();
+            // Clear also removes any child controls of the grid that are not in the map. Only on
+            // Windows CE: the desktop grid keeps its scroll bars and column editors there too.
+            if (Environment.OSVersion.Platform == PlatformID.WinCE)
+                this.grid.Controls.Clear();
             editorControlsMap.Clear();
         }
 

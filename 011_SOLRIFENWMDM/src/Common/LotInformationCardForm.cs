@@ -527,7 +527,10 @@ namespace SOLRIFEN.WMDM.Common
                 }
 
             }
-            this.lotInforDataGrid.Controls.Clear();
+            // Only on Windows CE are the editors the grid's only children; the desktop grid keeps its
+            // scroll bars and column editors there too, and Mono's puts its scroll bar back at once.
+            if (Environment.OSVersion.Platform == PlatformID.WinCE)
+                this.lotInforDataGrid.Controls.Clear();
             editorControlsMap.Clear();
         }
 
