@@ -208,8 +208,6 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 // reloaded so every checkbox shows the stored flags.
                 ListViewHelpers.SelectFirstItem(lvHeader);
 
-                ListViewItem oItem = ListViewHelpers.GetSelectedItem(lvHeader);
-				LPDocument oLPDocument = (LPDocument)oItem.Tag;
 				try
 				{
 					foreach (LPDocument oPlate in m_alLPDocuments) LPDataManager.getInstance().setUnbuildOnReceipt(oPlate, true, true);
