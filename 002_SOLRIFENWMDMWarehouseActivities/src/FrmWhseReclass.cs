@@ -1591,6 +1591,12 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             {
                 locationCode = this.CurrentLocationBarcode.LocationCode;
             }
+            // Under Mono a grid whose bound table gets its first row can never move its current row again (DataGrid.Select
+            // fails in InvalidateRowHeader), so the first line comes in while the grid is unbound.
+            if (this.DataSetFromNav.LineTable.Rows.Count == 0)
+            {
+                this.DocumentDataGrid.DataSource = null;
+            }
             warehouseManager.createWhseReclassLine(
                 this.DataSetFromNav,
                 reclassBatch,
@@ -1608,6 +1614,10 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 itemBarcode.ExpirationDate,
                 this.FormContext
                 );
+            if (this.DocumentDataGrid.DataSource == null)
+            {
+                this.DocumentDataGrid.DataSource = this.DataSetFromNav.LineTable;
+            }
             CommonFunctions.ShowDefaultCursor();
 
             int lineNo = -1;

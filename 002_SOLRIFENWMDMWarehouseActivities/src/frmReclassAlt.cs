@@ -1961,11 +1961,15 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             // With defaulted bins, the scanned bin and location are never sent.
             if (CurrentBinBarcode != null && !shouldDefaultBinAfterScanItem) { binCode = CurrentBinBarcode.BinNumber; }
             if (CurrentLocationBarcode != null && !shouldDefaultBinAfterScanItem) { locationCode = CurrentLocationBarcode.LocationCode; }
+            // Under Mono a grid whose bound table gets its first row can never move its current row again (DataGrid.Select
+            // fails in InvalidateRowHeader), so the first line comes in while the grid is unbound.
+            if (DataSetFromNav.LineTable.Rows.Count == 0) { DocumentDataGrid.DataSource = null; }
 
             warehouseManager.createReclassLine(DataSetFromNav, reclassBatch, itemBarcode.ItemNumber, 
                 binCode, itemBarcode.SerialNumber, itemBarcode.LotNumber, userInputQty, "", 
                 itemBarcode.VariantCode, shouldDefaultBinAfterScanItem, shouldDefaultQuantity, 
                 locationCode, userSelectedUOM, itemBarcode.ExpirationDate, FormContext);
+            if (DocumentDataGrid.DataSource == null) { DocumentDataGrid.DataSource = DataSetFromNav.LineTable; }
             CommonFunctions.ShowDefaultCursor();
 
             int lineNo = -1;

@@ -170,20 +170,31 @@ namespace ErpStandIn
         }
 
         /// <summary>
-        /// 20050 processWhseActivityLPScan: the license plate lp_number goes on the open lines of the scanned side (take) in bin bin_code (or on
-        /// line line_number); the client reloads the activity (20001) afterwards.
+        /// 20050 processWhseActivityLPScan: the license plate lp_number goes on the open lines of the scanned side (take) in bin bin_code
+        /// that hold its contents: each plate line on the line line_number if that one fits it, else on the first that does (same
+        /// item and variant, and the line's lot or serial number if it has one). A plate holding anything no such line fits is
+        /// refused. The client reloads the activity (20001) afterwards.
         /// </summary>
         static string ActivityLicensePlateScan(Request request)
         {
             XmlElement header = Header(request.Key("doc_num"));
             if (null == header) return Reply.Error("Warehouse activity " + request.Key("doc_num") + " does not exist.");
+            XmlElement plate = Data.Find("lp", "no", request.Key("lp_number"));
+            if (null == plate) return Reply.Error("License plate " + request.Key("lp_number") + " does not exist.");
             string action = request.Key("take").ToLowerInvariant() == "false" ? "2" : "1";
-            foreach (XmlElement line in Data.Select("activityline", "doc", request.Key("doc_num")))
+            List<XmlElement> open = Data.Select("activityline", "doc", request.Key("doc_num")).FindAll(line => line.GetAttribute("action") == action
+                && Outstanding(line) > 0 && (request.Key("bin_code") == "" || Data.Same(line, "bin", request.Key("bin_code"))));
+            List<XmlElement> chosen = new List<XmlElement>();
+            foreach (XmlElement content in Data.Select("lpline", "lp", plate.GetAttribute("no")))
             {
-                bool chosen = Data.Number(request.Key("line_number")) > 0 ? line.GetAttribute("line") == request.Key("line_number")
-                    : line.GetAttribute("action") == action && (request.Key("bin_code") == "" || Data.Same(line, "bin", request.Key("bin_code")));
-                if (chosen && Outstanding(line) > 0) line.SetAttribute("lp", request.Key("lp_number"));
+                List<XmlElement> fitting = open.FindAll(line => Data.Same(line, "item", content.GetAttribute("item")) && Data.Same(line, "variant", content.GetAttribute("variant"))
+                    && null == Tracking(line, content.GetAttribute("lot"), content.GetAttribute("serial"), 0));
+                if (fitting.Count == 0)
+                    return Reply.Error("License plate " + plate.GetAttribute("no") + " holds item " + content.GetAttribute("item") + ", which no open " + (action == "1" ? "take" : "place")
+                        + " line of " + header.GetAttribute("no") + (request.Key("bin_code") == "" ? "" : " in bin " + request.Key("bin_code")) + " needs.");
+                chosen.Add(fitting.Find(line => line.GetAttribute("line") == request.Key("line_number")) ?? fitting[0]);
             }
+            foreach (XmlElement line in chosen) line.SetAttribute("lp", plate.GetAttribute("no"));
             return Result;
         }
 
@@ -270,19 +281,20 @@ namespace ErpStandIn
         }
 
         /// <summary>
-        /// 20011 postReclassJournal (no keys of its own): registers the batch of the configuration's reclass_batch.
+        /// 20011 postReclassJournal: registers the journal batch the request names (batch, else the journal's document number doc_num,
+        /// which is its batch).
         /// </summary>
         static string RegisterReclassJournal(Request request)
         {
-            return RegisterJournal(Setting("reclass_batch"));
+            return RegisterJournal(request);
         }
 
         /// <summary>
-        /// 20075 postWhseReclassJournal (no keys of its own): registers the batch of the configuration's whse_reclass_batch.
+        /// 20075 postWhseReclassJournal: as 20011, for the warehouse reclass journal.
         /// </summary>
         static string RegisterWhseReclassJournal(Request request)
         {
-            return RegisterJournal(Setting("whse_reclass_batch"));
+            return RegisterJournal(request);
         }
 
         /// <summary>
@@ -545,8 +557,9 @@ namespace ErpStandIn
             return Journal(batch, columns);
         }
 
-        static string RegisterJournal(string batch)
+        static string RegisterJournal(Request request)
         {
+            string batch = request.Key("batch") != "" ? request.Key("batch") : request.Key("doc_num");
             List<XmlElement> lines = Data.Select("reclassline", "batch", batch);
             List<XmlElement> moved = lines.FindAll(line => Data.Number(line.GetAttribute("qty")) > 0);
             if (moved.Count == 0) return Reply.Error("There is nothing to register in reclass batch " + batch + ".");

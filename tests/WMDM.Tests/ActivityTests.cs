@@ -84,6 +84,26 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void APlateIsTakenOnTheLineOfItsItemAndAnotherIsRefused()
+        {
+            StandIn.Start();
+            WarehouseActivityForm form = null;
+            Action<Form> choose = select => Invoke(select, "miOK_Click", select, EventArgs.Empty);
+            Dialogs.Answer(() =>
+                {
+                    form = new WarehouseActivityForm(new ActivityBarcode("PI-0001 2"));
+                    form.Controller.HandleBarcodeWorkflow(new LPBarcode("LP0021"));
+                },
+                choose);
+            Assert.Equal("LP0021", NavTable.GetLicencePlate(Line(form, 10000)));
+
+            List<string> refused = Dialogs.Answer(() => form.Controller.HandleBarcodeWorkflow(new LPBarcode("LP0006")), choose, Dialogs.Result(DialogResult.OK));
+            Assert.Contains("LP0006 holds item 1000", refused[1]);
+            Assert.Equal(new[] { "LP0021", "" }, new[] { 10000, 30000 }.Select(line => NavTable.GetLicencePlate(Line(form, line))));
+            form.Dispose();
+        }
+
+        [Fact]
         public void ClosingRegistersTheMovementWhenAutoRegisterIsOn()
         {
             StandIn.Start();
@@ -191,25 +211,18 @@ namespace WMDM.Tests
             Dialogs.Answer(() =>
                 {
                     form = new frmReclassAlt();
+                    form.Show();
                     form.OnBarcodeEntered(form, "W-07-0001");
                     form.OnBarcodeEntered(form, "5711000000003");
-                    Invoke(form, "switchTakePlace");
-                    form.OnBarcodeEntered(form, "W-07-0002");
-                },
-                Dialogs.Quantity(2));
-            Assert.Equal(new[] { "1100 W-07-0001>W-07-0002 2" }, Journal(form));
-            Dialogs.Answer(() => Menu(form, 20011));
-            Assert.Empty(form.DataSetFromNav.LineTable.Rows);
-
-            Dialogs.Answer(() =>
-                {
-                    form.OnBarcodeEntered(form, "W-07-0001");
                     form.OnBarcodeEntered(form, "5721000000103");
                     Invoke(form, "switchTakePlace");
+                    form.OnBarcodeEntered(form, "5721000000103");
+                    form.OnBarcodeEntered(form, "W-07-0002");
+                    form.OnBarcodeEntered(form, "5711000000003");
                     form.OnBarcodeEntered(form, "W-07-0002");
                 },
-                Dialogs.LotSerial("LOT2103", "", 1));
-            Assert.Equal(new[] { "2100 W-07-0001>W-07-0002 1" }, Journal(form));
+                Dialogs.Quantity(2), Dialogs.LotSerial("LOT2103", "", 1));
+            Assert.Equal(new[] { "1100 W-07-0001>W-07-0002 2", "2100 W-07-0001>W-07-0002 1" }, Journal(form));
             Dialogs.Answer(() => Menu(form, 20011));
 
             Assert.Empty(form.DataSetFromNav.LineTable.Rows);
