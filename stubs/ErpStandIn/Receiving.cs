@@ -333,16 +333,84 @@ namespace ErpStandIn
         }
 
         /// <summary>
-        /// 50050 processPurchLPScan, 50051 processReceiptLPScan, 50052 processTransferLPScan: the plate lp_number
-        /// is taken for the document doc_num; answers the plate number as VALUE (the screen reloads the document).
+        /// A request of the given keys and values, for a handler that does part of the work of another event.
+        /// </summary>
+        static Request Ask(params string[] keys)
+        {
+            Request request = new Request();
+            for (int i = 0; i + 1 < keys.Length; i += 2) request.Keys.Add(new KeyValuePair<string, string>(keys[i], keys[i + 1]));
+            return request;
+        }
+
+        /// <summary>
+        /// 50050 processPurchLPScan, 50051 processReceiptLPScan, 50052 processTransferLPScan: the quantity chosen of each line
+        /// of the plate lp_number (key = the plate's line number) goes onto the quantity to receive of the first line of document
+        /// doc_num with that item and variant and room for it, with the plate line's lot or serial number and the bin bin_code
+        /// (see UpdateLine). A plate with an item on no line of the document, or more than a line has left to receive, is
+        /// refused before anything changes. update_action says what becomes of the plate: 1 (move excess) what was not chosen
+        /// moves to a new plate (see LicensePlateEvents 95001, 95017), 2 (remove excess) it leaves the plate, 4 (unbuild) too,
+        /// and the plate is unbuilt on receipt, 3 (remove) the chosen quantities leave the plate instead; other values leave
+        /// its lines as they are. Except with 3, the plate then belongs to the document and its lines to the lines they went
+        /// onto (lpusage). Answers the plate number as VALUE (the screen reloads the document).
         /// </summary>
         static string ProcessLPScan(Request request)
         {
             Kind kind = request.EventId == 50050 ? Purchase : request.EventId == 50051 ? Receipt : Transfer;
-            string document = request.Key("doc_num");
+            string document = request.Key("doc_num"), plateNo = request.Key("lp_number"), action = request.Key("update_action");
             if (null == Data.Find(kind.Header, "no", document)) return Reply.Error(kind.Name + " " + document + " does not exist.");
-            if (request.Key("lp_number") == "") return Reply.Error("No license plate was given.");
-            return Reply.Value(request.Key("lp_number"));
+            XmlElement plate = Data.Find("lp", "no", plateNo);
+            if (null == plate) return Reply.Error("License plate " + plateNo + " does not exist.");
+            List<XmlElement> entries = Data.Select("lpline", "lp", plateNo);
+            Dictionary<XmlElement, XmlElement> onto = new Dictionary<XmlElement, XmlElement>();
+            Dictionary<XmlElement, decimal> taken = new Dictionary<XmlElement, decimal>();
+            foreach (XmlElement entry in entries)
+            {
+                string item = entry.GetAttribute("item");
+                decimal quantity = Data.Number(request.Key(entry.GetAttribute("line")));
+                List<XmlElement> lines = Lines(kind, document).FindAll(row => Data.Same(row, "item", item) && Data.Same(row, "variant", entry.GetAttribute("variant")));
+                if (lines.Count == 0) return Reply.Error("License plate " + plateNo + " holds item " + item + ", which is on no line of " + document + ".");
+                XmlElement line = lines.Find(row => Field(row, "quantity") - Field(row, "received") - Field(row, "to_receive") - (taken.ContainsKey(row) ? taken[row] : 0) >= quantity);
+                if (null == line) return Reply.Error(document + " has no line of item " + item + " that takes " + Data.Text(quantity) + " more from license plate " + plateNo + ".");
+                onto[entry] = line;
+                taken[line] = (taken.ContainsKey(line) ? taken[line] : 0) + quantity;
+            }
+            XmlElement spare = null;
+            foreach (XmlElement entry in entries)
+            {
+                XmlElement line = onto[entry];
+                decimal quantity = Data.Number(request.Key(entry.GetAttribute("line"))), rest = Field(entry, "quantity") - quantity;
+                if (quantity > 0)
+                {
+                    string reply = UpdateLine(kind, document, Ask("line_number", line.GetAttribute("line"), "qty_to_receive", Data.Text(Field(line, "to_receive") + quantity),
+                        "lot_number", entry.GetAttribute("lot"), "serial_number", entry.GetAttribute("serial"), "bin", request.Key("bin_code")));
+                    if (reply.StartsWith("<ERROR>")) return reply;
+                }
+                if (action == "1" && rest > 0)
+                {
+                    if (null == spare)
+                    {
+                        // A new plate in the plate's bin: 95001 adds it last.
+                        LicensePlateEvents.Handlers[95001](Ask("lp_number", "", "bin_code", plate.GetAttribute("bin"), "location", plate.GetAttribute("location")));
+                        spare = (XmlElement)Data.Table("lp").LastChild;
+                    }
+                    LicensePlateEvents.Handlers[95017](Ask("source_lp_number", plateNo, "source_line_number", entry.GetAttribute("line"),
+                        "target_lp_number", spare.GetAttribute("no"), "transfer_qty", Data.Text(rest)));
+                }
+                decimal left = action == "2" || action == "4" ? quantity : action == "3" ? rest : Field(entry, "quantity");
+                if (left <= 0 && null != entry.ParentNode) entry.ParentNode.RemoveChild(entry);
+                else if (action != "1") entry.SetAttribute("quantity", Data.Text(left));
+                if (action == "3" || quantity <= 0 || null == entry.ParentNode) continue;
+                XmlElement usage = Data.Doc.CreateElement("row");
+                usage.SetAttribute("lp", plateNo);
+                usage.SetAttribute("lp_line", entry.GetAttribute("line"));
+                usage.SetAttribute("source_line", line.GetAttribute("line"));
+                Data.Table("lpusage").AppendChild(usage);
+            }
+            if (action == "3") return Reply.Value(plateNo);
+            plate.SetAttribute("source_doc", kind == Purchase ? "1" : kind == Receipt ? "11" : "3");
+            plate.SetAttribute("source_no", document);
+            if (action == "4") plate.SetAttribute("unbuild", "1");
+            return Reply.Value(plateNo);
         }
     }
 }

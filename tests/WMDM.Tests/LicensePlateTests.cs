@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
-using SOLRIFEN.WMDM.Common.ItemControl;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.LicensePlating;
 using SOLRIFEN.WMDM.Receiving;
@@ -44,13 +43,21 @@ namespace WMDM.Tests
             Assert.Equal("3000 SN0001 1", Entries(opened).Single());
             Assert.Contains("filter=hold", StandIn.Requests().Last(line => line.Contains("event=95007")));
 
+            // The new plate has no lines: its screen is shown as the program shows it, takes a scan and closes.
             Dialogs.Answer(() =>
                 {
-                    using (frmLicensePlateDoc created = new frmLicensePlateDoc(new LPTemplateBarcode("EURO"))) plate = created.CurrentLPDocument;
-                });
+                    using (frmLicensePlateMain main = new frmLicensePlateMain()) main.WithBarcodeStartScreen(new LPTemplateBarcode("EURO"));
+                },
+                doc => doc.BeginInvoke((Action)(() =>
+                {
+                    plate = ((frmLicensePlateDoc)doc).CurrentLPDocument;
+                    ((frmLicensePlateDoc)doc).OnBarcodeEntered(doc, "5701000000001");
+                    doc.Close();
+                })),
+                Dialogs.Quantity(2));
             Assert.StartsWith("LP", plate.LicenseNumber);
-            Assert.Equal(new object[] { "Euro pallet", 120m, 0 }, new object[] { plate.Description, plate.Length, plate.LineCount });
-            Assert.Equal(plate.LicenseNumber, LPDataManager.getInstance().GetDocument(plate.LicenseNumber).LicenseNumber);
+            Assert.Equal(new object[] { "Euro pallet", 120m, 1 }, new object[] { plate.Description, plate.Length, plate.LineCount });
+            Assert.Equal(new[] { "1000  2" }, Entries(LPDataManager.getInstance().GetDocument(plate.LicenseNumber)));
         }
 
         [Fact]
@@ -118,7 +125,7 @@ namespace WMDM.Tests
         public void ChosenQuantityIsTransferredToTheOtherPlate()
         {
             StandIn.Start();
-            decimal source = InBin("W-01-0002", "2000", "LOT0002"), target = InBin("W-02-0001", "2000", "LOT0002");
+            decimal source = InBin("W-01-0002", "1000", ""), target = InBin("W-02-0001", "1000", "");
             string[] left = null;
             Dialogs.Answer(() =>
                 {
@@ -130,19 +137,19 @@ namespace WMDM.Tests
                 },
                     select => select.BeginInvoke((Action)(() =>
                     {
-                        Field<ListView>(select, "lvPlateLines").Items[0].Checked = true;
-                        Invoke(select, "miChangeQty_Click");
+                        // The scan ticks the second line (the first is selected when the screen opens) and asks its quantity.
+                        ShellTests.Scan((EnvironmentAwareForm)select, "5701000000001");
                         Invoke(select, "miOK_Click");
                     })),
-                    Dialogs.Quantity(4),
+                    Dialogs.Quantity(2),
                     choose =>
                     {
                         ((LPChooseTransfer)choose).TransferLPNumber = "LP0012";
                         choose.DialogResult = DialogResult.OK;
                     });
-            Assert.Equal(new[] { "2000 LOT0002 6", "1000  3" }, left);
-            Assert.Equal(new[] { "2000 LOT0002 4" }, Entries(LPDataManager.getInstance().GetDocument("LP0012")));
-            Assert.Equal(new[] { source - 4, target + 4 }, new[] { InBin("W-01-0002", "2000", "LOT0002"), InBin("W-02-0001", "2000", "LOT0002") });
+            Assert.Equal(new[] { "2000 LOT0002 10", "1000  1" }, left);
+            Assert.Equal(new[] { "1000  2" }, Entries(LPDataManager.getInstance().GetDocument("LP0012")));
+            Assert.Equal(new[] { source - 2, target + 2 }, new[] { InBin("W-01-0002", "1000", ""), InBin("W-02-0001", "1000", "") });
         }
 
         [Fact]
@@ -169,22 +176,25 @@ namespace WMDM.Tests
             Assert.Equal("LP0005", left.LicenseNumber);
             Assert.True(left.UnbuildOnReceipt);
 
-            bool chosen = false;
+            ReceivePurchaseForm order = null;
             string summary = null;
-            LPDocument plate = LPDataManager.getInstance().GetDocument("LP0006");
+            decimal before = 0;
             Dialogs.Answer(() =>
                 {
-                    using (ReceivePurchaseForm order = new ReceivePurchaseForm(new PurchaseBarcode("PO1001")))
-                        chosen = LPDataManager.getInstance().showLPSelectForm(plate, new Dictionary<ItemVariantPair, decimal> { { new ItemVariantPair { ItemNumber = "1000", VariantCode = "" }, 20 } }, true, order);
+                    order = new ReceivePurchaseForm(new PurchaseBarcode("PO1001"));
+                    before = NavTable.GetQuantityToReceive(order.DataSetFromNav.LineTable.Rows[0]);
+                    order.OnBarcodeEntered(order, "%LP%LP0006");
                 },
                 select =>
                 {
                     summary = string.Join(" ", Field<ListView>(select, "lvSummary").Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text));
                     Invoke(select, "miOK_Click");
                 });
-            Assert.True(chosen);
-            Assert.Equal("1000  5 5 20 PCS", summary);
-            Assert.Equal(LPDocument.UpdateAction.REMOVE_EXCESS, plate.UpdatingAction);
+            Assert.StartsWith("1000  5 5 ", summary);
+            Assert.Equal("2", Sent("50050", "update_action").Last());
+            Assert.Equal(before + 5, NavTable.GetQuantityToReceive(order.DataSetFromNav.LineTable.Rows[0]));
+            Assert.Contains("LP0006", LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1001").Cast<LPDocument>().Select(used => used.LicenseNumber));
+            order.Dispose();
         }
 
         [Fact]

@@ -330,7 +330,7 @@ namespace WMDM.Tests
         /// <summary>
         /// A scan as the wedge scanner types it: prefix, text, suffix.
         /// </summary>
-        static void Scan(EnvironmentAwareForm form, string barcode)
+        internal static void Scan(EnvironmentAwareForm form, string barcode)
         {
             foreach (char key in ConfigManager.Instance.GetBarcodePrefix() + barcode + ConfigManager.Instance.GetBarcodeSuffix())
             {

@@ -176,6 +176,8 @@ namespace SOLRIFEN.WMDM.LicensePlating
             this.lvPlateLines.Name = "lvPlateLines";
             this.lvPlateLines.CurrentCellChanged += new System.EventHandler(this.lvPlateLines_CurrentCellChanged);
             this.lvPlateLines.KeyDown += new System.Windows.Forms.KeyEventHandler(this.handleKeyDown);
+            // Lines come from the server only: without a new row, Mono's grid does not edit a row an empty plate lacks.
+            this.bindingSource1.AllowNew = false;
             //
             // dynamicHeaderControl1
             //

@@ -93,6 +93,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
         public void WithBarcodeStartScreen(SOLRIFEN.WMDM.Common.Barcode.Barcode oBarcode)
         {
+            frmLicensePlateDoc f = null;
             try
             {
                 SOLRIFEN.WMDM.Common.Loggy.LogBarcode(oBarcode);
@@ -101,7 +102,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 // an item is logged and then ignored.
                 if (oBarcode is SOLRIFEN.WMDM.Common.LPBarcode || oBarcode is SOLRIFEN.WMDM.Common.Barcode.LPTemplateBarcode)
                 {
-                    frmLicensePlateDoc f = new frmLicensePlateDoc (oBarcode);
+                    f = new frmLicensePlateDoc (oBarcode);
                     // The document screen is modal, and it is disposed as soon as it returns.
                     f.ShowEnvironmentAwareDialog (this);
                     f.Dispose();
@@ -118,6 +119,8 @@ namespace SOLRIFEN.WMDM.LicensePlating
             catch (System.Exception ex)
             {
                 ExceptionHandler.GetExceptionHandler().HandleException (ex, Loggy.Log);
+                // A document screen that failed while shown is closed once the error is reported.
+                if (null != f) f.Dispose();
             }
         }
 
@@ -126,10 +129,11 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
       private void miNew_Click(object sender, System.EventArgs e)
       {
+        frmLicensePlateDoc f = null;
         try
         {
           // A null barcode opens the document screen for a new plate.
-          frmLicensePlateDoc f = new frmLicensePlateDoc ((Barcode)null);
+          f = new frmLicensePlateDoc ((Barcode)null);
           f.ShowEnvironmentAwareDialog (this);
           f.Dispose ();
           f = null;
@@ -137,6 +141,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         catch (System.Exception ex)
         {
           ExceptionHandler.GetExceptionHandler ().HandleException (ex, Loggy.Log);
+          if (null != f) f.Dispose ();
         }
       }
 
