@@ -35,7 +35,8 @@ namespace ErpStandIn
         }
 
         /// <summary>
-        /// 40002 addConsumptionLine: a new journal line for the scanned component; answers the line (LINES/R, fields by column position).
+        /// 40002 addConsumptionLine: a new journal line for the scanned component (a variant_code must be one of the item's);
+        /// answers the line (LINES/R, fields by column position).
         /// </summary>
         static string AddConsumptionLine(Request request)
         {
@@ -44,6 +45,7 @@ namespace ErpStandIn
             XmlElement item = Data.Find("item", "NUMBER", request.Key("item_number"));
             if (null == item) return Reply.Error("Item " + request.Key("item_number") + " does not exist.");
             if (Data.Number(request.Key("qty")) == 0) return Reply.Error("Enter a quantity for item " + request.Key("item_number") + ".");
+            if (!HasVariant(item.GetAttribute("NUMBER"), request.Key("variant_code"))) return Reply.Error("Item " + item.GetAttribute("NUMBER") + " has no variant " + request.Key("variant_code") + ".");
             int lineNo = 0;
             foreach (XmlElement row in Data.Rows("prodjournal")) lineNo = Math.Max(lineNo, (int)Data.Number(row.GetAttribute("line_no")));
             XmlElement line = Data.Doc.CreateElement("row");
@@ -65,12 +67,14 @@ namespace ErpStandIn
         }
 
         /// <summary>
-        /// 40003 updateConsumptionLine: new quantity, variant and unit of measure of a journal line (line_number); answers the line.
+        /// 40003 updateConsumptionLine: new quantity, variant (one of the item's, or none) and unit of measure of a journal line
+        /// (line_number); answers the line.
         /// </summary>
         static string UpdateConsumptionLine(Request request)
         {
             XmlElement line = Data.Find("prodjournal", "line_no", request.Key("line_number"));
             if (null == line) return Reply.Error("Consumption journal line " + request.Key("line_number") + " does not exist.");
+            if (!HasVariant(line.GetAttribute("item"), request.Key("variant_code"))) return Reply.Error("Item " + line.GetAttribute("item") + " has no variant " + request.Key("variant_code") + ".");
             line.SetAttribute("quantity", request.Key("qty"));
             line.SetAttribute("variant", request.Key("variant_code"));
             if (request.Key("uom") != "") line.SetAttribute("uom", request.Key("uom"));
@@ -224,6 +228,14 @@ namespace ErpStandIn
         static XmlElement Order(string number, string line)
         {
             return Data.Rows("prodorder").Find(order => Same(order.GetAttribute("no"), number) && (line == "" || line == "0" || order.GetAttribute("line") == line));
+        }
+
+        /// <summary>
+        /// Whether the item has the variant (a row of itemvariant); no variant ("") is always right.
+        /// </summary>
+        static bool HasVariant(string item, string variant)
+        {
+            return variant == "" || Data.Select("itemvariant", "item", item).Exists(row => Data.Same(row, "code", variant));
         }
 
         static List<XmlElement> Components(XmlElement order)

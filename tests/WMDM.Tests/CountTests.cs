@@ -16,8 +16,8 @@ namespace WMDM.Tests
 {
     /// <summary>
     /// Physical inventory (C1-C3) against the stand-in's count sheets CNT-1001 (two pages; read and counted, no tags
-    /// added), CNT-1002 (counted, tags added and deleted) and CNT-1003 (posted). Scans go to the sheet screen as the
-    /// scanner's key handler passes them; dialogs are answered as a user answers them.
+    /// added), CNT-1002 (counted, tags added and deleted), CNT-1003 (posted) and CNT-1004 (its plate counted, posted).
+    /// Scans go to the sheet screen as the scanner's key handler passes them; dialogs are answered as a user answers them.
     /// </summary>
     public class CountTests
     {
@@ -78,6 +78,21 @@ namespace WMDM.Tests
             Assert.Equal("CNT-1003 1/1 ", Page(form));
             XmlElement content = ErpStandIn.Data.Rows("bincontent").Find(row => row.GetAttribute("bin") == "C-03-0001" && row.GetAttribute("item") == "1000");
             Assert.Equal("18", content.GetAttribute("quantity"));
+            form.Dispose();
+        }
+
+        [Fact]
+        public void APlateScanCountsTheTagsOfThePlateForPosting()
+        {
+            StandIn.Start();
+            InventoryCountSheetForm form = Open("CNT-1004");
+            Dialogs.Answer(() => Scan(form, "C-04-0001", "%LP%LP0301"), plate => plate.Close());
+            DataRow tag = form.DataSetFromNav.LineTable.Rows[0];
+            Assert.Equal("9 12 True", NavTable.GetTag(tag) + " " + NavTable.GetQuantity(tag) + " " + tag["Counted"]);
+
+            List<string> messages = Dialogs.Answer(() => Menu(form, "Post Sheet"), Dialogs.Result(DialogResult.OK));
+            Assert.Contains(resn.inv_count_postingComplete, messages[0]);
+            Assert.Equal("CNT-1004 1/1 ", Page(form));
             form.Dispose();
         }
 

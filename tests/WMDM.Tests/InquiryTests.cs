@@ -150,19 +150,17 @@ namespace WMDM.Tests
         {
             using (frmInventoryLookupBin bin = Shown(() => new frmInventoryLookupBin(new BinBarcode("W-13-0001"))))
             {
-                Select(bin, "dgBinContents", "1300");
+                Select(bin, "dgBinContents", "1300", "BLUE");
                 Dialogs.Answer(() => Field<MenuItem>(bin, "miAdjustInventory").PerformClick(), dialog =>
                 {
-                    Assert.Equal("40", Text(dialog, "lblCurrentQuantity"));
-                    ComboBox variant = Field<ComboBox>(dialog, "cbVariant");
-                    variant.SelectedItem = "RED";
-                    dialog.Controls.Find("edtQuantity", true)[0].Text = "35";
+                    Assert.Equal(new[] { "BLUE", "15" }, new[] { Field<ComboBox>(dialog, "cbVariant").Text, Text(dialog, "lblCurrentQuantity") });
+                    dialog.Controls.Find("edtQuantity", true)[0].Text = "12";
                     Field<MenuItem>(dialog, "miAdjust").PerformClick();
                 });
                 string request = StandIn.Requests().Last(line => line.Contains("\tevent=10008\t"));
-                Assert.Contains("\tqty=-5\t", request);
-                Assert.Contains("\tvariant_code=RED\t", request);
-                Assert.Contains(Table(bin, "dgBinContents").Rows.Cast<DataRow>(), row => NavTable.GetItem(row) == "1300" && NavTable.GetVariant(row) == "RED" && NavTable.GetQuantity(row) == 35);
+                Assert.Contains("\tqty=-3\t", request);
+                Assert.Contains("\tvariant_code=BLUE\t", request);
+                Assert.Contains(Table(bin, "dgBinContents").Rows.Cast<DataRow>(), row => NavTable.GetItem(row) == "1300" && NavTable.GetVariant(row) == "BLUE" && NavTable.GetQuantity(row) == 12);
             }
         }
 
@@ -295,12 +293,12 @@ namespace WMDM.Tests
         }
 
         /// <summary>
-        /// Makes the grid's first row of the item the current one.
+        /// Makes the grid's first row of the item (and variant) the current one.
         /// </summary>
-        static void Select(Form form, string grid, string item)
+        static void Select(Form form, string grid, string item, string variant = null)
         {
             DataGrid dataGrid = Grid(form, grid);
-            dataGrid.CurrentRowIndex = Table(form, grid).Rows.Cast<DataRow>().ToList().FindIndex(row => NavTable.GetItem(row) == item);
+            dataGrid.CurrentRowIndex = Table(form, grid).Rows.Cast<DataRow>().ToList().FindIndex(row => NavTable.GetItem(row) == item && (null == variant || NavTable.GetVariant(row) == variant));
         }
 
         /// <summary>

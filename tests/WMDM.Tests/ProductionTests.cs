@@ -60,9 +60,9 @@ namespace WMDM.Tests
             ListView lines = (ListView)journal.Controls.Find("lvJournalLines", true)[0];
 
             ListViewHelpers.SelectItem(lines, 0);
-            Dialogs.Answer(() => Menu(journal, "Change Variant"), Dialogs.Text("DARK"));
-            Assert.Equal("DARK", NavTable.GetVariant(journal.DataSetFromNav.LineTable.Rows[0]));
-            Dialogs.Answer(() => Menu(journal, "Change Variant"), Dialogs.Text(""));
+            List<string> refused = Dialogs.Answer(() => Menu(journal, "Change Variant"), Dialogs.Text("DARK"), Dialogs.Result(DialogResult.OK));
+            Assert.Contains("Item 4100 has no variant DARK.", refused[1]);
+            Assert.Equal("", NavTable.GetVariant(journal.DataSetFromNav.LineTable.Rows[0]));
             Dialogs.Answer(() => Menu(journal, "Change Qty"), Dialogs.Quantity(6));
             lines.Items[0].Selected = false;
             ListViewHelpers.SelectItem(lines, 1);
@@ -83,11 +83,19 @@ namespace WMDM.Tests
             frmProductionOutput output = OpenOutput("PRD-1001 10000");
             decimal finished = Finished(output);
             DataGridManager.SelectRow((DataGrid)output.Controls.Find("dgLines", true)[0], 1);
+            bool scrapAndTime = false;
             Dialogs.Answer(() => Menu(output, "Report Output"), dialog =>
             {
+                scrapAndTime = dialog.Controls.Find("pnlScrap", true)[0].Visible && dialog.Controls.Find("pnlTime", true)[0].Visible;
                 ((frmChangeOutputQty)dialog).OutputQuantity = 3;
+                ((frmChangeOutputQty)dialog).ScrapQuantity = 1;
+                ((frmChangeOutputQty)dialog).RunTime = 20;
                 ((frmChangeOutputQty)dialog).doOK();
             });
+
+            Assert.True(scrapAndTime);
+            string report = StandIn.Requests().Last(line => line.Contains("\tevent=40008\t"));
+            Assert.Equal(new[] { "1", "20" }, new[] { Key(report, "qty_to_scrap"), Key(report, "run_time") });
 
             string lot = output.CurrentProductBarcode.LotNumber;
             Assert.StartsWith("L-PRD-1001-", lot);

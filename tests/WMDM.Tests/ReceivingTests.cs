@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
+using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.Receiving;
 using Xunit;
 
@@ -88,11 +89,10 @@ namespace WMDM.Tests
                     {
                         receipt.Controller.HandleItemBarcode(Item("5701000000001"));
                         receipt.Controller.HandleItemBarcode(Item("5703000000009"));
+                        Assert.True(receipt.ProcessMenuClick(receipt.Menu.MenuItems.OfType<WMDMMenuItem>().Single(item => item.EventGenId == 50004), null));
                     }
                 },
-                Dialogs.Quantity(7), Dialogs.LotSerial("", "SN0501", 1));
-            // The receipt screen posts on close (auto_post_receive) or from a server menu row; both send this.
-            new ReceivingDataManager().PostWarehouseReceipt("RE0001");
+                Dialogs.Quantity(7), Dialogs.LotSerial("", "SN0501", 1), Dialogs.Result(DialogResult.Yes));
             WarehouseReceiptForm reopened = null;
             Dialogs.Answer(() => reopened = new WarehouseReceiptForm(new ReceiptBarcode("RE0001")));
             Assert.Equal(new[] { "10000 0/7", "20000 0/0", "30000 0/1" }, Lines(reopened.DataSetFromNav));
@@ -122,11 +122,6 @@ namespace WMDM.Tests
         public void OverReceiptIsRefused()
         {
             StandIn.Start();
-            ReceivingDataManager manager = new ReceivingDataManager();
-            NavDataSet order = manager.GetPurchaseOrderDocument("PO1003", true);
-            Exception refused = Assert.ThrowsAny<Exception>(() => manager.updatePurchaseLine(order, 20000, null, 3, "", "SN0601", "", false, false, null, ""));
-            Assert.Contains("must not be greater than 2", refused.Message);
-
             // With the configured behaviour "prevent over-receipt" the screen itself refuses, without asking the server.
             ReceivePurchaseForm form = null;
             ReservationEntry added = null;

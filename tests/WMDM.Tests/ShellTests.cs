@@ -259,12 +259,13 @@ namespace WMDM.Tests
                 ConfigurationBarcode plain = Assert.IsType<ConfigurationBarcode>(BarcodeFactory.getBarcode("%config%ftpu=scanner", false));
                 Assert.False(plain.UpdateConfiguration());
                 Assert.True(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%RLDKEYlogo_height=40", false)).UpdateConfiguration());
-                Assert.True(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%<CONFIG><OPTION key=\"company\" value=\"CRONUS\"/></CONFIG>", false)).UpdateConfiguration());
+                Assert.True(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%<CONFIG><OPTION key=\"company\" value=\"CRONUS 2\"/></CONFIG>", false)).UpdateConfiguration());
                 Assert.True(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%RELOAD", false)).UpdateConfiguration());
 
                 string saved = File.ReadAllText(copy);
                 Assert.Contains("key=\"ftpu\" value=\"scanner\"", saved);
                 Assert.Contains("key=\"logo_height\" value=\"40\"", saved);
+                Assert.Contains("key=\"company\" value=\"CRONUS 2\"", saved);
             }
             finally
             {

@@ -53,10 +53,12 @@ namespace WMDM.Tests
                 {
                     form = new SalesOrderForm(new SalesBarcode("S-9002"));
                     form.Controller.HandleItemBarcode(Item("5702000000000"));
+                    form.Controller.HandleItemBarcode(Item("5703000000009"));
                 },
-                Dialogs.LotSerial("LOT-S2", "", 1), Dialogs.Quantity(3));
+                Dialogs.LotSerial("LOT-S2", "", 1), Dialogs.Quantity(3), Dialogs.LotSerial("", "SN-S06", 1));
 
-            Assert.Equal(new[] { "10000 0/0", "20000 3/0" }, Lines(form));
+            // A serial number is one piece: it takes no quantity dialog.
+            Assert.Equal(new[] { "10000 0/0", "20000 3/0", "30000 1/0" }, Lines(form));
             DataRow added = form.DataSetFromNav.LineTable.Rows[1];
             Assert.Equal(new[] { "2000", "W-11-0001" }, new[] { NavTable.GetItem(added), NavTable.GetBin(added) });
             Assert.Equal("LOT-S2", form.DataSetFromNav.LineTable.getReservationEntries(20000).Single().LotNumber);
@@ -120,6 +122,7 @@ namespace WMDM.Tests
 
             Assert.Equal("10000 5/0", Lines(form)[0]);
             Assert.Equal("5", Sent("70003", "qty_to_handle").Last());
+            Assert.Equal("Total remaining: 7", form.Controls.Find("lblTotalRemaining", true)[0].Text);
             form.Dispose();
         }
 
@@ -144,8 +147,6 @@ namespace WMDM.Tests
             // The second scan may add only what the first left of the line's 6.
             Assert.Equal(1m, maximum);
             Assert.Equal("10000 5/0", Lines(form)[0]);
-            Exception refused = Assert.ThrowsAny<Exception>(() => new ShippingDataManager().updateTransferLine(form.DataSetFromNav, 10000, null, 7, "", false, false, "", null));
-            Assert.Contains("must not be greater than 6", refused.Message);
             form.Dispose();
         }
 

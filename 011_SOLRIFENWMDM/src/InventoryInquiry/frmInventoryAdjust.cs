@@ -62,6 +62,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 				this.edtItem.Text = sItemNo;
 				this.m_itemNumber = sItemNo;
 				currentItemBarcode = new ItemBarcode(sItemNo);
+				currentItemBarcode.VariantCode = sVariant;
 				MiscDataManager.getInstance().UpdateItemDetails(currentItemBarcode);
 				doGetItemDetailsForSpecificBin(currentItemBarcode);
 			}
@@ -241,7 +242,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 				this.cbVariant.Enabled = true;
 				if (null != item)
 				{
-					this.cbVariant.SelectedText = item.VariantCode;
+					this.cbVariant.Text = item.VariantCode;
 				}
 				else
 				{
