@@ -98,8 +98,8 @@ namespace WMDM.Tests
                 choose);
             Assert.Equal("LP0021", NavTable.GetLicencePlate(Line(form, 10000)));
 
-            List<string> refused = Dialogs.Answer(() => form.Controller.HandleBarcodeWorkflow(new LPBarcode("LP0006")), choose, Dialogs.Result(DialogResult.OK));
-            Assert.Contains("LP0006 holds item 1000", refused[1]);
+            List<string> refused = Dialogs.Answer(() => form.Controller.HandleBarcodeWorkflow(new LPBarcode("LP0401")), choose, Dialogs.Result(DialogResult.OK));
+            Assert.Contains("LP0401 holds item 1000", refused[1]);
             Assert.Equal(new[] { "LP0021", "" }, new[] { 10000, 30000 }.Select(line => NavTable.GetLicencePlate(Line(form, line))));
             form.Dispose();
         }

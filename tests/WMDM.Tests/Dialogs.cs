@@ -37,8 +37,17 @@ namespace WMDM.Tests
                 if (null == dialog) return;
                 answered.Add(dialog);
                 texts.Add(dialog.GetType().Name + ": " + Text(dialog).Trim());
-                if (answered.Count <= answers.Length) answers[answered.Count - 1](dialog);
-                else dialog.DialogResult = DialogResult.Cancel;
+                try
+                {
+                    if (answered.Count <= answers.Length) answers[answered.Count - 1](dialog);
+                    else dialog.DialogResult = DialogResult.Cancel;
+                }
+                catch (Exception ex)
+                {
+                    // An answer that doesn't fit the dialog fails the test rather than leaving the dialog open.
+                    texts.Add("answer failed: " + ex.Message);
+                    dialog.DialogResult = DialogResult.Cancel;
+                }
             };
             timer.Start();
             bool running = ConfigManager.IsApplicationRunning;
@@ -52,7 +61,7 @@ namespace WMDM.Tests
                 timer.Dispose();
                 ConfigManager.IsApplicationRunning = running;
             }
-            Assert.True(answered.Count == answers.Length, "dialogs: " + string.Join(" | ", texts));
+            Assert.True(answered.Count == answers.Length && !texts.Any(text => text.StartsWith("answer failed")), "dialogs: " + string.Join(" | ", texts));
             return texts;
         }
 

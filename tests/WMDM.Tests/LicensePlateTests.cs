@@ -181,7 +181,7 @@ namespace WMDM.Tests
             decimal before = 0;
             Dialogs.Answer(() =>
                 {
-                    order = new ReceivePurchaseForm(new PurchaseBarcode("PO1001"));
+                    order = new ReceivePurchaseForm(new PurchaseBarcode("PO1002"));
                     before = NavTable.GetQuantityToReceive(order.DataSetFromNav.LineTable.Rows[0]);
                     order.OnBarcodeEntered(order, "%LP%LP0006");
                 },
@@ -193,7 +193,7 @@ namespace WMDM.Tests
             Assert.StartsWith("1000  5 5 ", summary);
             Assert.Equal("2", Sent("50050", "update_action").Last());
             Assert.Equal(before + 5, NavTable.GetQuantityToReceive(order.DataSetFromNav.LineTable.Rows[0]));
-            Assert.Contains("LP0006", LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1001").Cast<LPDocument>().Select(used => used.LicenseNumber));
+            Assert.Contains("LP0006", LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1002").Cast<LPDocument>().Select(used => used.LicenseNumber));
             order.Dispose();
         }
 
