@@ -17,7 +17,7 @@ namespace WMDM.Tests
     /// <summary>
     /// Warehouse activities (A1-A3) and the reclass journals (A4, A5) against the stand-in: the activities PA-0001, PI-0001,
     /// MV-0001, IPA-0001, IPI-0001 (opened only), PI-0101 and MV-0101 (handled and registered), MV-0102 (the rules), MV-0002
-    /// (added to a journal), the plates LP0021/LP0006 (scanned on PI-0001) and the bins W-07-0001/W-07-0002. Scans go to the
+    /// (added to a journal), the plates LP0021/LP0401 (scanned on PI-0001) and the bins W-07-0001/W-07-0002. Scans go to the
     /// screens' controllers or OnBarcodeEntered as the screens pass them; registering goes through the screens' menu rows or
     /// their closing.
     /// </summary>
