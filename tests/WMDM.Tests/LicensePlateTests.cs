@@ -43,7 +43,9 @@ namespace WMDM.Tests
             Assert.Equal("3000 SN0001 1", Entries(opened).Single());
             Assert.Contains("filter=hold", StandIn.Requests().Last(line => line.Contains("event=95007")));
 
-            // The new plate has no lines: its screen is shown as the program shows it, takes a scan and closes.
+            // The new plate has no lines: its screen is shown as the program shows it, takes two scans, the second line
+            // becomes the current one, and the screen closes.
+            int current = -1;
             Dialogs.Answer(() =>
                 {
                     using (frmLicensePlateMain main = new frmLicensePlateMain()) main.WithBarcodeStartScreen(new LPTemplateBarcode("EURO"));
@@ -52,12 +54,14 @@ namespace WMDM.Tests
                 {
                     plate = ((frmLicensePlateDoc)doc).CurrentLPDocument;
                     ((frmLicensePlateDoc)doc).OnBarcodeEntered(doc, "5701000000001");
+                    ((frmLicensePlateDoc)doc).OnBarcodeEntered(doc, "5711000000003");
+                    current = ((frmLicensePlateDoc)doc).DocumentDataGrid.CurrentRowIndex;
                     doc.Close();
                 })),
-                Dialogs.Quantity(2));
+                Dialogs.Quantity(2), Dialogs.Quantity(1));
             Assert.StartsWith("LP", plate.LicenseNumber);
-            Assert.Equal(new object[] { "Euro pallet", 120m, 1 }, new object[] { plate.Description, plate.Length, plate.LineCount });
-            Assert.Equal(new[] { "1000  2" }, Entries(LPDataManager.getInstance().GetDocument(plate.LicenseNumber)));
+            Assert.Equal(new object[] { "Euro pallet", 120m, 2, 1 }, new object[] { plate.Description, plate.Length, plate.LineCount, current });
+            Assert.Equal(new[] { "1000  2", "1100  1" }, Entries(LPDataManager.getInstance().GetDocument(plate.LicenseNumber)));
         }
 
         [Fact]

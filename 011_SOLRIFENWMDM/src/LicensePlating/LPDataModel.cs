@@ -189,6 +189,9 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
             if (newRow)
             {
+                // Under Mono a grid whose bound table gets its first row can never move its current row again, so the
+                // first line comes in while the grid is unbound (UpdateDisplay binds it again).
+                if (View.DataSetFromNav.LineTable.Rows.Count == 0) View.DocumentDataGrid.DataSource = null;
                 defaultLineToShow = addNewItem(itemBarcode, ref additionalParameters, out currentQuantity);
             }
             else
