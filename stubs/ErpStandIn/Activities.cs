@@ -96,7 +96,7 @@ namespace ErpStandIn
 
         /// <summary>
         /// 20006 updateWarehouseActivtyLine: sets Qty. to Handle of line line_number to qty_to_handle (at most the outstanding quantity), with
-        /// its lot or serial number; with auto_take_place=1 the line's other side too. The changed lines as ROWS.
+        /// its lot or serial number and the plate being built (lp_number); with auto_take_place=1 the line's other side too. The changed lines as ROWS.
         /// </summary>
         static string UpdateActivityLine(Request request)
         {
@@ -117,6 +117,7 @@ namespace ErpStandIn
                 row.SetAttribute("tohandle", Data.Text(quantity));
                 if (request.Key("lot_number") != "") row.SetAttribute("lot", request.Key("lot_number"));
                 if (request.Key("serial_number") != "") row.SetAttribute("serial", request.Key("serial_number"));
+                if (request.Key("lp_number") != "") row.SetAttribute("lp", request.Key("lp_number"));
             }
             return Rows("activityline", ActivityView, changed.ToArray());
         }
@@ -170,10 +171,13 @@ namespace ErpStandIn
         }
 
         /// <summary>
-        /// 20050 processWhseActivityLPScan: the license plate lp_number goes on the open lines of the scanned side (take) in bin bin_code
-        /// that hold its contents: each plate line on the line line_number if that one fits it, else on the first that does (same
-        /// item and variant, and the line's lot or serial number if it has one). A plate holding anything no such line fits is
-        /// refused. The client reloads the activity (20001) afterwards.
+        /// 20050 processWhseActivityLPScan: the license plate lp_number goes on the open lines of the scanned side (take, or place with
+        /// take=false) in bin bin_code that hold its contents: each plate line on the line line_number if that one fits it, else on the
+        /// first that does (same item and variant, and the line's lot or serial number if it has one), and the quantity chosen of it
+        /// (key = the plate's line number) is added to that line's Qty. to Handle, with auto_take_place to its paired line's too.
+        /// A plate holding anything no such line fits, or more than the line has outstanding, is refused before anything changes.
+        /// The plate then belongs to the activity and its lines to the lines they went onto (lpusage). The client reloads the
+        /// activity (20001) afterwards.
         /// </summary>
         static string ActivityLicensePlateScan(Request request)
         {
@@ -182,19 +186,47 @@ namespace ErpStandIn
             XmlElement plate = Data.Find("lp", "no", request.Key("lp_number"));
             if (null == plate) return Reply.Error("License plate " + request.Key("lp_number") + " does not exist.");
             string action = request.Key("take").ToLowerInvariant() == "false" ? "2" : "1";
+            bool both = request.Key("auto_take_place").ToLowerInvariant() == "true";
             List<XmlElement> open = Data.Select("activityline", "doc", request.Key("doc_num")).FindAll(line => line.GetAttribute("action") == action
                 && Outstanding(line) > 0 && (request.Key("bin_code") == "" || Data.Same(line, "bin", request.Key("bin_code"))));
-            List<XmlElement> chosen = new List<XmlElement>();
+            Dictionary<XmlElement, decimal> added = new Dictionary<XmlElement, decimal>();
+            List<XmlElement[]> chosen = new List<XmlElement[]>();
             foreach (XmlElement content in Data.Select("lpline", "lp", plate.GetAttribute("no")))
             {
+                decimal quantity = Data.Number(request.Key(content.GetAttribute("line")));
                 List<XmlElement> fitting = open.FindAll(line => Data.Same(line, "item", content.GetAttribute("item")) && Data.Same(line, "variant", content.GetAttribute("variant"))
                     && null == Tracking(line, content.GetAttribute("lot"), content.GetAttribute("serial"), 0));
                 if (fitting.Count == 0)
                     return Reply.Error("License plate " + plate.GetAttribute("no") + " holds item " + content.GetAttribute("item") + ", which no open " + (action == "1" ? "take" : "place")
                         + " line of " + header.GetAttribute("no") + (request.Key("bin_code") == "" ? "" : " in bin " + request.Key("bin_code")) + " needs.");
-                chosen.Add(fitting.Find(line => line.GetAttribute("line") == request.Key("line_number")) ?? fitting[0]);
+                Predicate<XmlElement> room = line => Array.TrueForAll(Sides(line, both), side =>
+                    Data.Number(side.GetAttribute("tohandle")) + (added.ContainsKey(side) ? added[side] : 0) + quantity <= Outstanding(side));
+                XmlElement onto = fitting.Find(line => line.GetAttribute("line") == request.Key("line_number") && room(line)) ?? fitting.Find(room);
+                if (null == onto) return Reply.Error(header.GetAttribute("no") + " has no open " + (action == "1" ? "take" : "place") + " line of item " + content.GetAttribute("item")
+                    + " that takes " + Data.Text(quantity) + " more from license plate " + plate.GetAttribute("no") + ".");
+                foreach (XmlElement side in Sides(onto, both)) added[side] = (added.ContainsKey(side) ? added[side] : 0) + quantity;
+                chosen.Add(new[] { content, onto });
             }
-            foreach (XmlElement line in chosen) line.SetAttribute("lp", plate.GetAttribute("no"));
+            foreach (XmlElement[] pair in chosen)
+            {
+                decimal quantity = Data.Number(request.Key(pair[0].GetAttribute("line")));
+                if (quantity <= 0) continue;
+                foreach (XmlElement line in Sides(pair[1], both))
+                {
+                    line.SetAttribute("lp", plate.GetAttribute("no"));
+                    line.SetAttribute("tohandle", Data.Text(Data.Number(line.GetAttribute("tohandle")) + quantity));
+                    if (pair[0].GetAttribute("lot") != "") line.SetAttribute("lot", pair[0].GetAttribute("lot"));
+                    if (pair[0].GetAttribute("serial") != "") line.SetAttribute("serial", pair[0].GetAttribute("serial"));
+                    XmlElement usage = Data.Doc.CreateElement("row");
+                    usage.SetAttribute("lp", plate.GetAttribute("no"));
+                    usage.SetAttribute("lp_line", pair[0].GetAttribute("line"));
+                    usage.SetAttribute("source_line", line.GetAttribute("line"));
+                    Data.Table("lpusage").AppendChild(usage);
+                }
+            }
+            // The plate's source document: 6 put-away, 7 pick, 8 movement, 9 inventory put-away, 10 inventory pick (header types 1-5).
+            plate.SetAttribute("source_doc", (int.Parse(header.GetAttribute("type")) + 5).ToString());
+            plate.SetAttribute("source_no", header.GetAttribute("no"));
             return Result;
         }
 
@@ -282,19 +314,19 @@ namespace ErpStandIn
 
         /// <summary>
         /// 20011 postReclassJournal: registers the journal batch the request names (batch, else the journal's document number doc_num,
-        /// which is its batch).
+        /// which is its batch), else the configuration's reclass_batch.
         /// </summary>
         static string RegisterReclassJournal(Request request)
         {
-            return RegisterJournal(request);
+            return RegisterJournal(request, "reclass_batch");
         }
 
         /// <summary>
-        /// 20075 postWhseReclassJournal: as 20011, for the warehouse reclass journal.
+        /// 20075 postWhseReclassJournal: as 20011, for the warehouse reclass journal (else whse_reclass_batch).
         /// </summary>
         static string RegisterWhseReclassJournal(Request request)
         {
-            return RegisterJournal(request);
+            return RegisterJournal(request, "whse_reclass_batch");
         }
 
         /// <summary>
@@ -342,6 +374,13 @@ namespace ErpStandIn
         {
             if (!line.HasAttribute("pair")) return null;
             return Data.Select("activityline", "doc", line.GetAttribute("doc")).Find(row => row.GetAttribute("line") == line.GetAttribute("pair"));
+        }
+
+        // The line, and with auto_take_place its paired line too.
+        static XmlElement[] Sides(XmlElement line, bool both)
+        {
+            XmlElement pair = both ? Pair(line) : null;
+            return null == pair ? new[] { line } : new[] { line, pair };
         }
 
         static decimal Outstanding(XmlElement line)
@@ -557,9 +596,9 @@ namespace ErpStandIn
             return Journal(batch, columns);
         }
 
-        static string RegisterJournal(Request request)
+        static string RegisterJournal(Request request, string setting)
         {
-            string batch = request.Key("batch") != "" ? request.Key("batch") : request.Key("doc_num");
+            string batch = request.Key("batch") != "" ? request.Key("batch") : request.Key("doc_num") != "" ? request.Key("doc_num") : Setting(setting);
             List<XmlElement> lines = Data.Select("reclassline", "batch", batch);
             List<XmlElement> moved = lines.FindAll(line => Data.Number(line.GetAttribute("qty")) > 0);
             if (moved.Count == 0) return Reply.Error("There is nothing to register in reclass batch " + batch + ".");

@@ -123,7 +123,8 @@ namespace ErpStandIn
 
         /// <summary>
         /// 30005 processCountLPScan: the sheet's tags of the license plate are counted at their expected quantity (in the
-        /// scanned bin and shelf); the reply is the page of the first of them.
+        /// scanned bin and shelf); the reply is the page of the first of them. A plate scanned in a bin other than its tag's
+        /// is refused and nothing changes.
         /// </summary>
         static string ProcessCountLPScan(Request request)
         {
@@ -131,6 +132,8 @@ namespace ErpStandIn
             if (null == sheet) return Reply.Error("Count sheet " + request.Key("sheet_name") + " does not exist.");
             List<XmlElement> tags = Tags(sheet).FindAll(row => Same(row.GetAttribute("lp"), request.Key("lp_number")));
             if (tags.Count == 0) return Reply.Error("License plate " + request.Key("lp_number") + " is not on count sheet " + sheet.GetAttribute("code") + ".");
+            XmlElement elsewhere = tags.Find(row => "" != request.Key("bin") && "" != row.GetAttribute("bin") && !Same(row.GetAttribute("bin"), request.Key("bin")));
+            if (null != elsewhere) return Reply.Error("License plate " + request.Key("lp_number") + " is counted in bin " + elsewhere.GetAttribute("bin") + ", not in bin " + request.Key("bin") + ".");
             foreach (XmlElement tag in tags)
             {
                 if ("" != request.Key("bin")) tag.SetAttribute("bin", request.Key("bin"));

@@ -1,4 +1,4 @@
-// ERP stand-in for tests and trial runs: the license plate events (95001-95019), answered from data/license-plates.xml and the shared tables.
+// ERP stand-in for tests and trial runs: the license plate events (95001-95020), answered from data/license-plates.xml and the shared tables.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +28,7 @@ namespace ErpStandIn
             { 95017, TransferLine },
             { 95018, FindUsage },
             { 95019, GetProperties },
+            { 95020, SetProcessState },
         };
 
         const string Done = "<RESULT/>";
@@ -314,6 +315,18 @@ namespace ErpStandIn
             print.SetAttribute("device", request.Key("device_id"));
             print.SetAttribute("time", DateTime.Now.ToString("s"));
             Data.Table("lpprint").AppendChild(print);
+            return Done;
+        }
+
+        /// <summary>
+        /// 95020 updateLicensePlateProcessState: records the plate's process_state (0 none, 1 removing, 2 building: a screen
+        /// adds its scans to it).
+        /// </summary>
+        static string SetProcessState(Request request)
+        {
+            XmlElement plate = Plate(request.Key("lp_number"));
+            if (null == plate) return NoPlate(request.Key("lp_number"));
+            plate.SetAttribute("process_state", request.Key("process_state"));
             return Done;
         }
 

@@ -96,7 +96,7 @@ namespace WMDM.Tests
                     form.Controller.HandleBarcodeWorkflow(new LPBarcode("LP0021"));
                 },
                 choose);
-            Assert.Equal("LP0021", NavTable.GetLicencePlate(Line(form, 10000)));
+            Assert.Equal("LP0021 5", NavTable.GetLicencePlate(Line(form, 10000)) + " " + Line(form, 10000)["Qty. to Handle"]);
 
             List<string> refused = Dialogs.Answer(() => form.Controller.HandleBarcodeWorkflow(new LPBarcode("LP0401")), choose, Dialogs.Result(DialogResult.OK));
             Assert.Contains("LP0401 holds item 1000", refused[1]);
@@ -224,9 +224,8 @@ namespace WMDM.Tests
                 },
                 Dialogs.Quantity(2), Dialogs.LotSerial("LOT2103", "", 1));
             Assert.Equal(new[] { "1100 W-07-0001>W-07-0002 2", "2100 W-07-0001>W-07-0002 1" }, Journal(form));
-            Dialogs.Answer(() => Menu(form, 20011));
+            With("auto_reg_move", "1", () => Dialogs.Answer(() => form.Close()));
 
-            Assert.Empty(form.DataSetFromNav.LineTable.Rows);
             Assert.Equal(new[] { from - 2, to + 2, lot + 1 }, new[] { InBin("1100", "W-07-0001", ""), InBin("1100", "W-07-0002", ""), InBin("2100", "W-07-0002", "LOT2103") });
             form.Dispose();
         }

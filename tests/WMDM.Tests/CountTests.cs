@@ -76,8 +76,7 @@ namespace WMDM.Tests
 
             Assert.Contains(resn.inv_count_postingComplete, messages[0]);
             Assert.Equal("CNT-1003 1/1 ", Page(form));
-            XmlElement content = ErpStandIn.Data.Rows("bincontent").Find(row => row.GetAttribute("bin") == "C-03-0001" && row.GetAttribute("item") == "1000");
-            Assert.Equal("18", content.GetAttribute("quantity"));
+            Assert.Equal("18", InBin("C-03-0001"));
             form.Dispose();
         }
 
@@ -86,6 +85,9 @@ namespace WMDM.Tests
         {
             StandIn.Start();
             InventoryCountSheetForm form = Open("CNT-1004");
+            string other = InBin("C-03-0001");
+            List<string> refused = Dialogs.Answer(() => Scan(form, "C-03-0001", "%LP%LP0301"), plate => plate.Close(), Dialogs.Result(DialogResult.OK));
+            Assert.Contains("LP0301 is counted in bin C-04-0001, not in bin C-03-0001", refused[1]);
             Dialogs.Answer(() => Scan(form, "C-04-0001", "%LP%LP0301"), plate => plate.Close());
             DataRow tag = form.DataSetFromNav.LineTable.Rows[0];
             Assert.Equal("9 12 True", NavTable.GetTag(tag) + " " + NavTable.GetQuantity(tag) + " " + tag["Counted"]);
@@ -93,6 +95,7 @@ namespace WMDM.Tests
             List<string> messages = Dialogs.Answer(() => Menu(form, "Post Sheet"), Dialogs.Result(DialogResult.OK));
             Assert.Contains(resn.inv_count_postingComplete, messages[0]);
             Assert.Equal("CNT-1004 1/1 ", Page(form));
+            Assert.Equal(new[] { other, "12" }, new[] { InBin("C-03-0001"), InBin("C-04-0001") });
             form.Dispose();
         }
 
@@ -159,6 +162,12 @@ namespace WMDM.Tests
         /// <summary>
         /// Opens the sheet screen (with the item tracking codes loaded, as at the program's start).
         /// </summary>
+        // The stand-in's stock of item 1000 in the bin.
+        static string InBin(string bin)
+        {
+            return ErpStandIn.Data.Rows("bincontent").Find(row => row.GetAttribute("bin") == bin && row.GetAttribute("item") == "1000").GetAttribute("quantity");
+        }
+
         static InventoryCountSheetForm Open(string sheet)
         {
             ItemTrackingCodeManagement.Instance.UpdateItemTracking(true);
