@@ -16,7 +16,8 @@ namespace WMDM.Tests
 {
     /// <summary>
     /// License plates (L1-L5) against the stand-in's plates: LP0003 (quarantined), LP0013 (lines), LP0002 (bin, status, print, properties),
-    /// LP0011 -> LP0012 (transfer), LP0004/LP0005 (used by purchase order PO1001), LP0006 (chosen on PO1001) and new plates.
+    /// LP0011 -> LP0012 (transfer), LP0004/LP0005 (used by purchase order PO1001), LP0006 (chosen on PO1002), LP0014 (its second
+    /// line scanned on the plate selection screen) and new plates.
     /// </summary>
     public class LicensePlateTests
     {
@@ -84,6 +85,33 @@ namespace WMDM.Tests
             LPDataManager.getInstance().deleteLine(plate, plate.GetLPEntry(20000));
             Assert.Equal(new[] { "1000  1" }, Entries(LPDataManager.getInstance().GetDocument("LP0013")));
             doc.Dispose();
+
+            // The screen opens with the line's cell in edit: a new plate, or the line deleted, leaves the grid empty under
+            // that cell, and a key and an item scan still reach the plate.
+            foreach (string action in new[] { "New License Plate", "Delete Line" })
+            {
+                LPDocument emptied = null;
+                Action<Form> emptyAndScan = screen => screen.BeginInvoke((Action)(() =>
+                {
+                    try
+                    {
+                        ((frmLicensePlateDoc)screen).ProcessMenuClick(new WMDMMenuItem { Custom1 = action }, null);
+                        Key(screen);
+                        ((frmLicensePlateDoc)screen).OnBarcodeEntered(screen, "5701000000001");
+                        emptied = ((frmLicensePlateDoc)screen).CurrentLPDocument;
+                    }
+                    finally
+                    {
+                        screen.Close();
+                    }
+                }));
+                Dialogs.Answer(() =>
+                    {
+                        using (frmLicensePlateMain main = new frmLicensePlateMain()) main.WithBarcodeStartScreen(new LPBarcode("LP0013"));
+                    },
+                    action == "Delete Line" ? new[] { emptyAndScan, Dialogs.Result(DialogResult.Yes), Dialogs.Quantity(1) } : new[] { emptyAndScan, Dialogs.Quantity(1) });
+                Assert.Equal(new[] { "1000  1" }, Entries(LPDataManager.getInstance().GetDocument(emptied.LicenseNumber)));
+            }
         }
 
         [Fact]
@@ -198,6 +226,19 @@ namespace WMDM.Tests
             Assert.Equal("2", Sent("50050", "update_action").Last());
             Assert.Equal(before + 5, NavTable.GetQuantityToReceive(order.DataSetFromNav.LineTable.Rows[0]));
             Assert.Contains("LP0006", LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1002").Cast<LPDocument>().Select(used => used.LicenseNumber));
+
+            // On a plate of two lines, with its lines shown (the first selected), a scan picks the second, which takes the
+            // quantity typed; the first keeps its own.
+            LPDocument two = LPDataManager.getInstance().GetDocument("LP0014");
+            Dialogs.Answer(() => LPDataManager.getInstance().showLPSelectForm(two, null, true, order),
+                select => select.BeginInvoke((Action)(() =>
+                {
+                    Field<TabControl>(select, "tabControl1").SelectedIndex = 1;
+                    ShellTests.Scan((EnvironmentAwareForm)select, "5702000000000");
+                    Invoke(select, "miOK_Click");
+                })),
+                Dialogs.Quantity(1));
+            Assert.Equal(new[] { 4m, 1m }, two.Entries.Select(entry => entry.SelectedQty));
             order.Dispose();
         }
 
@@ -304,6 +345,24 @@ namespace WMDM.Tests
         static SOLRIFEN.WMDM.Common.Controls.ManualSearchControl Search(frmLicensePlateMain main)
         {
             return Field<SOLRIFEN.WMDM.Common.Controls.ManualSearchControl>(main, "manualSearchControl1");
+        }
+
+        static Control Focused(Control control)
+        {
+            return control.Focused ? control : control.Controls.Cast<Control>().Select(Focused).FirstOrDefault(found => null != found);
+        }
+
+        /// <summary>
+        /// A key pressed on the form as the window manager and the message loop pass it: the form is activated (which
+        /// gives the focus back to its active control once a dialog on it has closed), then the key-down message goes to
+        /// the focused control's window procedure.
+        /// </summary>
+        static void Key(Form form)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            wndProc.Invoke(form, new object[] { Message.Create(form.Handle, 0x6, (IntPtr)1, IntPtr.Zero) });
+            Control focused = Focused(form);
+            wndProc.Invoke(focused, new object[] { Message.Create(focused.Handle, 0x100, (IntPtr)Keys.D5, IntPtr.Zero) });
         }
 
         /// <summary>

@@ -111,7 +111,17 @@ namespace SOLRIFEN.WMDM.LicensePlating
             if (View is frmLicensePlateDoc)
             {
                 NavDataSet dataFromNav = null;
-                (View as frmLicensePlateDoc).CurrentLPDocument = LPDataManager.getInstance().GetDocument(lp, string.Empty, co, templ, out dataFromNav);
+                try
+                {
+                    (View as frmLicensePlateDoc).CurrentLPDocument = LPDataManager.getInstance().GetDocument(lp, string.Empty, co, templ, out dataFromNav);
+                }
+                catch (Exception)
+                {
+                    // A plate that failed to load leaves only the empty dataset above, so with closeOnError the screen
+                    // closes; the caller reports the error.
+                    if (closeOnError) View.Close();
+                    throw;
+                }
                 View.DataSetFromNav = dataFromNav;
             }
 

@@ -1256,6 +1256,8 @@ namespace SOLRIFEN.WMDM.LicensePlating
             this.lvPlateLines.Columns.Add(this.colLotNumber);
             this.lvPlateLines.Columns.Add(this.colDetailsUOM);
             this.lvPlateLines.FullRowSelect = true;
+            // One selected row, as on the device, so a scan's row is the one whose quantity changes.
+            this.lvPlateLines.MultiSelect = false;
             this.lvPlateLines.Name = "lvPlateLines";
             this.lvPlateLines.View = System.Windows.Forms.View.Details;
             this.lvPlateLines.SelectedIndexChanged += new System.EventHandler(this.lvPlateLines_SelectedIndexChanged);

@@ -312,6 +312,9 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 return; // nothing to do 
 
             base.UpdateDisplay(iLineNumber);
+            // Under Mono a key in the edit box of a grid left without rows reads a row the grid lacks (a new plate, the
+            // last line deleted), so the empty grid takes the focus from its edit box.
+            if (0 == bindingSource1.Count) lvPlateLines.Focus();
             setLPNumberText();
             setLPSourceText();
             setTotalQuantityLabel(CurrentLPDocument.QtyCount);
