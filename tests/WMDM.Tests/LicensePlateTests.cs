@@ -63,6 +63,19 @@ namespace WMDM.Tests
             Assert.StartsWith("LP", plate.LicenseNumber);
             Assert.Equal(new object[] { "Euro pallet", 120m, 2, 1 }, new object[] { plate.Description, plate.Length, plate.LineCount, current });
             Assert.Equal(new[] { "1000  2", "1100  1" }, Entries(LPDataManager.getInstance().GetDocument(plate.LicenseNumber)));
+
+            // A plate scanned on an empty plate's screen opens there.
+            Dialogs.Answer(() =>
+                {
+                    using (frmLicensePlateMain main = new frmLicensePlateMain()) main.WithBarcodeStartScreen(new LPTemplateBarcode("EURO"));
+                },
+                doc => doc.BeginInvoke((Action)(() =>
+                {
+                    ((frmLicensePlateDoc)doc).OnBarcodeEntered(doc, "%LP%LP0013");
+                    plate = ((frmLicensePlateDoc)doc).CurrentLPDocument;
+                    doc.Close();
+                })));
+            Assert.Equal("LP0013", plate.LicenseNumber);
         }
 
         [Fact]

@@ -126,6 +126,9 @@ namespace SOLRIFEN.WMDM.LicensePlating
             }
 
             DataGridManager.CreateStandardLineGridView(View, View.DocumentDataGrid);
+            // Under Mono a grid still bound while its binding source takes another table edits a row of the old one (an
+            // empty plate's grid then fails on the next plate's rows), so the grid is unbound first.
+            View.DocumentDataGrid.DataSource = null;
             View.BindingSource.DataSource = View.DataSetFromNav.LineTable;
             View.DocumentDataGrid.DataSource = View.BindingSource; 
             View.UpdateDisplay(-1);
