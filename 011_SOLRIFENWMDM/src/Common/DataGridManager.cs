@@ -70,11 +70,26 @@ namespace SOLRIFEN.WMDM.Common
         /// </summary>
         public static void CreateGridView(NavTable table, DataGrid grid)
         {
+            // The edit boxes of the cleared styles stay on the grid, so they are hidden first.
+            foreach (Control editBox in grid.Controls)
+            {
+                if (editBox is DataGridTextBox) editBox.Hide();
+            }
             // Styles are cleared before the null check, so a null table leaves the grid with no
             // styles at all.
             grid.TableStyles.Clear();
             if (null == table) return;
             DisableEditingOnNonCompactFramework(grid);
+            // On the device an empty grid is inert. Mono's grid edits a row it lacks when its list takes new rows, keeps
+            // the focus in the edit box its rows left, and moves by key to rows it lacks: so the list takes no new rows,
+            // a hidden edit box gives the focus to its grid, and keys on a grid without rows are left to the form.
+            table.DefaultView.AllowNew = false;
+            grid.PreviewKeyDown -= new PreviewKeyDownEventHandler(EmptyGrid_PreviewKeyDown);
+            grid.PreviewKeyDown += new PreviewKeyDownEventHandler(EmptyGrid_PreviewKeyDown);
+            grid.ControlAdded -= new ControlEventHandler(EditBox_Added);
+            grid.ControlAdded += new ControlEventHandler(EditBox_Added);
+            grid.DataSourceChanged -= new EventHandler(EmptyGrid_TakeFocus);
+            grid.DataSourceChanged += new EventHandler(EmptyGrid_TakeFocus);
 
             DataGridTableStyle tableStyle = new DataGridTableStyle();
             Dictionary<DataGridTextBoxColumn, int> gridStyleList = new Dictionary<DataGridTextBoxColumn, int>();
@@ -152,6 +167,34 @@ namespace SOLRIFEN.WMDM.Common
             catch (Exception e)
             {
                 Log.Error(e);
+            }
+        }
+
+        static bool HasNoRows(DataGrid grid)
+        {
+            return null == grid.DataSource || 0 == grid.BindingContext[grid.DataSource, grid.DataMember].Count;
+        }
+
+        static void EmptyGrid_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        {
+            if (HasNoRows(sender as DataGrid))
+            {
+                e.IsInputKey = true;
+            }
+        }
+
+        static void EditBox_Added(object sender, ControlEventArgs e)
+        {
+            e.Control.VisibleChanged += new EventHandler(EmptyGrid_TakeFocus);
+        }
+
+        static void EmptyGrid_TakeFocus(object sender, EventArgs e)
+        {
+            DataGrid grid = (sender as DataGrid) ?? ((sender as Control).Parent as DataGrid);
+            ContainerControl container = null == grid ? null : grid.GetContainerControl() as ContainerControl;
+            if (null != container && container.ActiveControl is DataGridTextBox && container.ActiveControl.Parent == grid && HasNoRows(grid))
+            {
+                container.ActiveControl = grid;
             }
         }
 
@@ -933,9 +976,10 @@ namespace SOLRIFEN.WMDM.Common
                     grid.TableStyles.Clear();
                 }
                 // Taken off its parent first, a focused grid gives up the focus while it still has
-                // its data source: its Leave handling needs the binding.
+                // its data source: its Leave handling needs the binding, so a grid never bound gets an empty one.
                 if (null != grid.Parent)
                 {
+                    if (null == grid.DataSource) grid.DataSource = new DataTable();
                     grid.Parent.Controls.Remove(grid);
                 }
                 // The data source is cleared before Dispose so the grid drops its binding to the

@@ -176,8 +176,6 @@ namespace SOLRIFEN.WMDM.LicensePlating
             this.lvPlateLines.Name = "lvPlateLines";
             this.lvPlateLines.CurrentCellChanged += new System.EventHandler(this.lvPlateLines_CurrentCellChanged);
             this.lvPlateLines.KeyDown += new System.Windows.Forms.KeyEventHandler(this.handleKeyDown);
-            // Lines come from the server only: without a new row, Mono's grid does not edit a row an empty plate lacks.
-            this.bindingSource1.AllowNew = false;
             //
             // dynamicHeaderControl1
             //
@@ -312,9 +310,6 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 return; // nothing to do 
 
             base.UpdateDisplay(iLineNumber);
-            // Under Mono a key in the edit box of a grid left without rows reads a row the grid lacks (a new plate, the
-            // last line deleted), so the empty grid takes the focus from its edit box.
-            if (0 == bindingSource1.Count) lvPlateLines.Focus();
             setLPNumberText();
             setLPSourceText();
             setTotalQuantityLabel(CurrentLPDocument.QtyCount);
