@@ -240,13 +240,12 @@ namespace WMDM.Tests
             Assert.Equal(before + 5, NavTable.GetQuantityToReceive(order.DataSetFromNav.LineTable.Rows[0]));
             Assert.Contains("LP0006", LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1002").Cast<LPDocument>().Select(used => used.LicenseNumber));
 
-            // On a plate of two lines, with its lines shown (the first selected), a scan picks the second, which takes the
-            // quantity typed; the first keeps its own.
+            // On a plate of two lines, a scan on the page the screen opens on picks the second (the first is selected), which
+            // takes the quantity typed; the first keeps its own.
             LPDocument two = LPDataManager.getInstance().GetDocument("LP0014");
             Dialogs.Answer(() => LPDataManager.getInstance().showLPSelectForm(two, null, true, order),
                 select => select.BeginInvoke((Action)(() =>
                 {
-                    Field<TabControl>(select, "tabControl1").SelectedIndex = 1;
                     ShellTests.Scan((EnvironmentAwareForm)select, "5702000000000");
                     Invoke(select, "miOK_Click");
                 })),

@@ -539,6 +539,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 else
                 {
                     entry.Scanned = true;
+                    tabControl1.SelectedIndex = 1;
 
                     if (bcItem.SerialTracked)
                     {
