@@ -122,9 +122,9 @@ namespace ErpStandIn
         }
 
         /// <summary>
-        /// 30005 processCountLPScan: the sheet's tags of the license plate are counted at their expected quantity (in the
-        /// scanned bin and shelf); the reply is the page of the first of them. A plate scanned in a bin other than its tag's
-        /// is refused and nothing changes.
+        /// 30005 processCountLPScan: the sheet's tags of the license plate are counted at what the plate now holds of their
+        /// item, variant, lot and serial number (in the scanned bin and shelf); the reply is the page of the first of them. A
+        /// plate scanned in a bin other than its tag's is refused and nothing changes.
         /// </summary>
         static string ProcessCountLPScan(Request request)
         {
@@ -138,7 +138,11 @@ namespace ErpStandIn
             {
                 if ("" != request.Key("bin")) tag.SetAttribute("bin", request.Key("bin"));
                 if ("" != request.Key("shelf")) tag.SetAttribute("shelf", request.Key("shelf"));
-                tag.SetAttribute("quantity", tag.GetAttribute("expected"));
+                decimal held = 0;
+                foreach (XmlElement line in Data.Select("lpline", "lp", request.Key("lp_number")).FindAll(row => Same(row.GetAttribute("item"), tag.GetAttribute("item"))
+                    && Same(row.GetAttribute("variant"), tag.GetAttribute("variant")) && Same(row.GetAttribute("lot"), tag.GetAttribute("lot")) && Same(row.GetAttribute("serial"), tag.GetAttribute("serial"))))
+                    held += Data.Number(line.GetAttribute("quantity"));
+                tag.SetAttribute("quantity", Data.Text(held));
                 tag.SetAttribute("counted", "1");
             }
             return Page(sheet, (int)Data.Number(tags[0].GetAttribute("page")), (int)Data.Number(tags[0].GetAttribute("tag")));

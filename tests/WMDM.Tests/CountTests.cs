@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.ItemControl;
+using SOLRIFEN.WMDM.LicensePlating;
 using SOLRIFEN.WMDM.PhysicalInventory;
 using SOLRIFEN.WMDM.Resources;
 using Xunit;
@@ -15,7 +16,7 @@ namespace WMDM.Tests
 {
     /// <summary>
     /// Physical inventory (C1-C3) against the stand-in's count sheets CNT-1001 (two pages; read and counted, no tags
-    /// added), CNT-1002 (counted, tags added and deleted), CNT-1003 (posted) and CNT-1004 (its plate counted, posted).
+    /// added), CNT-1002 (counted, tags added and deleted), CNT-1003 (posted) and CNT-1004 (its plate changed, counted, posted).
     /// Scans go to the sheet screen as the scanner's key handler passes them; dialogs are answered as a user answers them.
     /// </summary>
     public class CountTests
@@ -87,14 +88,19 @@ namespace WMDM.Tests
             string other = InBin("C-03-0001");
             List<string> refused = Dialogs.Answer(() => Scan(form, "C-03-0001", "%LP%LP0301"), plate => plate.Close(), Dialogs.Result(DialogResult.OK));
             Assert.Contains("LP0301 is counted in bin C-04-0001, not in bin C-03-0001", refused[1]);
-            Dialogs.Answer(() => Scan(form, "C-04-0001", "%LP%LP0301"), plate => plate.Close());
+            // One more is put on the plate in its screen: the tag is counted, and posted, at what the plate then holds.
+            Dialogs.Answer(() => Scan(form, "C-04-0001", "%LP%LP0301"), plate => plate.BeginInvoke((Action)(() =>
+                {
+                    ((frmLicensePlateDoc)plate).OnBarcodeEntered(plate, "5701000000001");
+                    plate.Close();
+                })), Dialogs.Quantity(1));
             DataRow tag = form.DataSetFromNav.LineTable.Rows[0];
-            Assert.Equal("9 12 True", NavTable.GetTag(tag) + " " + NavTable.GetQuantity(tag) + " " + tag["Counted"]);
+            Assert.Equal("9 13 True", NavTable.GetTag(tag) + " " + NavTable.GetQuantity(tag) + " " + tag["Counted"]);
 
             List<string> messages = Dialogs.Answer(() => Menu(form, "Post Sheet"), Dialogs.Result(DialogResult.OK));
             Assert.Contains(resn.inv_count_postingComplete, messages[0]);
             Assert.Equal("CNT-1004 1/1 ", Page(form));
-            Assert.Equal(new[] { other, "12" }, new[] { InBin("C-03-0001"), InBin("C-04-0001") });
+            Assert.Equal(new[] { other, "13" }, new[] { InBin("C-03-0001"), InBin("C-04-0001") });
             form.Dispose();
         }
 
