@@ -164,15 +164,15 @@ namespace WMDM.Tests
             form.Dispose();
         }
 
-        /// <summary>
-        /// Opens the sheet screen (with the item tracking codes loaded, as at the program's start).
-        /// </summary>
         // The stand-in's stock of item 1000 in the bin.
         static string InBin(string bin)
         {
             return ErpStandIn.Data.Rows("bincontent").Find(row => row.GetAttribute("bin") == bin && row.GetAttribute("item") == "1000").GetAttribute("quantity");
         }
 
+        /// <summary>
+        /// Opens the sheet screen (with the item tracking codes loaded, as at the program's start).
+        /// </summary>
         static InventoryCountSheetForm Open(string sheet)
         {
             ItemTrackingCodeManagement.Instance.UpdateItemTracking(true);
