@@ -54,6 +54,36 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void EmptyGridsTakeTapsKeysAndScans()
+        {
+            // An empty bin's contents grid takes a tap's focus and a key, then the scan of a bin with stock.
+            string shown = null;
+            Start("%b%W-13-0003", dialog =>
+            {
+                Grid(dialog, "dgBinContents").Focus();
+                LicensePlateTests.Key(dialog, Keys.Tab);
+                Invoke(dialog, "OnBarcodeEntered", dialog, "%b%W-13-0001");
+                shown = Text(dialog, "lblBinCode") + " " + Rows(dialog, "dgBinContents");
+                dialog.Close();
+            });
+            Assert.Equal("W-13-0001 4", shown);
+
+            // The bins of an item, with a cell in edit, emptied by the scan of an item without stock: a key and a scan.
+            Start("5713000000008", dialog =>
+            {
+                Grid(dialog, "dgBins").Focus();
+                Grid(dialog, "dgBins").CurrentCell = new DataGridCell(1, 0);
+                ((InventoryLookupPartForm)dialog).OnBarcodeEntered(dialog, "5704000000007");
+                LicensePlateTests.Key(dialog, Keys.Tab);
+                LicensePlateTests.Key(dialog);
+                ((InventoryLookupPartForm)dialog).OnBarcodeEntered(dialog, "5713000000008");
+                shown = Text(dialog, "lblItemNumber") + " " + Rows(dialog, "dgBins");
+                dialog.Close();
+            });
+            Assert.Equal("1300 RED 2", shown);
+        }
+
+        [Fact]
         public void WarehouseEntriesListTheBinsEntriesOfTheItem()
         {
             using (frmInventoryLookupBin bin = Shown(() => new frmInventoryLookupBin(new BinBarcode("W-13-0002"))))

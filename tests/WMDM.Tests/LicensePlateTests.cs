@@ -366,15 +366,17 @@ namespace WMDM.Tests
 
         /// <summary>
         /// A key pressed on the form as the window manager and the message loop pass it: the form is activated (which
-        /// gives the focus back to its active control once a dialog on it has closed), then the key-down message goes to
-        /// the focused control's window procedure.
+        /// gives the focus back to its active control once a dialog on it has closed), then the focused control
+        /// preprocesses the key-down message (dialog keys such as Tab) and, unless that handled it, gets it in its window
+        /// procedure.
         /// </summary>
-        static void Key(Form form)
+        internal static void Key(Form form, Keys key = Keys.D5)
         {
             MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
             wndProc.Invoke(form, new object[] { Message.Create(form.Handle, 0x6, (IntPtr)1, IntPtr.Zero) });
             Control focused = Focused(form);
-            wndProc.Invoke(focused, new object[] { Message.Create(focused.Handle, 0x100, (IntPtr)Keys.D5, IntPtr.Zero) });
+            Message down = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            if (PreProcessControlState.MessageProcessed != focused.PreProcessControlMessage(ref down)) wndProc.Invoke(focused, new object[] { down });
         }
 
         /// <summary>

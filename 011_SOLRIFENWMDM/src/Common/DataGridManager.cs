@@ -80,9 +80,10 @@ namespace SOLRIFEN.WMDM.Common
             grid.TableStyles.Clear();
             if (null == table) return;
             DisableEditingOnNonCompactFramework(grid);
-            // On the device an empty grid is inert. Mono's grid edits a row it lacks when its list takes new rows, keeps
-            // the focus in the edit box its rows left, and moves by key to rows it lacks: so the list takes no new rows,
-            // a hidden edit box gives the focus to its grid, and keys on a grid without rows are left to the form.
+            // On the device an empty grid is inert. Mono's grid edits a row it lacks when its list takes new rows, leaves
+            // the edit box of rows that went shown or focused, and moves by key to rows it lacks: so the list takes no new
+            // rows, a grid left without rows hides its edit boxes and takes the focus from them, and keys on a grid
+            // without rows are left to the form.
             table.DefaultView.AllowNew = false;
             grid.PreviewKeyDown -= new PreviewKeyDownEventHandler(EmptyGrid_PreviewKeyDown);
             grid.PreviewKeyDown += new PreviewKeyDownEventHandler(EmptyGrid_PreviewKeyDown);
@@ -191,8 +192,13 @@ namespace SOLRIFEN.WMDM.Common
         static void EmptyGrid_TakeFocus(object sender, EventArgs e)
         {
             DataGrid grid = (sender as DataGrid) ?? ((sender as Control).Parent as DataGrid);
-            ContainerControl container = null == grid ? null : grid.GetContainerControl() as ContainerControl;
-            if (null != container && container.ActiveControl is DataGridTextBox && container.ActiveControl.Parent == grid && HasNoRows(grid))
+            if (null == grid || !HasNoRows(grid)) return;
+            foreach (Control editBox in grid.Controls)
+            {
+                if (editBox is DataGridTextBox) editBox.Hide();
+            }
+            ContainerControl container = grid.GetContainerControl() as ContainerControl;
+            if (null != container && container.ActiveControl is DataGridTextBox && container.ActiveControl.Parent == grid)
             {
                 container.ActiveControl = grid;
             }
