@@ -70,11 +70,6 @@ namespace SOLRIFEN.WMDM.Common
         /// </summary>
         public static void CreateGridView(NavTable table, DataGrid grid)
         {
-            // The edit boxes of the cleared styles stay on the grid, so they are hidden first.
-            foreach (Control editBox in grid.Controls)
-            {
-                if (editBox is DataGridTextBox) editBox.Hide();
-            }
             // Styles are cleared before the null check, so a null table leaves the grid with no
             // styles at all.
             grid.TableStyles.Clear();
