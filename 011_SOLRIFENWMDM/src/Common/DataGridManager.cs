@@ -166,14 +166,9 @@ namespace SOLRIFEN.WMDM.Common
             }
         }
 
-        static bool HasNoRows(DataGrid grid)
-        {
-            return null == grid.DataSource || 0 == grid.BindingContext[grid.DataSource, grid.DataMember].Count;
-        }
-
         static void EmptyGrid_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
-            if (HasNoRows(sender as DataGrid))
+            if (GetDataGridRowCount(sender as DataGrid) <= 0)
             {
                 e.IsInputKey = true;
             }
@@ -187,7 +182,7 @@ namespace SOLRIFEN.WMDM.Common
         static void EmptyGrid_TakeFocus(object sender, EventArgs e)
         {
             DataGrid grid = (sender as DataGrid) ?? ((sender as Control).Parent as DataGrid);
-            if (null == grid || !HasNoRows(grid)) return;
+            if (null == grid || GetDataGridRowCount(grid) > 0) return;
             foreach (Control editBox in grid.Controls)
             {
                 if (editBox is DataGridTextBox) editBox.Hide();
