@@ -1348,6 +1348,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             catch (Exception e)
             {
                 ExceptionHandler.GetExceptionHandler().HandleException(e, Loggy.Log);
+                actionContinue = false;
             }
 
             return actionContinue;
@@ -1445,6 +1446,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             catch (Exception ex)
             {
                 ExceptionHandler.GetExceptionHandler().HandleException(ex, Loggy.Log);
+                actionContinue = false;
             }
 
             return actionContinue;
