@@ -511,7 +511,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 			string cond = string.Empty;
 			if (ConfigurationMode.ShowTakes)
 			{
-				cond = " AND [Action Type]='1'";
+				cond = " AND ([Action Type]='0' OR [Action Type]='1')";
 			}
 			else
 			{
