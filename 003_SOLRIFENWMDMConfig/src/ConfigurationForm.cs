@@ -214,22 +214,27 @@ namespace SOLRIFEN.WMDM.Config {
         private void setControlsFromValues() {
             ConfigManager c = ConfigManager.Instance;
 
-            // Any exception in this outer block stops loading at that step and is only logged, so
-            // every later control keeps its designer default. The scaling, override and network
-            // sections have their own try blocks, so a failure there does not stop the rest.
+            // A stored value that cannot be read is only logged and leaves just its own control at
+            // the designer default: each step that can fail has its own try block (the stack size,
+            // read last, has the outer one), so a failure there does not stop the rest.
             try {
                 WebServiceURL = c.GetValue("webservice");
                 CompanyName = c.GetValue("company");
                 PDA = c.GetValue("pda_id");
                 // When no login_mode is stored, the NONE value is used.
-                int loginMode = c.GetValueAsInt("login_mode",
-                    Convert.ToInt32(UserManager.LoginMode.NONE)
-                );
+                try {
+                    int loginMode = c.GetValueAsInt("login_mode",
+                        Convert.ToInt32(UserManager.LoginMode.NONE)
+                    );
 
-                // A stored mode beyond the last combo entry leaves the selection untouched instead
-                // of throwing.
-                if (loginMode < cmbLoginMethod.Items.Count) {
-                    cmbLoginMethod.SelectedIndex = loginMode;
+                    // A stored mode beyond the last combo entry leaves the selection untouched
+                    // instead of throwing.
+                    if (loginMode < cmbLoginMethod.Items.Count) {
+                        cmbLoginMethod.SelectedIndex = loginMode;
+                    }
+                }
+                catch (Exception ex) {
+                    Loggy.LogError(ex);
                 }
                 // Credentials are loaded after the login method on purpose. Setting SelectedIndex
                 // above raises cmbLoginMethod_SelectedIndexChanged, which empties the user,
@@ -244,11 +249,16 @@ namespace SOLRIFEN.WMDM.Config {
                 ftpPasswordTextBox.Text = c.GetValue("ftpp");
                 cbSaveItemPictureLocal.Checked = c.GetSaveItemPictureChecked();
                 itemPictureFoldertextBox.Text = c.GetItemPictureFolder();
-                DecimalPlacesCombo.Text = c.GetDecimalPlaces().ToString();
+                try {
+                    DecimalPlacesCombo.Text = c.GetDecimalPlaces().ToString();
+                }
+                catch (Exception ex) {
+                    Loggy.LogError(ex);
+                }
 
                 // On Windows CE the culture list is neither filled nor selected, so its Text stays
-                // as the designer resources left it. That text is still saved to the three format
-                // keys.
+                // as the designer resources left it. Saving then leaves the three format keys as
+                // stored.
                 if (Environment.OSVersion.Platform == PlatformID.WinCE) {
                     this.decimalCultureComboBox.Enabled = false;
                 } else {
@@ -259,9 +269,14 @@ namespace SOLRIFEN.WMDM.Config {
                     decimalCultureComboBox.Items.Add("es-ES");
                     // Text is set from the stored culture's name; a null culture leaves the box as
                     // it is.
-                    System.Globalization.CultureInfo ci = c.GetSpecificDecimalCulture();
-                    if (ci != null) {
-                        this.decimalCultureComboBox.Text = ci.Name;
+                    try {
+                        System.Globalization.CultureInfo ci = c.GetSpecificDecimalCulture();
+                        if (ci != null) {
+                            this.decimalCultureComboBox.Text = ci.Name;
+                        }
+                    }
+                    catch (Exception ex) {
+                        Loggy.LogError(ex);
                     }
                 }
 
@@ -300,7 +315,12 @@ namespace SOLRIFEN.WMDM.Config {
                 // Barcoding
                 removeNonPrintableCheckbox.Checked = c.GetIgnoreNonPrintableCharacters();
                 usePrefix.Checked                   = c.GetUsePrefix();
-                keystrokeInterval.Text              = Convert.ToString(c.GetKeystrokeInterval());
+                try {
+                    keystrokeInterval.Text          = Convert.ToString(c.GetKeystrokeInterval());
+                }
+                catch (Exception ex) {
+                    Loggy.LogError(ex);
+                }
 
                 // Both helpers read usePrefix.Checked, so the checkbox has to be set first.
                 // Filling the prefix and suffix boxes raises their TextChanged handlers, which run
@@ -311,9 +331,13 @@ namespace SOLRIFEN.WMDM.Config {
 
 
                 // NumericUpDown throws when Value lies outside Minimum..Maximum (designer maximum
-                // 99999999). That ends loading here through the outer catch and leaves the network
-                // details and stack size unset.
-                networkTimeoutControl.Value = c.GetNetworkTimeout();
+                // 99999999).
+                try {
+                    networkTimeoutControl.Value = c.GetNetworkTimeout();
+                }
+                catch (Exception ex) {
+                    Loggy.LogError(ex);
+                }
 
 
                 //
@@ -443,9 +467,11 @@ namespace SOLRIFEN.WMDM.Config {
             }
 
             // One culture choice drives decimal, double and date/time formatting.
-            c.SetValueInConfigFile("decimal_format", this.decimalCultureComboBox.Text);
-            c.SetValueInConfigFile("double_format", this.decimalCultureComboBox.Text);
-            c.SetValueInConfigFile("datetime_format", this.decimalCultureComboBox.Text);
+            if (Environment.OSVersion.Platform != PlatformID.WinCE) {
+                c.SetValueInConfigFile("decimal_format", this.decimalCultureComboBox.Text);
+                c.SetValueInConfigFile("double_format", this.decimalCultureComboBox.Text);
+                c.SetValueInConfigFile("datetime_format", this.decimalCultureComboBox.Text);
+            }
 
             // An index of -1 means nothing is selected; the key is then skipped so the stored
             // value is kept.
