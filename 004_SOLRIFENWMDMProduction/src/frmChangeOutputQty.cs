@@ -750,12 +750,6 @@ namespace SOLRIFEN.WMDM.Production
             // on every key.
             m_bNonNumberEntered = false;
 
-            TextBox tb = (TextBox)sender;
-
-            // The time fields are recognised by control name, so renaming edtRunTime or
-            // edtSetupTime silently changes which boxes accept a decimal separator.
-            bool bDecimalsOK = (tb.Name == "edtRunTime" || tb.Name == "edtSetupTime");
-
             // Enter and Escape are handled before filtering so they still confirm or cancel from
             // inside a numeric box.
             if (e.KeyCode == Keys.Enter)
@@ -770,15 +764,11 @@ namespace SOLRIFEN.WMDM.Production
             //Allow decimal?
             if (m_bAllowDecimals)
             {
-				// With decimals allowed, a separator key returns early only for the two time
-				// fields. In the output and scrap boxes it falls through to the digit check below
-				// and is suppressed. With decimals off, no box accepts one.
+				// With decimals allowed, a separator key returns early in every box: output, scrap
+				// and the two time fields. With decimals off, no box accepts one.
 				if ((e.KeyCode == Keys.Decimal)	|| (e.KeyCode == Keys.Oemcomma) || (e.KeyCode == Keys.OemPeriod))
 				{
-					if (!bDecimalsOK) 
-					{
-						return;
-					}
+					return;
 				}
             }
 
