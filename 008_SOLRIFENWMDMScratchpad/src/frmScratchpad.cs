@@ -1074,7 +1074,14 @@ namespace SOLRIFEN.WMDM.Scratchpad
 
         private void miNewEntry_Click(object sender, System.EventArgs e)
         {
-            this.doNewEntry();
+            try
+            {
+                this.doNewEntry();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.GetExceptionHandler().HandleException(ex, Loggy.Log);
+            }
         }
 
         private void miClose_Click(object sender, System.EventArgs e)
@@ -1090,7 +1097,14 @@ namespace SOLRIFEN.WMDM.Scratchpad
 
         private void miDeleteLine_Click(object sender, System.EventArgs e)
         {
-            deleteLine();
+            try
+            {
+                deleteLine();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.GetExceptionHandler().HandleException(ex, Loggy.Log);
+            }
         }
 
         private void deleteLine()
