@@ -163,6 +163,11 @@ namespace SOLRIFEN.WMDM.Common.Barcode
           result = true;
           break;
         case ConfigurationBarcodeType.KeyPair:
+          if (KeySetting == null)
+          {
+            Loggy.Log.Error("Nothing to act upon.");
+            break;
+          }
           Loggy.Log.DebugFormat("Updating from key value.");
           Loggy.Log.DebugFormat("Set [{0}]", KeySetting);
           ProgressDialog.SetLevelOneDetails(String.Format("Configure {0}",KeySetting));
