@@ -77,9 +77,8 @@ namespace SOLRIFEN.WMDM.Common
         public static string FileToBase64String(string filePath)
         {
             string picBase64 = string.Empty;
-            // This FileStream overload opens with read/write access, so the file must be writable
-            // by this process.
-            using (FileStream fs = new FileStream(filePath, FileMode.Open))
+            // The file is opened for reading only.
+            using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 picBase64 = StreamToBase64String(fs);
             }
@@ -358,6 +357,7 @@ namespace SOLRIFEN.WMDM.Common
                 catch (Exception ex)
                 {
                     Loggy.LogError(ex);
+                    throw;
                 }
                 finally
                 {
@@ -376,6 +376,7 @@ namespace SOLRIFEN.WMDM.Common
         {
             bool firstRead = true;
             bool performCRCCheck = false;
+            bool completed = false;
             if (System.IO.File.Exists(localFilePath))
             {
                 System.IO.File.Delete(localFilePath);
@@ -422,6 +423,7 @@ namespace SOLRIFEN.WMDM.Common
                         }
                     }
                 }
+                completed = true;
             }
             finally
             {
@@ -429,8 +431,8 @@ namespace SOLRIFEN.WMDM.Common
                 {
                     ProgressDialog.HideProgress();
                 }
-                // This also runs when an exception occurs before any byte is written.
-                if (bytesread == 0 && System.IO.File.Exists(localFilePath))//an empty stream means nothing was available, so no file is left behind
+                // This also runs when an exception occurs, so a partly written file is removed too.
+                if ((bytesread == 0 || !completed) && System.IO.File.Exists(localFilePath))//an empty stream means nothing was available, so no file is left behind
                 {
                     try
                     {
