@@ -200,11 +200,18 @@ namespace SOLRIFEN.WMDM.Common.Controls
             {
                 Button btnOperator = sender as Button;
                 // The expression line is extended before any folding, so it shows the operand as
-                // it stood in the display.
-                this.lbTotalString.Text = this.lbTotalString.Text + this.lbCurrentValue.Text + btnOperator.Text;
+                // it stood in the display. An operator pressed right after another replaces it.
+                if (bAlreadyPressedOperator && bTypeInNewNumber)
+                {
+                    this.lbTotalString.Text = this.lbTotalString.Text.Substring(0, this.lbTotalString.Text.Length - this.currentOperator.Length) + btnOperator.Text;
+                }
+                else
+                {
+                    this.lbTotalString.Text = this.lbTotalString.Text + this.lbCurrentValue.Text + btnOperator.Text;
+                }
                 // A second operator first folds the pending operation, which gives the chained
                 // left-to-right evaluation.
-                if (bAlreadyPressedOperator)
+                if (bAlreadyPressedOperator && !bTypeInNewNumber)
                 {
                     this.calculateQuantity();
                 }
@@ -223,11 +230,10 @@ namespace SOLRIFEN.WMDM.Common.Controls
         {
             try
             {
-                // Enter closes without calling calculateQuantity, so CalculatedQuantity holds only
-                // what the last = or chained operator produced, or 0 if none.
+                // Enter confirms the same way as the OK menu item.
                 if (e.KeyCode == Keys.Enter)
                 {
-                    this.DialogResult = DialogResult.OK;
+                    this.miOK_Click(sender, EventArgs.Empty);
                 }
                 else if (e.KeyCode == Keys.Escape)
                 {
