@@ -163,16 +163,17 @@ namespace SOLRIFEN.WMDM.Common.Controls
 
                 //first figure out what the height of the key label is
                 //if the keylabelwidth is too big, it'll make the control go off the screen
+                int newHeight = this.Height;
                 if (this.KeyLabelWidth > 0)
                 {
-                    this.KeyLabelWidth = ScreenScalingHelpers.GetScreenAdjustedColumnWidth(this.KeyLabelWidth);
+                    int keyLabelWidth = ScreenScalingHelpers.GetScreenAdjustedColumnWidth(this.KeyLabelWidth);
                     //quick bug fix that will prevent it from going off the screen completely
-                    if (this.KeyLabelWidth > this.Width / 2)
+                    if (keyLabelWidth > this.Width / 2)
                     {
                         //clearly this is too wide
-                        this.KeyLabelWidth = this.Width / 2;
+                        keyLabelWidth = this.Width / 2;
                     }
-                    this.lbKeyLabel.Width = this.KeyLabelWidth;
+                    this.lbKeyLabel.Width = keyLabelWidth;
 
                     SizeF fKeyLabel = ScreenScalingHelpers.MeasureText(this, lbKeyLabel);
                     int keyLabelHeight = (int)fKeyLabel.Height;
@@ -186,7 +187,7 @@ namespace SOLRIFEN.WMDM.Common.Controls
                     }
 
                     //set the heighty McGee!
-                    this.Height = keyLabelHeight;
+                    newHeight = keyLabelHeight;
                 }
 
                 //now figure out the height of the value label
@@ -218,7 +219,7 @@ namespace SOLRIFEN.WMDM.Common.Controls
                 }
 
                 // Setting Height raises OnResize again whenever the value changes.
-                this.Height = valueLabelHeight > this.Height ? valueLabelHeight : this.Height;
+                this.Height = valueLabelHeight > newHeight ? valueLabelHeight : newHeight;
             }
             catch (Exception ex)
             {
