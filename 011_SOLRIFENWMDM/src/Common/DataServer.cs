@@ -356,15 +356,15 @@ namespace SOLRIFEN.WMDM.Common
             }
 
             PropertyInfo requestSetLengthProp = request.GetType().GetProperty("ContentLength");
-            // ContentLength is the character count. It equals the byte count only because the
-            // writer below uses ASCII, one byte per character; changing that encoding would make
-            // the declared length disagree with the body.
-            requestSetLengthProp.SetValue(request, requestXML.Length, null);
+            // ContentLength is the UTF-8 byte count, matching the writer below, which uses UTF-8
+            // without a preamble; changing that encoding would make the declared length disagree
+            // with the body.
+            requestSetLengthProp.SetValue(request, Encoding.UTF8.GetByteCount(requestXML), null);
 
             // POST
             var reqStream = request.GetType().GetMethod("GetRequestStream").Invoke(request, null);
             
-            using (StreamWriter requestWriter = new StreamWriter((System.IO.Stream)reqStream, Encoding.ASCII))
+            using (StreamWriter requestWriter = new StreamWriter((System.IO.Stream)reqStream, new UTF8Encoding(false)))
             {
                 requestWriter.Write(requestXML);
                 requestWriter.Close();
@@ -411,6 +411,10 @@ namespace SOLRIFEN.WMDM.Common
                     else
                     {
                         response = wex.Response;
+                        if (response == null)
+                        {
+                            throw wex;
+                        }
                         responseStream = response.GetResponseStream();
                         succeedRequest = false;
                     }
@@ -937,6 +941,10 @@ namespace SOLRIFEN.WMDM.Common
         {
             // The previous timeout is restored even if Echo throws, so a short probe timeout does
             // not stick to later events.
+            if (null == WMDMService)
+            {
+                return string.Empty;
+            }
             int save = WMDMService.Timeout;
             string reply = string.Empty;
 
