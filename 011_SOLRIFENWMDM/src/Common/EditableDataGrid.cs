@@ -122,6 +122,7 @@ namespace SOLRIFEN.WMDM.Common
                     // Binding must happen before the handlers below are attached, since they read
                     // the bound grid's cells.
                     OnFirstLoad();
+                    createCheckBoxOnTheRow();
                     grid.GotFocus += new EventHandler(grid_GotFocus);//Enable shift Tab key
                     grid.CurrentCellChanged += new EventHandler(grid_CurrentCellChanged);
 
@@ -346,6 +347,7 @@ namespace SOLRIFEN.WMDM.Common
                     }
                     if (isChanged)
                     {
+                        updateCheckBoxValueToTheRow();
                         // The whole record is sent, not just the edited field. Each flipped row's
                         // caption is mapped back to its column name through fields, and its value
                         // is taken from the column being edited. A "Modified Field" entry names
