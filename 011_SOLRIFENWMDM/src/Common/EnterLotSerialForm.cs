@@ -935,6 +935,7 @@ namespace SOLRIFEN.WMDM.Common
                             if (qty <= MaxValue)
                             {
                                 Quantity = qty;
+                                edtQuantity.DecimalValue = Quantity;
                             }
                             else
                             {
@@ -942,6 +943,7 @@ namespace SOLRIFEN.WMDM.Common
                                 if (MaxValue != Decimal.MaxValue && MaxValue > 0)
                                 {
                                     this.Quantity = this.MaxValue;
+                                    edtQuantity.DecimalValue = this.Quantity;
                                 }
                             }
                         }
