@@ -314,7 +314,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
                 }
                 
                 DataRow rtnRow = DataSetFromNav.GetHeaderRow();
-                rtnRow[internalLabel] = value;
+                rtnRow[objColumn.ColumnName] = value;
 
                 dynamicHeaderControl1.UpdateWithRow(rtnRow);
 
