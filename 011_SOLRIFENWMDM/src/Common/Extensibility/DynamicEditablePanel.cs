@@ -161,8 +161,8 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
                     if (_keyControlSets[labelkey] is DynamicEditablePanelItem)
                     {
                         string theValue = Convert.ToString((_keyControlSets[labelkey] as DynamicEditablePanelItem).TextBoxValue);
-                        // Clearing a text box leaves the last non-empty value in the context.
-                        if (!string.IsNullOrEmpty(theValue))
+                        // Clearing a text box writes the empty value to the context.
+                        if (theValue != null)
                         {
                             sourceContext[fields[labelkey]] = theValue;
                         }
