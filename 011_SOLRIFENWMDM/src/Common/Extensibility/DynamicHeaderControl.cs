@@ -60,7 +60,13 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
 		{
 			// This also removes lblDesignTime, which therefore only appears before the first
 			// update.
+			Control[] removed = new Control[this.Controls.Count];
+			this.Controls.CopyTo(removed, 0);
 			this.Controls.Clear();
+			foreach (Control removedControl in removed)
+			{
+				removedControl.Dispose();
+			}
 		}
 
 		//-------------------------------------------------------------------------
