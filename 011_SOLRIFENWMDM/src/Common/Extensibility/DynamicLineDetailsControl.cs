@@ -262,8 +262,10 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
                 if (control is SimpleHeaderLabel)
                 {
                     this.Controls.Remove(control);
+                    control.Dispose();
                 }
             }
+            OnResize(EventArgs.Empty);
         }
 
         /// <summary>
