@@ -119,10 +119,13 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
         {
             ExtensibleAssembly = null;
 
-            // Only this type is reset here. The other custom types keep values from an earlier
-            // load, and the ExtensibleAssembly null checks in the getters keep them unused while
-            // no library is configured.
+            // Every custom type is reset here, so none keeps a value from an earlier load.
             CustomEnterQuantityFormType = null;            
+            CustomItemTrackingQuantityFormType = null;
+            CustomItemTrackingManagementFormType = null;
+            CustomCheckLPType = null;
+            CustomLPConverterType = null;
+            CustomCheckLPTransfer = null;
             if (null == CustomForms)
             {
                 CustomForms = new Dictionary<string, Type>();
@@ -417,6 +420,10 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
             {
                 ExceptionHandler.GetExceptionHandler().HandleException(ex, string.Format("could not load check lp transfer from [{0}]", ConfigManager.Instance.GetExtensibilityDll()));
             }
+            if (null == check)
+            {
+                check = new StandardWMDMCheckLPTransfer();
+            }
 
             return check;
         }
@@ -443,6 +450,8 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
             {
                 ExceptionHandler.GetExceptionHandler().HandleException(ex, string.Format("could not load  lp converter from [{0}]", ConfigManager.Instance.GetExtensibilityDll()));
             }
+            if (null == converterClass)
+                converterClass = new StandardWMDMLPConverter();
 
             return converterClass;
         }
