@@ -73,7 +73,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
 
             int keyLabelTextWidth = Convert.ToInt32(keyLabelTextSize.Width);
             int keyLabelTextHeight = Convert.ToInt32(keyLabelTextSize.Height);
-            keyLabelTextHeight = keyLabelTextHeight > keyLabel.Height ? keyLabelTextHeight : keyLabel.Height;
+            keyLabelTextHeight = keyLabelTextHeight > keyLabel.Font.Height ? keyLabelTextHeight : keyLabel.Font.Height;
             //Set Key Label's Width to just fit the text
             int maxPossibleWidthForTheValueLabel;
             if (keyLabelTextWidth > 0)
@@ -107,7 +107,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
             SizeF valueLabelSize = ScreenScalingHelpers.MeasureText(this, valueLabel);
 
             int valueLabelHeight = Convert.ToInt32(valueLabelSize.Height);
-            valueLabelHeight = valueLabelHeight > valueLabel.Height ? valueLabelHeight : valueLabel.Height;
+            valueLabelHeight = valueLabelHeight > valueLabel.Font.Height ? valueLabelHeight : valueLabel.Font.Height;
             if (maxPossibleWidthForTheValueLabel > 0)
             {
                 if (valueLabelSize.Width > maxPossibleWidthForTheValueLabel)
