@@ -115,6 +115,7 @@ namespace SOLRIFEN.WMDM.Common
 			// Each call starts a new dataset and clears errors and messages, so one instance can
 			// read several replies in turn.
 			DataSet = new NavDataSet();
+			LastTable = null;
 
 			ResultIsErrorCondition = false;
 			Messages.Clear();
@@ -359,9 +360,9 @@ namespace SOLRIFEN.WMDM.Common
 		private NavTable readNewTable(XmlReader reader)
 		{
 			NavTable retVal = new NavTable();
-			// Ticks keep unnamed tables from colliding. Only the first attribute is checked for
-			// the id.
-			string tableName = "default" + DateTime.Now.Ticks;
+			// A unique suffix keeps unnamed tables from colliding. Only the first attribute is
+			// checked for the id.
+			string tableName = "default" + Guid.NewGuid().ToString("N");
 			if (reader.MoveToNextAttribute())
 			{
 				object localName = reader.LocalName;
@@ -427,6 +428,10 @@ namespace SOLRIFEN.WMDM.Common
 				else if (object.ReferenceEquals(localName, colEditorOption))
 				{
 					editorOption = reader.Value;
+				}
+				else if (object.ReferenceEquals(localName, colDefaultValue))
+				{
+					defaultValue = reader.Value;
 				}
 			}
 
