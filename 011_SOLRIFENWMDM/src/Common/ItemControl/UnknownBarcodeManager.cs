@@ -158,7 +158,7 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
             {
                 // Once the cross-reference workflow succeeds, the scan is looked up again so the
                 // new reference can resolve it.
-                actualBarcode = SOLRIFEN.WMDM.Common.Barcode.BarcodeFactory.getBarcodeWithContext(textOnlyBarcode.OriginalBarcode, View, Controller.GetShowErrorOnUnknownBarcode());
+                actualBarcode = SOLRIFEN.WMDM.Common.Barcode.BarcodeFactory.getBarcodeWithContext(textOnlyBarcode.OriginalBarcode, View, Controller != null && Controller.GetShowErrorOnUnknownBarcode());
             }
 
             return actualBarcode;
