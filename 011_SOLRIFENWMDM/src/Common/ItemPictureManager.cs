@@ -180,16 +180,19 @@ namespace SOLRIFEN.WMDM.Common
         /// </summary>
         private static Bitmap getBitmapForDesktopMode(string picPath, uint imageWidth, uint imageHeight)
         {
-            System.Drawing.Image origin_pic = new Bitmap(picPath);
             Bitmap new_pic = new Bitmap((int)imageWidth, (int)imageHeight);
+            using (System.Drawing.Image origin_pic = new Bitmap(picPath))
+            {
 
             System.Drawing.Rectangle resizeRect = new System.Drawing.Rectangle(
               0, 0, (int)imageWidth, (int)imageHeight);
             System.Drawing.Rectangle fromRect = new System.Drawing.Rectangle(
               0, 0, origin_pic.Width, origin_pic.Height);
-            Graphics g = Graphics.FromImage(new_pic);
-
-            g.DrawImage(origin_pic, resizeRect, fromRect, GraphicsUnit.Pixel);
+            using (Graphics g = Graphics.FromImage(new_pic))
+            {
+                g.DrawImage(origin_pic, resizeRect, fromRect, GraphicsUnit.Pixel);
+            }
+            }
             return new_pic;
         }
 
