@@ -711,7 +711,7 @@ namespace SOLRIFEN.WMDM.Common
                     serialToUse = tempBarcode.SerialNumber;
 
                     if (showDialog)
-                        showInputQuantityForm(dRemaining, tempBarcode, ref quantityToUse, ref continueAction);
+                        showInputQuantityForm(dMaxQuantity, tempBarcode, ref quantityToUse, ref continueAction);
                     else
                     {
                         // Without a dialog, one unit is reserved, as for a scanned serial.
@@ -773,7 +773,7 @@ namespace SOLRIFEN.WMDM.Common
         {
             IWMDMEnterQuantityForm enterQuantityDialog = ExtensibilityManager.Instance.GetEnterQuantityDialog(itemBarcode.ItemNumber, itemBarcode.Description + itemBarcode.Description2, ConfigManager.Instance.GetAllowDecimals(), this.DocumentRow, this.AdditionalParameters, itemBarcode);
 
-            // The maximum is the converted remainder passed in. The default quantity comes from
+            // The maximum is the unconverted remainder passed in. The default quantity comes from
             // UserInputQuantity after conversion.
             enterQuantityDialog.MinValue = 0;
             enterQuantityDialog.MaxValue = dRemaining;
@@ -1045,7 +1045,7 @@ namespace SOLRIFEN.WMDM.Common
 
                                         if (LotTracking)
                                         {
-                                            editItem.SubItems[2].Text = selectedEntry.ExpirationDate;
+                                            editItem.SubItems[SerialTracking ? 3 : 2].Text = selectedEntry.ExpirationDate;
                                         }
                                         else
                                         {
