@@ -115,11 +115,20 @@ namespace SOLRIFEN.WMDM.Common
         }
 		
 		/// <summary>
-		/// SendKeys reads %, + and ~ as Alt, Shift and Enter; braces make them literal characters.
+		/// SendKeys reads %, ^, + and ~ as Alt, Ctrl, Shift and Enter, and parentheses and braces as
+		/// grouping; braces make them all literal characters.
 		/// </summary>
 		private string escapeSendKeyCharacters(string text)
 		{
-			return text.Replace("%", "{%}").Replace("+", "{+}").Replace("~", "{~}");
+			string result = "";
+			foreach (char c in text)
+			{
+				if ("%+~^{}()".IndexOf(c) >= 0)
+					result += "{" + c + "}";
+				else
+					result += c;
+			}
+			return result;
 		}
 
         /// <summary>
