@@ -84,7 +84,7 @@ namespace SOLRIFEN.WMDM.Common
             // when setting the user name into this form
             string domainAndSlash = UserManager.UserDomain;
             string bareUsername = user;
-            if (!string.IsNullOrEmpty(domainAndSlash))
+            if (!string.IsNullOrEmpty(domainAndSlash) && !string.IsNullOrEmpty(bareUsername))
             {
                 // Example: domain "WH" and user "picker1" put "WH\picker1" into the user field.
                 bareUsername = domainAndSlash + @"\" + bareUsername;
