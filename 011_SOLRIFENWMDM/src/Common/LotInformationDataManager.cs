@@ -77,8 +77,8 @@ namespace SOLRIFEN.WMDM.Common
                 // No.=CONST(A1),Variant Code=CONST(),Lot No.=CONST(L7)).
                 string filters = string.Format("WHERE (Item No.=CONST({0}),Variant Code=CONST({1})", item_no, variant_code);
 
-                // Lot takes precedence over serial when both were found.
-                if (bLot)
+                // The filter uses whichever of lot or serial set the table number.
+                if (bLot && tableNumber == 6505)
                 {
                     filters += string.Format(",Lot No.=CONST({0}))", lot_no);
                 }
