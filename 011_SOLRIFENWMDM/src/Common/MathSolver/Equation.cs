@@ -47,7 +47,7 @@ namespace SOLRIFEN.WMDM.Common.MathSolver
                 // Exponents are handled first and leftmost first, so 2^3^2 gives 64.
                 if ((flags & OperatorType.Exponent) != 0)
                     Calculate(operators.IndexOf(OperatorType.Exponent));
-                if ((flags & MultOrDiv) != 0)
+                else if ((flags & MultOrDiv) != 0)
                 {
                     int m = operators.IndexOf(OperatorType.Multiplication);
                     int d = operators.IndexOf(OperatorType.Division);
