@@ -67,8 +67,8 @@ namespace SOLRIFEN.WMDM.Common.MathSolver
 
             try
             {
-                // float.Parse reads the slice using the current culture's number format.
-                value = float.Parse(substr);
+                // float.Parse reads the slice using the invariant culture's number format.
+                value = float.Parse(substr, System.Globalization.CultureInfo.InvariantCulture);
                 return true;
             }
             catch
