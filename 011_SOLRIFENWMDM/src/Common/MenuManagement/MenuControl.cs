@@ -161,7 +161,11 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
 			if (null != item)
 			{
 				// Every item carries its menu item in Tag, set in addMenuItem.
-				InvokeActionOnMenuItem(item.Tag as WMDMMenuItem);
+				WMDMMenuItem menuItem = item.Tag as WMDMMenuItem;
+				if (menuItem.Enabled && !menuItem.ForcedDisable)
+				{
+					InvokeActionOnMenuItem(menuItem);
+				}
 			}
 		}
 
