@@ -45,9 +45,9 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
 
                     byte[] imgByteData = Convert.FromBase64String(imageEncoded);
                     using (MemoryStream cachedImage = new MemoryStream(imgByteData))
+                    using (Bitmap cachedImageBitmap = new Bitmap(cachedImage))
                     {
-                        Bitmap cachedImageBitmap = new Bitmap(cachedImage);
-                        image = cachedImageBitmap;
+                        image = new Bitmap(cachedImageBitmap);
                         useCachedImage = true;
                     }
                 }
