@@ -256,9 +256,9 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
 					if( m.MenuItems.Count > 0 )
 					{
 						WMDMMenuItem wmdmMenuItem = null;
-						if( m.MenuItems[0] is WMDMMenuItem )
+						if( m is WMDMMenuItem )
 						{
-							wmdmMenuItem = m.MenuItems[0] as WMDMMenuItem;
+							wmdmMenuItem = m;
 						}
 
 						if( null != wmdmMenuItem )
