@@ -252,10 +252,10 @@ namespace SOLRIFEN.WMDM.Common
                 }
                 catch (XmlException ex)
                 {
-                    // The check depends on the exception's message text. A wrapper root lets
-                    // sibling fragments load, and getStandardTables then finds their tables
-                    // through its descendant searches.
-                    if (ex.Message.Contains("There are multiple root elements"))
+                    // The check reads the text as a fragment and counts its top-level elements. A
+                    // wrapper root lets sibling fragments load, and getStandardTables then finds
+                    // their tables through its descendant searches.
+                    if (HasMultipleRoots(xmlData))
                     {
                         // xmlData is reassigned, so the error log below shows the wrapped text.
                         xmlData = "<wrapper>" + xmlData + "</wrapper>";
@@ -301,6 +301,26 @@ namespace SOLRIFEN.WMDM.Common
                 throw;
             }
             return navDataSet;
+        }
+
+        private static bool HasMultipleRoots(String xmlData)
+        {
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.ConformanceLevel = ConformanceLevel.Fragment;
+            int roots = 0;
+            try
+            {
+                using (XmlReader reader = XmlReader.Create(new System.IO.StringReader(xmlData), settings))
+                {
+                    while (reader.Read())
+                    {
+                        if (reader.NodeType == XmlNodeType.Element && reader.Depth == 0 && ++roots > 1)
+                            return true;
+                    }
+                }
+            }
+            catch (XmlException) { }
+            return false;
         }
 
         /// <summary>
