@@ -1285,7 +1285,7 @@ namespace SOLRIFEN.WMDM.Common {
                 XmlNodeList tableList = NavDataSet.getStandardTables(xdData);
                 foreach (XmlNode dataTable in tableList)
                 {
-                    lineList = getStandardRows(xdData);
+                    lineList = getStandardRows(dataTable);
                     iLineNumber = attemptUpdateLine(iLineNumber, lineList, ColumnIndex, lineNoColumns);
                 }
             }
@@ -1378,7 +1378,7 @@ namespace SOLRIFEN.WMDM.Common {
 
         /// <summary>
         /// Overwrites the fields present in xnLine and replaces the line's reservations. Every F
-        /// below the line must carry a numeric "i"; a field with only "n" is not accepted here.
+        /// below the line names its column by "i", or by "n" when "i" is absent.
         /// Fields not in the reply keep their values.
         /// </summary>
         public void updateRow(DataRow row, XmlNode xnLine, bool bScanned, int iLineNumber)
@@ -1388,8 +1388,12 @@ namespace SOLRIFEN.WMDM.Common {
 
             foreach (XmlNode field in fieldsList)
             {
-                DataColumn column = findColumnByIndex(Convert.ToInt32(((XmlNode)field.Attributes["i"]).Value));
-                if (null == column) throw new Exception(string.Format(resn.common_dataset_field_missing, ((XmlNode)field.Attributes["i"]).Value));
+                XmlNode indexNode = field.Attributes["i"] ?? field.Attributes["n"];
+                string indexText = null == indexNode ? string.Empty : indexNode.Value;
+                int fieldIndex;
+                if (!int.TryParse(indexText, out fieldIndex)) fieldIndex = getColumnIndexByName(indexText);
+                DataColumn column = fieldIndex >= 0 ? findColumnByIndex(fieldIndex) : null;
+                if (null == column) throw new Exception(string.Format(resn.common_dataset_field_missing, indexText));
 
                 if (column.DataType == typeof(bool))
                     row[column.ColumnName] = CommonFunctions.ConvertToBool(field.InnerText);
