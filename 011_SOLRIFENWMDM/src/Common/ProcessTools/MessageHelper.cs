@@ -43,7 +43,8 @@ namespace SOLRIFEN.WMDM.Common.ProcessTools
             int wParam,
             ref COPYDATASTRUCT lParam,
             SendMessageTimeoutFlags flags,
-            uint timeout);
+            uint timeout,
+            out IntPtr lpdwResult);
 
         [Flags]
         public enum SendMessageTimeoutFlags : uint
@@ -86,13 +87,15 @@ namespace SOLRIFEN.WMDM.Common.ProcessTools
                 // Sent rather than posted, because the copied data is only valid while the
                 // receiver handles the call; waits at most 1000 ms, gives up early if the receiver
                 // is hung, and returns 0 on failure or timeout.
+                IntPtr msgResult;
                 result = SendMessageTimeout(
                               hWnd,
                               WM_COPYDATA,
                               0,
                               ref cds,
                               SendMessageTimeoutFlags.SMTO_ABORTIFHUNG,
-                              1000);
+                              1000,
+                              out msgResult);
             }
 
             return result;
