@@ -104,7 +104,16 @@ namespace SOLRIFEN.WMDM.Common
         {
             if (null != extraColumnsContainer)
             {
+                while (extraColumnsContainer.Controls.Count > 0)
+                {
+                    extraColumnsContainer.Controls[0].Dispose();
+                }
                 extraColumnsContainer.Controls.Clear();
+                if (null != extraColumnsContainer.Parent)
+                {
+                    extraColumnsContainer.Parent.Controls.Remove(extraColumnsContainer);
+                }
+                extraColumnsContainer.Dispose();
                 extraColumnsContainer = null; 
             }
         }
