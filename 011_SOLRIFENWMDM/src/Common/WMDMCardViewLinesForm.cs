@@ -251,6 +251,8 @@ namespace SOLRIFEN.WMDM.Common
         {
             try
             {
+                for (int c = this.pnlRows.Controls.Count - 1; c >= 0; c--)
+                    this.pnlRows.Controls[c].Dispose();
                 this.pnlRows.Controls.Clear();
 
                 KeyValueControl headerRow = new KeyValueControl();
@@ -674,7 +676,8 @@ namespace SOLRIFEN.WMDM.Common
                         row = this.DataSetFromNav.LineTable.Rows[0];
                     }
 
-                    this.SetDataTable(row);
+                    if (row != null)
+                        this.SetDataTable(row);
                 }
             }
             catch (Exception ex)
