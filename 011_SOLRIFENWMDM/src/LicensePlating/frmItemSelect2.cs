@@ -109,7 +109,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 throw new Exception(
                     string.Format(resn.lp_9, lpDoc.LicenseNumber, lpDoc.getStatusText()));
 
-            // A static event, so scans go to this form for as long as it stays subscribed.
+            // Scans reach this form through its own KeyEventManager, fed by its key handlers.
             KeyEventManager.BarcodeEntered += new BarcodeEnteredEventHandler(OnBarcodeEntered);
 
             this.m_navDS = lpDoc;
@@ -248,10 +248,9 @@ namespace SOLRIFEN.WMDM.LicensePlating
             // finds it.
             ListViewItem summaryItem = cachedListViewItems[summaryEntry];
             summaryEntry = (LPSummaryEntry)summaryItem.Tag;
-            // Converts from the unit stored on the summary entry, which is the unit of the first
-            // plate line merged into the row.
+            // Converts from the unit of the plate line being merged into the row.
             displayQuantity = convertQuantityToUOMOnTheRow(displayQuantity,
-                itemUOMManagement, summaryEntry.UnitOfMeasure, ref uomToShow);
+                itemUOMManagement, eEntryBase.UnitOfMeasure, ref uomToShow);
             summaryEntry.Quantity += displayQuantity;
             // Unselectable rows keep a selected quantity of zero as more lines merge in.
             if (summaryEntry.CanSelect)
@@ -260,8 +259,8 @@ namespace SOLRIFEN.WMDM.LicensePlating
             // short.
             if (m_bUseNeedAll)
                 summaryEntry.NeededQty += displayQuantity;
-            summaryItem.SubItems[1].Text = Convert.ToString(summaryEntry.Quantity);
-            summaryItem.SubItems[2].Text = summaryEntry.VariantCode;
+            summaryItem.SubItems[1].Text = summaryEntry.VariantCode;
+            summaryItem.SubItems[2].Text = Convert.ToString(summaryEntry.Quantity);
             summaryItem.SubItems[3].Text = Convert.ToString(summaryEntry.SelectedQty);
             summaryItem.SubItems[4].Text = Convert.ToString(summaryEntry.NeededQty);
             //this unit of measure is used for the new Syspro UOM
