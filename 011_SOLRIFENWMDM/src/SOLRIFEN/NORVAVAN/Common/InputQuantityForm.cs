@@ -422,10 +422,9 @@ namespace SOLRIFEN.WMDM.Common
             // doUOMSelection converts the limits from it.
             lastSelectedUOM = tbUOM.Text;
 
-            // This replaces every earlier value of uomEnabled. The unit controls show exactly when
-            // some unit text was found, so the behaviour branches above only decide which unit
-            // gets filled in.
-            uomEnabled = !string.IsNullOrEmpty(tbUOM.Text);
+            // This replaces every earlier value of uomEnabled. The unit controls show when some
+            // unit text was found, except in AlwaysOff mode, which keeps them hidden.
+            uomEnabled = (UnitOfMeasureBehavior != UnitOfMeasureBehavior.AlwaysOff) && !string.IsNullOrEmpty(tbUOM.Text);
             setUOMStatus(uomEnabled, uomEnabled, uomEnabled);
         }
 
