@@ -227,7 +227,7 @@ namespace Welmefen.Mobile.UI
         {
             get
             {
-                if (string.IsNullOrEmpty(Text)) { return 0; }
+                if (string.IsNullOrEmpty(Text) || Text == CultureInfo.CurrentCulture.NumberFormat.NegativeSign) { return 0; }
                 else { return Convert.ToDecimal(Text); }
             }
             set { Text = Convert.ToString(value); }
