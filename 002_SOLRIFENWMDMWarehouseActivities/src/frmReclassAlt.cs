@@ -1702,6 +1702,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             catch (Exception ex)
             {
                 ExceptionHandler.GetExceptionHandler().HandleException(ex, Loggy.Log);
+                bPerformReclass = false;
             }
 
             return bPerformReclass;
@@ -1813,6 +1814,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             catch (Exception ex)
             {
                 ExceptionHandler.GetExceptionHandler().HandleException(ex, Loggy.Log);
+                bPerformReclass = false;
             }
 
             return bPerformReclass;
