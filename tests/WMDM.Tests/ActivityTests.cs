@@ -135,7 +135,7 @@ namespace WMDM.Tests
             StandIn.Start();
             WarehouseActivityForm form = null;
             Dialogs.Answer(() => form = new WarehouseActivityForm(new ActivityBarcode("MV-0102 3")));
-            Assert.Equal(" AND [Action Type]='1'", form.GetExtraConditionToFindMatchingLine());
+            Assert.Equal(" AND ([Action Type]='0' OR [Action Type]='1')", form.GetExtraConditionToFindMatchingLine());
             Dialogs.Answer(() =>
                 {
                     form.Controller.HandleItemBarcode(Item("5711000000003"));
