@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using SOLRIFEN.WMDM.Common;
@@ -190,6 +191,26 @@ namespace WMDM.Tests
             lot = "";
             manager.addOutput("OUTPUT", "PRD-1001", 10000, "10", 1, 0, 0, 0, ref serial, ref lot, "", "", null);
             Assert.Equal("", lot + serial);
+        }
+
+        /// <summary>
+        /// With decimals allowed (allow_decimals, as the output screen passes it), the output dialog takes a decimal
+        /// separator in the output quantity and in the run time alike.
+        /// </summary>
+        [Fact]
+        public void TheOutputDialogTakesADecimalSeparatorInTheQuantityAndTheTime()
+        {
+            using (frmChangeOutputQty dialog = new frmChangeOutputQty("20", "", true, true, true, "PRD-1001", 10000, "MINUTES", "4900", "10", "0"))
+            {
+                Assert.Equal(new[] { false, false }, new[] { "edtOutputQuantity", "edtRunTime" }.Select(box =>
+                {
+                    Control control = dialog.Controls.Find(box, true)[0];
+                    KeyPressEventArgs press = new KeyPressEventArgs('.');
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(Keys.OemPeriod) });
+                    typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { press });
+                    return press.Handled;
+                }));
+            }
         }
 
         static frmConsumptionJournal OpenJournal(string order)
