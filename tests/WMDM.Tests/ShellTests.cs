@@ -124,6 +124,34 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void ConfigureLoadsAndSavesTheSettingsAfterOneItCannotRead()
+        {
+            StandIn.Start();
+            string copy = UseConfigCopy("barcode_keystroke_interval", "abc", "network_timeout", "5000");
+            try
+            {
+                using (MainForm form = LoadedMainForm())
+                {
+                    Dialogs.Answer(() => Get<MenuItem>(form, "configureMenuItem").PerformClick(),
+                        Later(configure =>
+                        {
+                            Get<TextBox>(configure, "ftpHostTextBox").Text = "127.0.0.1:2121";
+                            Get<MenuItem>(configure, "closeMenuItem").PerformClick();
+                        }),
+                        Dialogs.Result(DialogResult.Yes));
+
+                    string saved = File.ReadAllText(copy);
+                    Assert.Contains("key=\"network_timeout\" value=\"5000\"", saved);
+                    Assert.Contains("key=\"ftp\" value=\"127.0.0.1:2121\"", saved);
+                }
+            }
+            finally
+            {
+                RestoreConfig();
+            }
+        }
+
+        [Fact]
         public void ReloadFromTheOptionsMenuAsksTheServerAgain()
         {
             StandIn.Start();
@@ -258,6 +286,7 @@ namespace WMDM.Tests
             {
                 ConfigurationBarcode plain = Assert.IsType<ConfigurationBarcode>(BarcodeFactory.getBarcode("%config%ftpu=scanner", false));
                 Assert.False(plain.UpdateConfiguration());
+                Assert.False(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%ftpu", false)).UpdateConfiguration());
                 Assert.True(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%RLDKEYlogo_height=40", false)).UpdateConfiguration());
                 Assert.True(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%<CONFIG><OPTION key=\"company\" value=\"CRONUS 2\"/></CONFIG>", false)).UpdateConfiguration());
                 Assert.True(((ConfigurationBarcode)BarcodeFactory.getBarcode("%config%RELOAD", false)).UpdateConfiguration());
