@@ -181,6 +181,29 @@ namespace WMDM.Tests
             form.Dispose();
         }
 
+        [Fact]
+        public void AChosenLotBringsItsQuantityWhenNoneIsEntered()
+        {
+            StandIn.Start();
+            IWMDMItemTrackingQuantityForm form = ExtensibilityManager.Instance.GetItemTrackingQuantityForm(true, true, false, null, new Hashtable(), new ItemBarcode("2100"));
+            form.AllowQtyChange = true;
+            form.Quantity = 0;
+            Dialogs.Answer(() => form.ShowEnvironmentAwareDialog(null), dialog => dialog.BeginInvoke((Action)(() =>
+                {
+                    typeof(EnterLotSerialForm).GetMethod("btnChooseItemTrackingDetails_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                    typeof(EnterLotSerialForm).GetMethod("doOK", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, null);
+                })), list =>
+                {
+                    DataGrid grid = (DataGrid)list.Controls.Find("dgList", true)[0];
+                    DataTable rows = (DataTable)((BindingSource)grid.DataSource).DataSource;
+                    grid.CurrentRowIndex = rows.Rows.Cast<DataRow>().ToList().FindIndex(row => NavTable.GetLot(row) == "LOT2102");
+                    list.DialogResult = DialogResult.OK;
+                });
+
+            Assert.Equal(new object[] { "LOT2102", 10m }, new object[] { form.LotNumber, form.Quantity });
+            ((Form)form).Dispose();
+        }
+
         static ItemBarcode Item(string barcode)
         {
             return (ItemBarcode)BarcodeFactory.getBarcode(barcode);
