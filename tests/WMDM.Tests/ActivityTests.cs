@@ -284,6 +284,18 @@ namespace WMDM.Tests
             }));
         }
 
+        [Fact]
+        public void ACardRowGrowsToAValueThatWraps()
+        {
+            // As the card view builds its rows: a value wider than the row is shown on more lines.
+            SOLRIFEN.WMDM.Common.Controls.KeyValueControl row = new SOLRIFEN.WMDM.Common.Controls.KeyValueControl();
+            row.SetKeyValue("Description:", "Pick for sales order SO-2101, the lines of the second rack and the staging bins");
+            row.KeyLabelWidth = 80;
+            row.Width = 230;
+            Assert.True(row.Height > 22);
+            row.Dispose();
+        }
+
         static bool Bin(WarehouseActivityController controller, DataRow line, BinHandlingOptions option, string bin)
         {
             bool accepted = false;
