@@ -1251,7 +1251,7 @@ namespace SOLRIFEN.WMDM.Common {
                 } else if (nodeName.StartsWith("PARENT", StringComparison.OrdinalIgnoreCase)) {
                     newTable.TableName = "header";
                 } else {
-                    newTable.TableName = "default" + new DateTime().Ticks;
+                    newTable.TableName = "default" + Guid.NewGuid().ToString("N");
                 }
             }
             Loggy.LogErrorFormat("[{0}] [{1}]ms getrows time [{2}] createRows time",newTable.TableName, (getRowsEnd - getRowsStart).TotalMilliseconds, (createRowsEnd - getRowsEnd).TotalMilliseconds);
