@@ -179,7 +179,7 @@ namespace SOLRIFEN.WMDM.Common.MathSolver
                 {
                     // The inner result goes back in as float text, which can be negative ("2*-5")
                     // or in exponent form ("1E+10"); SolveEquationSimplified accepts both.
-                    string solvedInner = SolveEquationSimplified(preprocessedEquation.Substring(leftParentheses + 1)).ToString();
+                    string solvedInner = SolveEquationSimplified(preprocessedEquation.Substring(leftParentheses + 1)).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                     if (leftParentheses == 0)
                         preprocessedEquation = solvedInner;
@@ -189,7 +189,7 @@ namespace SOLRIFEN.WMDM.Common.MathSolver
                 else
                 {
                     string solvedInner = SolveEquationSimplified(preprocessedEquation.Substring(
-                        leftParentheses + 1, rightParentheses - leftParentheses - 1)).ToString();
+                        leftParentheses + 1, rightParentheses - leftParentheses - 1)).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                     // Everything before the equation..
                     string before;
