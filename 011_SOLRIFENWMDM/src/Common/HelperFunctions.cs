@@ -90,7 +90,7 @@ namespace SOLRIFEN.WMDM.Common
                 {
                     // Only the multiple-root failure is retried. Any other parse error is rethrown
                     // unchanged.
-                    if (ex.Message.Contains("There are multiple root elements"))
+                    if (NavDataSet.HasMultipleRoots(result))
                     {
                         result = "<wrapper>" + result + "</wrapper>";
                         xml.LoadXml(result);

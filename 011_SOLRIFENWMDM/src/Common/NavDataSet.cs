@@ -303,7 +303,7 @@ namespace SOLRIFEN.WMDM.Common
             return navDataSet;
         }
 
-        private static bool HasMultipleRoots(String xmlData)
+        internal static bool HasMultipleRoots(String xmlData)
         {
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.ConformanceLevel = ConformanceLevel.Fragment;
