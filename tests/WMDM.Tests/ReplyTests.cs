@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Exceptions;
 using Xunit;
@@ -55,6 +56,32 @@ namespace WMDM.Tests
             Assert.Equal("RED", lines.Rows[0]["variant_code"]);
             Assert.Equal(2.5m, lines.Rows[0]["Quantity"]);
             Assert.Equal(1m, lines.Rows[1]["Quantity"]);
+        }
+
+        [Fact]
+        public void LineUpdateWithRowsStraightUnderItsTableChangesTheLine()
+        {
+            NavTable lines = Lines();
+
+            Assert.Equal(10000, lines.updateRows("<DATASET><TABLE id=\"lines\"><R><F i=\"0\">10000</F><F i=\"1\">5</F></R></TABLE></DATASET>"));
+
+            Assert.Equal(5m, Assert.Single(lines.Rows.Cast<DataRow>())["Qty. to Handle"]);
+        }
+
+        [Fact]
+        public void LineUpdateWithFieldsNamedChangesTheLine()
+        {
+            NavTable lines = Lines();
+
+            lines.updateRows("<LINES><R><F n=\"Line No.\">10000</F><F n=\"Qty. to Handle\">5</F></R></LINES>");
+
+            Assert.Equal(5m, Assert.Single(lines.Rows.Cast<DataRow>())["Qty. to Handle"]);
+        }
+
+        static NavTable Lines()
+        {
+            return FastReader.ReadXml("<TABLE id=\"lines\"><C t=\"i\" n=\"Line No.\" i=\"0\"/><C t=\"d\" n=\"Qty. to Handle\" i=\"1\"/>"
+                + "<R><F>10000</F><F>0</F></R></TABLE>", false).LineTable;
         }
     }
 }
