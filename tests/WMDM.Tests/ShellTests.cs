@@ -12,6 +12,7 @@ using ConnectionTester;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
 using SOLRIFEN.WMDM.Common.ItemControl;
+using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.Common.Troubleshoot;
 using SOLRIFEN.WMDM.UI;
 using Xunit;
@@ -274,6 +275,30 @@ namespace WMDM.Tests
 
                 Assert.Equal(10, items);
                 Assert.StartsWith("WMDMBigMenuScreen", Assert.Single(dialogs));
+            }
+        }
+
+        [Fact]
+        public void AGreyedMenuIconStartsNothing()
+        {
+            StandIn.Start();
+            UseConfigCopy("scratchpad_enabled", "0");
+            try
+            {
+                using (MainForm form = LoadedMainForm())
+                {
+                    // Under Mono the icon list takes a selection only once it is shown.
+                    form.Show();
+                    Control menu = Get<Control>(form, "menuControl1");
+                    ListView icons = Get<ListView>(menu, "listView1");
+                    icons.Items.Cast<ListViewItem>().Single(item => ((WMDMMenuItem)item.Tag).Custom2 == ((int)MenuForm.Scratchpad).ToString()).Selected = true;
+
+                    Assert.Empty(Dialogs.Answer(() => Call(menu, "listView1_ItemActivate", icons, EventArgs.Empty)));
+                }
+            }
+            finally
+            {
+                RestoreConfig();
             }
         }
 
