@@ -351,7 +351,7 @@ namespace SOLRIFEN.WMDM.Common
             lastSelectedUOM = tbUOM.Text;
 
 
-			UOMVisible = !String.IsNullOrEmpty(tbUOM.Text);
+			UOMVisible = (UnitOfMeasureBehavior != UnitOfMeasureBehavior.AlwaysOff) && !String.IsNullOrEmpty(tbUOM.Text);
 			setUOMStatus(UOMVisible,UOMVisible, UOMVisible);
 				
 		}
