@@ -255,6 +255,22 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void TwoLotsOfAnItemMergeIntoOneSummaryRow()
+        {
+            StandIn.Start();
+            LPDocument plate = LPDataManager.getInstance().GetDocument("LP0014");
+            plate.Entries.Add(new LPEntry(30000, "2000", "", "", "", 4, "LOT0002", "", "", true, false, "PCS", 1, ""));
+            string[] summary = null;
+            Dialogs.Answer(() => LPDataManager.getInstance().showLPSelectForm(plate, null, true, null),
+                select =>
+                {
+                    summary = Field<ListView>(select, "lvSummary").Items[1].SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(sub => sub.Text).ToArray();
+                    select.DialogResult = DialogResult.Cancel;
+                });
+            Assert.Equal(new[] { "2000", "", "7" }, summary);
+        }
+
+        [Fact]
         public void QuarantinedPlateAndPlateOfADocumentAreRefused()
         {
             StandIn.Start();
