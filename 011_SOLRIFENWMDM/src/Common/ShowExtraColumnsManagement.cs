@@ -104,15 +104,7 @@ namespace SOLRIFEN.WMDM.Common
         {
             if (null != extraColumnsContainer)
             {
-                while (extraColumnsContainer.Controls.Count > 0)
-                {
-                    extraColumnsContainer.Controls[0].Dispose();
-                }
-                extraColumnsContainer.Controls.Clear();
-                if (null != extraColumnsContainer.Parent)
-                {
-                    extraColumnsContainer.Parent.Controls.Remove(extraColumnsContainer);
-                }
+                // Disposing the panel disposes its labels too and takes it out of its parent.
                 extraColumnsContainer.Dispose();
                 extraColumnsContainer = null; 
             }
