@@ -451,9 +451,10 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
                     
                     if(null != this.pbItemPicture.Image)
                     {
-                        // Releases the previous bitmap before the control's image is cleared.
-                        this.pbItemPicture.Image.Dispose();
+                        // Releases the previous bitmap once the control no longer shows it.
+                        Image previous = this.pbItemPicture.Image;
                         SetControlPropertyThreadSafe(this.pbItemPicture, "Image", null);
+                        previous.Dispose();
                     }
 
                     if(PictureManager.CheckImageDownloadIfNeeded(itemNo))
