@@ -149,7 +149,7 @@ namespace WMDM.Tests
             Assert.Equal(before + plate.QtyCount, InBin("W-02-0001", "1000", ""));
             Assert.Contains("LP0002", Sent("95006", "lp_number"));
 
-            // The EDI status combo holds the non-empty options only; choosing Sent must still write the sent date.
+            // The EDI status combo holds the non-empty options only; choosing Sent on a plate never sent writes today as its sent date.
             Dialogs.Answer(() =>
                 {
                     using (LicensePlatePropertiesForm properties = new LicensePlatePropertiesForm("LP0002", "", plate.Status))
@@ -163,7 +163,7 @@ namespace WMDM.Tests
             DataRow saved = LPDataManager.getInstance().getLPProperties("LP0002").getTableByName("LPProperties").Rows[0];
             Assert.Equal("PKG-77", saved["Package Tracking Number"]);
             Assert.Equal("9", saved["EDI Status"]);
-            Assert.NotEqual("", saved["EDI Sent Date"]);
+            Assert.Equal(DateTime.Today, Convert.ToDateTime(saved["EDI Sent Date"]));
         }
 
         [Fact]

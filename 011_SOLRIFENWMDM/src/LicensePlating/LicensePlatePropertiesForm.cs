@@ -596,7 +596,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 if ((int)EDISentStatus.Sent == Array.IndexOf(ediChoiceList, this.cbEDIStatus.SelectedItem) && EDISentStatus.Sent != oringinalEDIStatus)
                 {
                     //If there was no date provided.
-                    if (string.IsNullOrEmpty(this.dpEDISentDate.Value.ToString()))
+                    if (string.IsNullOrEmpty(oringinalEDISentDate))
                     {
                         this.dpEDISentDate.Value = CommonFunctions.GetMultiLanguageDateTime(DateTime.Now.ToString());
                     }
