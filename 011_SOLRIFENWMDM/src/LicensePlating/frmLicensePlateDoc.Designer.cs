@@ -621,7 +621,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
             if (!TestEditable())
             {
-                Loggy.Log.Debug(String.Format("License Plate: {0} is not editable", this.CurrentLPDocument.LicenseNumber));
+                Loggy.Log.Debug(String.Format("License Plate: {0} is not editable", null == this.CurrentLPDocument ? "" : this.CurrentLPDocument.LicenseNumber));
                 return;
             }
 
