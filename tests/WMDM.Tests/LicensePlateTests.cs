@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using SOLRIFEN.WMDM.Common;
 using SOLRIFEN.WMDM.Common.Barcode;
+using SOLRIFEN.WMDM.Common.Extensibility;
 using SOLRIFEN.WMDM.Common.MenuManagement;
 using SOLRIFEN.WMDM.LicensePlating;
 using SOLRIFEN.WMDM.Receiving;
@@ -333,6 +334,51 @@ namespace WMDM.Tests
             Assert.Equal(ticked.UnitOfMeasure, select.UserSelectedUOM[ticked]);
             Assert.False(select.UserInputQuantity.ContainsKey(unticked));
             select.Dispose();
+        }
+
+        [Fact]
+        public void TransferWithoutTheLineDialogMovesEachLineWhole()
+        {
+            StandIn.Start();
+            NavDataSet lines;
+            LPDocument source = LPDataManager.getInstance().GetDocument("", "", "W-01-0002", "", out lines);
+            LPDataManager.getInstance().AddLine(lines, source, Item("5701000000001"), 2, out int line, new Hashtable());
+            LPDocument target = LPDataManager.getInstance().GetDocument("", "", "W-01-0002");
+            ExtensibilityManager.Instance.LastLoadedWithExtensibleName = ConfigManager.Instance.GetExtensibilityDll();
+            ExtensibilityManager.Instance.ExtensibleAssembly = typeof(TransferWithoutDialog).Assembly;
+            ExtensibilityManager.Instance.CustomCheckLPTransfer = typeof(TransferWithoutDialog);
+            try
+            {
+                Dialogs.Answer(() =>
+                    {
+                        using (frmLicensePlateDoc doc = new frmLicensePlateDoc(new LPBarcode(source.LicenseNumber)))
+                            doc.ProcessMenuClick(new WMDMMenuItem { Custom1 = "F3 - Transfer" }, null);
+                    },
+                    choose =>
+                    {
+                        ((LPChooseTransfer)choose).TransferLPNumber = target.LicenseNumber;
+                        choose.DialogResult = DialogResult.OK;
+                    });
+            }
+            finally
+            {
+                ExtensibilityManager.Reset();
+            }
+            Assert.Equal(new[] { "1000  2" }, Entries(LPDataManager.getInstance().GetDocument(target.LicenseNumber)));
+        }
+
+        /// <summary>
+        /// A transfer checker that lets the transfer go ahead without the line selection dialog.
+        /// </summary>
+        public class TransferWithoutDialog : IWMDMCheckLPTransfer
+        {
+            public bool PerformLPTransferCheck(EnvironmentAwareForm parentForm, object lpDocument, Hashtable additionalParameters) { return true; }
+            public bool PerformLPEntryCheck(EnvironmentAwareForm parentForm, object lpDocument, object lpEntry, Hashtable additionalParameters) { return true; }
+            public bool GetNeedToShowTransferDialog(LPDocument lpDocument, out bool proceed)
+            {
+                proceed = true;
+                return false;
+            }
         }
 
         static ItemBarcode Item(string barcode)

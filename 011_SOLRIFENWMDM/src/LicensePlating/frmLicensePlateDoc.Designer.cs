@@ -670,7 +670,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                                 {
                                     Loggy.Log.Debug(String.Format("Transfering: {0}, {1} Alt {2} ", lpe.ItemNumber, lpe.SelectedQty, lpe.SelectedAltQty));
                                     LPDataManager.getInstance().transferLine(this.CurrentLPDocument, lpe, targetLicense, 
-                                        Convert.ToDecimal(userInputQuantity[lpe]), userSelectedUnits[lpe]);
+                                        null == userInputQuantity ? lpe.SelectedQty : Convert.ToDecimal(userInputQuantity[lpe]), null == userSelectedUnits ? lpe.UnitOfMeasure : userSelectedUnits[lpe]);
                                 }
                             }
                         }
