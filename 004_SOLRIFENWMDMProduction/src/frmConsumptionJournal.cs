@@ -1336,7 +1336,12 @@ namespace SOLRIFEN.WMDM.Production
                     {
                         productionOrderNumber = m_bcLastProdBarcode.ProdOrderNumber;
                     }
-                    // When no order has been scanned, an empty order number is passed here.
+                    else
+                    {
+                        // Nothing is posted until an order has been scanned.
+                        HelperFunctions.ShowError(resn.production_8);
+                        return;
+                    }
                     m_DataManager.postConsumption(productionOrderNumber);
                     Loggy.Log.Debug("Consumption posted");
 
