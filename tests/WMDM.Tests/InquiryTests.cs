@@ -15,7 +15,8 @@ namespace WMDM.Tests
 {
     /// <summary>
     /// Inventory inquiry (I1-I7): the inquiry screen's item and bin scans, the item and bin screens' menus and the
-    /// inventory adjustment, against the stand-in's inquiry data (items 1300, 2300 lot, 3300 serial; bins W-13-000x).
+    /// inventory adjustment, against the stand-in's inquiry data (items 1300, 2300 lot, 3300 serial, 4300 lot and serial;
+    /// bins W-13-000x).
     /// </summary>
     public class InquiryTests
     {
@@ -150,6 +151,16 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void ChosenSerialOfALotAndSerialItemIsItsSerial()
+        {
+            using (InventoryLookupPartForm item = Shown(() => new InventoryLookupPartForm(new ItemBarcode("4300") { ItemNumber = "4300" })))
+            {
+                Choose(item, 1);
+                Assert.Equal(new[] { "SN4302 / ", "1" }, new[] { Text(item, "lblLotSerialNumber"), Text(item, "lblQtyLotSerial") });
+            }
+        }
+
+        [Fact]
         public void SerialNumbersShowWhichAreReserved()
         {
             Assert.Equal(new[] { "SN3301 False 1", "SN3302 True 1", "SN3303 False 1" },
@@ -275,6 +286,18 @@ namespace WMDM.Tests
             {
                 Dialogs.Answer(() => main.OnBarcodeEntered(main, scan), inspect);
             }
+        }
+
+        /// <summary>
+        /// Picks the row of the item's lot or serial number list (Lot/Serial Numbers) and confirms it.
+        /// </summary>
+        static void Choose(InventoryLookupPartForm item, int row)
+        {
+            Dialogs.Answer(() => Field<MenuItem>(item, "miShowLotSerial").PerformClick(), dialog =>
+            {
+                ((ListView)dialog.Controls.Find("lvSerialNumbers", true)[0]).Items[row].Selected = true;
+                dialog.DialogResult = DialogResult.OK;
+            });
         }
 
         static T Shown<T>(Func<T> create) where T : Form

@@ -697,7 +697,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
                             newItemAssigned = true;
                             ItemBarcode ib = (ItemBarcode)this.LastBarcode;
 
-                            if (this.isLotTracked)
+                            if (!this.isSerialTracked)
                                 ib.LotNumber = snAvailabilityForm.getSelectedLotSerial();
                             else
                                 ib.SerialNumber = snAvailabilityForm.getSelectedLotSerial();
