@@ -161,6 +161,21 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void LotInformationAfterASerialItemSendsNoSerial()
+        {
+            using (InventoryLookupPartForm item = Shown(() => new InventoryLookupPartForm(new ItemBarcode("3300") { ItemNumber = "3300" })))
+            {
+                Choose(item, 0);
+                item.OnBarcodeEntered(item, "5723000000007");
+                Choose(item, 1);
+                Dialogs.Answer(() => Field<MenuItem>(item, "miLotInfo").PerformClick(), card => card.Close());
+            }
+            string request = StandIn.Requests().Last(line => line.Contains("\tevent=701\t"));
+            Assert.Contains("\tlot_number=LOT2302\t", request);
+            Assert.Contains("\tserial_number=\t", request);
+        }
+
+        [Fact]
         public void SerialNumbersShowWhichAreReserved()
         {
             Assert.Equal(new[] { "SN3301 False 1", "SN3302 True 1", "SN3303 False 1" },

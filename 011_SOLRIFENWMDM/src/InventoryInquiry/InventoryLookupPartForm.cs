@@ -134,9 +134,12 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
             initializeDisplay();
             // Each load replaces the whole data set, and both grids are rebound to its tables.
             this.DataSetFromNav = m_mgr.getItemInfo(bc.ItemNumber, bc.SerialNumber, bc.LotNumber, bc.VariantCode);
-            // Cleared first so that an empty item table leaves no item current. Labels then stay
+            // Cleared first so that an empty item table leaves no item current, and an item that is
+            // not lot or serial tracked keeps no lot or serial of the item before. Labels then stay
             // blank from initializeDisplay.
             CurrentItemNo = string.Empty;
+            CurrentLotNo = string.Empty;
+            CurrentSerialNo = string.Empty;
 
             DataGridManager.CreateGridView((NavTable)DataSetFromNav.Tables["bins"], dgBins);
             dgBins.DataSource = DataSetFromNav.Tables["bins"];
