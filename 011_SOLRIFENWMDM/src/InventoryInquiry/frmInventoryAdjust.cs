@@ -650,9 +650,12 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			{
 				if (this.edtItem.Text != m_itemNumber)
 				{
+					doClearFields();
 					m_itemNumber = this.edtItem.Text;
 					currentItemBarcode = null;
 					currentItemBarcode = new ItemBarcode(m_itemNumber);
+					if (!string.IsNullOrEmpty(m_itemNumber))
+						MiscDataManager.getInstance().UpdateItemDetails(currentItemBarcode);
 					doGetItemDetailsForSpecificBin(currentItemBarcode);
 				}
 			}
