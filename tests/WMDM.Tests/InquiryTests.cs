@@ -240,6 +240,21 @@ namespace WMDM.Tests
         }
 
         [Fact]
+        public void ItemWithoutVariantStartsFromItsOwnQuantity()
+        {
+            using (frmInventoryLookupBin bin = Shown(() => new frmInventoryLookupBin(new BinBarcode("W-13-0001"))))
+            {
+                Select(bin, "dgBinContents", "1300", "BLUE");
+                Dialogs.Answer(() => Field<MenuItem>(bin, "miAdjustInventory").PerformClick(), dialog =>
+                {
+                    Invoke(dialog, "btnSearch_Click", dialog, EventArgs.Empty);
+                    Assert.Equal(new[] { "", "0" }, new[] { Field<ComboBox>(dialog, "cbVariant").Text, Text(dialog, "lblCurrentQuantity") });
+                    dialog.Close();
+                });
+            }
+        }
+
+        [Fact]
         public void ScannedVariantFiltersTheEntriesOfTheAdjustment()
         {
             using (frmInventoryLookupBin bin = Shown(() => new frmInventoryLookupBin(new BinBarcode("W-13-0002"))))

@@ -412,9 +412,9 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 					if (item.Equals(m_itemNumber, StringComparison.InvariantCultureIgnoreCase))
 					{
 						decimal qty = NavTable.GetQuantity(wEntryRow);
-						// An empty variant code takes the first bin row of the item, not a sum
-						// over its variants.
-						if (string.IsNullOrEmpty(variantCode))
+						// An empty variant code takes the first bin row of the item without a
+						// variant, not a row of one of its variants.
+						if (string.IsNullOrEmpty(variantCode) && string.IsNullOrEmpty(NavTable.GetVariant(wEntryRow)))
 						{
 							totalQuantity = qty;
 							break;
