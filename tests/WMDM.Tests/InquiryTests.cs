@@ -15,8 +15,8 @@ namespace WMDM.Tests
 {
     /// <summary>
     /// Inventory inquiry (I1-I7): the inquiry screen's item and bin scans, the item and bin screens' menus and the
-    /// inventory adjustment, against the stand-in's inquiry data (items 1300, 2300 lot, 3300 serial, 4300 lot and serial;
-    /// bins W-13-000x).
+    /// inventory adjustment, against the stand-in's inquiry data (items 1300, 2300 lot, 3300 serial, 4300 lot and serial,
+    /// 1400 with one variant; bins W-13-000x, W-43-0001).
     /// </summary>
     public class InquiryTests
     {
@@ -249,6 +249,20 @@ namespace WMDM.Tests
                 {
                     Invoke(dialog, "btnSearch_Click", dialog, EventArgs.Empty);
                     Assert.Equal(new[] { "", "0" }, new[] { Field<ComboBox>(dialog, "cbVariant").Text, Text(dialog, "lblCurrentQuantity") });
+                    dialog.Close();
+                });
+            }
+        }
+
+        [Fact]
+        public void ItemWithOneVariantStartsFromItsQuantity()
+        {
+            using (frmInventoryLookupBin bin = Shown(() => new frmInventoryLookupBin(new BinBarcode("W-43-0001"))))
+            {
+                Select(bin, "dgBinContents", "1400");
+                Dialogs.Answer(() => Field<MenuItem>(bin, "miAdjustInventory").PerformClick(), dialog =>
+                {
+                    Assert.Equal(new[] { "GREY", "8" }, new[] { Field<ComboBox>(dialog, "cbVariant").Text, Text(dialog, "lblCurrentQuantity") });
                     dialog.Close();
                 });
             }

@@ -386,8 +386,8 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 				// doGetItemDetailsForSpecificBin calls getItemVariant before this method.
 				currentQuantity = getTotalQuantityByVariant(string.Empty, originalBinContent);
 				NavTable variantTable = variantList.getTableByName("variant");
-				// Per-variant quantities are recorded only when the table has more than one row.
-				if (null != variantTable && variantTable.Rows.Count > 1)
+				// Per-variant quantities are recorded whenever the item has a variant row.
+				if (null != variantTable && variantTable.Rows.Count > 0)
 				{
 					foreach (System.Data.DataRow variantRow in variantTable.Rows)
 					{
@@ -515,8 +515,8 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			}
 			else
 			{
-				// This map stays empty when the item has at most one variant row, so any named
-				// variant then reads as zero.
+				// This map stays empty when the item has no variant row, so any named variant
+				// then reads as zero.
 				if (quantityPerVariant.Count > 0)
 				{
 					if (quantityPerVariant.ContainsKey(variantCode))
