@@ -44,7 +44,7 @@ namespace WMDM.Tests
                 Thread.Sleep(50);
             }
 
-            string config = File.ReadAllText(Path.Combine(repository, "010_SOLRIFENWMDMUI", "Config.xml")).Replace("127.0.0.1:8090", "127.0.0.1:" + port);
+            string config = File.ReadAllText(Path.Combine(repository, "SOLRIFEN.WMDM.UI", "Config.xml")).Replace("127.0.0.1:8090", "127.0.0.1:" + port);
             File.WriteAllText(Path.Combine(Folder, ConfigManager.ExpectedConfigName), config);
             ConfigManager.Instance.ConfigFileFullPath = Path.Combine(Folder, ConfigManager.ExpectedConfigName);
             ConfigManager.Instance.ReloadConfigurationFile();
