@@ -89,11 +89,11 @@ namespace WMDM.Tests
             List<string> refused = Dialogs.Answer(() => Scan(form, "C-03-0001", "%LP%LP0301"), plate => plate.Close(), Dialogs.Result(DialogResult.OK));
             Assert.Contains("LP0301 is counted in bin C-04-0001, not in bin C-03-0001", refused[1]);
             // One more is put on the plate in its screen: the tag is counted, and posted, at what the plate then holds.
-            Dialogs.Answer(() => Scan(form, "C-04-0001", "%LP%LP0301"), plate => plate.BeginInvoke((Action)(() =>
+            Dialogs.Answer(() => Scan(form, "C-04-0001", "%LP%LP0301"), plate => plate.BeginInvoke(() =>
                 {
                     ((frmLicensePlateDoc)plate).OnBarcodeEntered(plate, "5701000000001");
                     plate.Close();
-                })), Dialogs.Quantity(1));
+                }), Dialogs.Quantity(1));
             DataRow tag = form.DataSetFromNav.LineTable.Rows[0];
             Assert.Equal("9 13 True", NavTable.GetTag(tag) + " " + NavTable.GetQuantity(tag) + " " + tag["Counted"]);
 

@@ -303,7 +303,7 @@ namespace WMDM.Tests
             StandIn.Start();
             using (InventoryInquiryMainForm main = new InventoryInquiryMainForm())
             {
-                Barcode barcode = scan.StartsWith("%b%") ? (Barcode)new BinBarcode(scan.Substring(3)) : new ItemBarcode(scan) { ItemNumber = scan };
+                Barcode barcode = scan.StartsWith("%b%") ? new BinBarcode(scan.Substring(3)) : new ItemBarcode(scan) { ItemNumber = scan };
                 Assert.Contains(message, Dialogs.Answer(() => main.WithBarcodeStartScreen(barcode), Dialogs.Result(DialogResult.OK))[0]);
             }
         }

@@ -52,14 +52,14 @@ namespace WMDM.Tests
                 {
                     using (frmLicensePlateMain main = new frmLicensePlateMain()) main.WithBarcodeStartScreen(new LPTemplateBarcode("EURO"));
                 },
-                doc => doc.BeginInvoke((Action)(() =>
+                doc => doc.BeginInvoke(() =>
                 {
                     plate = ((frmLicensePlateDoc)doc).CurrentLPDocument;
                     ((frmLicensePlateDoc)doc).OnBarcodeEntered(doc, "5701000000001");
                     ((frmLicensePlateDoc)doc).OnBarcodeEntered(doc, "5711000000003");
                     current = ((frmLicensePlateDoc)doc).DocumentDataGrid.CurrentRowIndex;
                     doc.Close();
-                })),
+                }),
                 Dialogs.Quantity(2), Dialogs.Quantity(1));
             Assert.StartsWith("LP", plate.LicenseNumber);
             Assert.Equal(new object[] { "Euro pallet", 120m, 2, 1 }, new object[] { plate.Description, plate.Length, plate.LineCount, current });
@@ -70,12 +70,12 @@ namespace WMDM.Tests
                 {
                     using (frmLicensePlateMain main = new frmLicensePlateMain()) main.WithBarcodeStartScreen(new LPTemplateBarcode("EURO"));
                 },
-                doc => doc.BeginInvoke((Action)(() =>
+                doc => doc.BeginInvoke(() =>
                 {
                     ((frmLicensePlateDoc)doc).OnBarcodeEntered(doc, "%LP%LP0013");
                     plate = ((frmLicensePlateDoc)doc).CurrentLPDocument;
                     doc.Close();
-                })));
+                }));
             Assert.Equal("LP0013", plate.LicenseNumber);
         }
 
@@ -105,7 +105,7 @@ namespace WMDM.Tests
             foreach (string action in new[] { "New License Plate", "Delete Line" })
             {
                 LPDocument emptied = null;
-                Action<Form> emptyAndScan = screen => screen.BeginInvoke((Action)(() =>
+                Action<Form> emptyAndScan = screen => screen.BeginInvoke(() =>
                 {
                     try
                     {
@@ -118,7 +118,7 @@ namespace WMDM.Tests
                     {
                         screen.Close();
                     }
-                }));
+                });
                 Dialogs.Answer(() =>
                     {
                         using (frmLicensePlateMain main = new frmLicensePlateMain()) main.WithBarcodeStartScreen(new LPBarcode("LP0013"));
@@ -181,12 +181,12 @@ namespace WMDM.Tests
                         left = Entries(doc.CurrentLPDocument);
                     }
                 },
-                    select => select.BeginInvoke((Action)(() =>
+                    select => select.BeginInvoke(() =>
                     {
                         // The scan ticks the second line (the first is selected when the screen opens) and asks its quantity.
                         ShellTests.Scan((EnvironmentAwareForm)select, "5701000000001");
                         Invoke(select, "miOK_Click");
-                    })),
+                    }),
                     Dialogs.Quantity(2),
                     choose =>
                     {
@@ -218,7 +218,7 @@ namespace WMDM.Tests
                 });
             Assert.Equal("LP0004", Sent("95009", "lp_number").Last());
             Assert.Equal(new[] { "LP0004", "LP0005", "LP0005" }, Sent("95012", "lp_number"));
-            LPDocument left = (LPDocument)LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1001").Cast<LPDocument>().Single();
+            LPDocument left = LPDataManager.getInstance().GetLPUsage(LPDocument.SourceDocument.PurchaseOrder, "PO1001").Cast<LPDocument>().Single();
             Assert.Equal("LP0005", left.LicenseNumber);
             Assert.True(left.UnbuildOnReceipt);
 
@@ -245,11 +245,11 @@ namespace WMDM.Tests
             // takes the quantity typed; the first keeps its own.
             LPDocument two = LPDataManager.getInstance().GetDocument("LP0014");
             Dialogs.Answer(() => LPDataManager.getInstance().showLPSelectForm(two, null, true, order),
-                select => select.BeginInvoke((Action)(() =>
+                select => select.BeginInvoke(() =>
                 {
                     ShellTests.Scan((EnvironmentAwareForm)select, "5702000000000");
                     Invoke(select, "miOK_Click");
-                })),
+                }),
                 Dialogs.Quantity(1));
             Assert.Equal(new[] { 4m, 1m }, two.Entries.Select(entry => entry.SelectedQty));
             order.Dispose();

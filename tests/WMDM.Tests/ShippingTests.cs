@@ -162,11 +162,11 @@ namespace WMDM.Tests
                     form.Controller.HandleItemBarcode(Item("5703000000009"));
                     form.Controller.HandleItemBarcode(Item("5703000000009"));
                 },
-                Dialogs.LotSerial("", "SN-S03", 1), dialog => dialog.BeginInvoke((Action)(() =>
+                Dialogs.LotSerial("", "SN-S03", 1), dialog => dialog.BeginInvoke(() =>
                 {
                     typeof(EnterLotSerialForm).GetMethod("btnChooseItemTrackingDetails_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
                     typeof(EnterLotSerialForm).GetMethod("doOK", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, null);
-                })), list =>
+                }), list =>
                 {
                     DataGrid grid = (DataGrid)list.Controls.Find("dgList", true)[0];
                     DataTable rows = (DataTable)((BindingSource)grid.DataSource).DataSource;
@@ -188,11 +188,11 @@ namespace WMDM.Tests
             IWMDMItemTrackingQuantityForm form = ExtensibilityManager.Instance.GetItemTrackingQuantityForm(true, true, false, null, new Hashtable(), new ItemBarcode("2100"));
             form.AllowQtyChange = true;
             form.Quantity = 0;
-            Dialogs.Answer(() => form.ShowEnvironmentAwareDialog(null), dialog => dialog.BeginInvoke((Action)(() =>
+            Dialogs.Answer(() => form.ShowEnvironmentAwareDialog(null), dialog => dialog.BeginInvoke(() =>
                 {
                     typeof(EnterLotSerialForm).GetMethod("btnChooseItemTrackingDetails_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
                     typeof(EnterLotSerialForm).GetMethod("doOK", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, null);
-                })), list =>
+                }), list =>
                 {
                     DataGrid grid = (DataGrid)list.Controls.Find("dgList", true)[0];
                     DataTable rows = (DataTable)((BindingSource)grid.DataSource).DataSource;
