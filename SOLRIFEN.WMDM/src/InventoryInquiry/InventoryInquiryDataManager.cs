@@ -26,7 +26,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			ht["lot_number"] = lotNumber;
       ht["variant_code"] = sVariantCode;
 
-    	return MiscDataManager.getInstance().getDataSet(10001, ht, true);
+    	return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMInvInquiryMgmt_getPartData, ht, true);
     }
 
     public NavDataSet getItemQuantityForSpecificBin(String itemNumber, String sSerialNumber, String lotNumber, String sVariantCode, String sBin)
@@ -38,7 +38,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
       ht["variant_code"] = sVariantCode;
     	ht["bin_code"] = sBin;
 
-    	return MiscDataManager.getInstance().getDataSet(10006, ht, true);
+    	return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMInvInquiryMgmt_getItemQuantityForSpecificBin, ht, true);
     }
     
 		public NavDataSet getBinInfo(String sBinCode)
@@ -46,7 +46,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			Hashtable ht = new Hashtable();
 			ht["bin_code"] = sBinCode;
 
-			return MiscDataManager.getInstance().getDataSet(10002, ht, true);			
+			return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMInvInquiryMgmt_getBinData, ht, true);			
 		}
 
 		public NavDataSet getItemVariant(String itemNumber)
@@ -54,7 +54,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			Hashtable ht = new Hashtable();
 			ht["item_number"] = itemNumber;
 
-			return MiscDataManager.getInstance().getDataSet(10007, ht, true);
+			return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMInvInquiryMgmt_getItemVariant, ht, true);
 		}
 
 		public void createItemJournalLine(String sBatch, String itemNumber, String sBinCode, String sSerialNumber, String lotNumber,
@@ -73,7 +73,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			// The same batch is sent under both "batch" and "inv_adj_batch".
 			ht["inv_adj_batch"]=sBatch;
 
-			String response = MiscDataManager.getInstance().GenericEvent(10008, ht);
+			String response = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMInvInquiryMgmt_addItemJournalLine, ht);
 		}
 
 		public NavDataSet getShelfInfo(String sShelfCode)
@@ -81,7 +81,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			Hashtable ht = new Hashtable();
 			ht["shelf_code"] = sShelfCode;
 
-			return MiscDataManager.getInstance().getDataSet(10004, ht, true);			
+			return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMInvInquiryMgmt_getShelfData, ht, true);			
 		}
 
     /// <summary>
@@ -94,7 +94,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			Hashtable ht = new Hashtable();
 			ht["item_number"]=itemNumber;
 
-			String response = MiscDataManager.getInstance().GenericEvent(10003, ht, true);
+			String response = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMInvInquiryMgmt_getSerialNumberAvail, ht, true);
 
 			XmlDocument doc = new XmlDocument();
 			// With no resolver, DTDs and external entities named in the response are not fetched.
@@ -120,7 +120,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			ht["lot_number"] = lotNumber;
 			ht["serial_number"] = sSerialNumber;
 
-			MiscDataManager.getInstance().GenericEvent(10009, ht, true);
+			MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMPrintingManagement_printItemLabel, ht, true);
 		}
 		
 		public void doBinPrint(String sBinCode)
@@ -128,7 +128,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			Hashtable ht = new Hashtable();
 			ht["bin_code"] = sBinCode;
 
-			MiscDataManager.getInstance().GenericEvent(10010, ht, true);
+			MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMPrintingManagement_printBinLabel, ht, true);
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 			Hashtable ht = new Hashtable();
 			ht["item_number"]=itemNumber;
 
-			String response = MiscDataManager.getInstance().GenericEvent(10012, ht, true);
+			String response = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMInvInquiryMgmt_getLotNumberAvail, ht, true);
 
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
@@ -164,7 +164,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
       ht["variant_code"] = variantCode;
       ht["uom"] = uom;
 
-      return MiscDataManager.getInstance().getDataSet(10005, ht, true);			
+      return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMInvInquiryMgmt_getWhseEntries, ht, true);			
     }
 
   }

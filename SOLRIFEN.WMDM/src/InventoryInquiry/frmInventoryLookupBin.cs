@@ -295,7 +295,7 @@ namespace SOLRIFEN.WMDM.InventoryInquiry
 					criteria["variant_code"] = "";
 					criteria["uom"] = "";
 
-					GenericListForm.ConfigureBasicList(10005, criteria, N.resn.inv_mgmt_bin_5);	// "Warehouse Entries"
+					GenericListForm.ConfigureBasicList(NavGenEventID.WMDMInvInquiryMgmt_getWhseEntries, criteria, N.resn.inv_mgmt_bin_5);	// "Warehouse Entries"
 				}
 			}
 			catch (Exception ex)
