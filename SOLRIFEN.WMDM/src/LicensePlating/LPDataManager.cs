@@ -37,7 +37,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         
         public bool isInLicensePlate(string itemNumber, string sSerialNumber, ref LPBarcode bcLicensePlate)
         {
-            string result = MiscDataManager.getInstance().GenericEvent(95010, new Hashtable() { { "item_number", itemNumber }, { "serial_number", sSerialNumber } }, true);
+            string result = MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_isSerialNumberInLP, new Hashtable() { { "item_number", itemNumber }, { "serial_number", sSerialNumber } }, true);
             string sLicensePlateValue = CommonFunctions.GetFirstValueInDocument(result);
             // An empty first value means the item or serial is on no plate. In that case the ref
             // argument is set to null.
@@ -108,7 +108,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                                                      { "lp_template_Name" , lpTemplateName}
                                                       };
 
-            navDataSet = MiscDataManager.getInstance().getDataSet(95001, parameters, false);
+            navDataSet = MiscDataManager.getInstance().getDataSet(NavGenEventID.LicensePlateMgmt_getLicensePlate, parameters, false);
 
             return LPDocument.Normalize(navDataSet);
         }
@@ -139,7 +139,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             htParams["quantity"] = CommonFunctions.ConvertDecimalToStringForNAVServer(dQuantity);
             htParams["barcode"] = bcItem.OriginalBarcode;
 
-            string strNewLine = MiscDataManager.getInstance().GenericEvent(95003, htParams, true);
+            string strNewLine = MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_addLine, htParams, true);
 
             // The returned line is merged into the caller's line table, and the line number that
             // updateRows reports is passed back through iLineNo.
@@ -165,7 +165,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             parameters["line_number"] = licensePlateLineNo;
             parameters["quantity"] = CommonFunctions.ConvertDecimalToStringForNAVServer(dQuantity);
 
-            string lineUpdated = MiscDataManager.getInstance().GenericEvent(95004, parameters, true);
+            string lineUpdated = MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_updateLine, parameters, true);
             navDataSet.LineTable.updateRows(lineUpdated);
 
             LPEntry lpEntry = LPDocument.GetLPEntry(lineUpdated);
@@ -178,7 +178,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             Hashtable parameters = new Hashtable() { { "lp_number", navDoc.LicenseNumber },
                                                     { "line_number", entry.LineNumber} };
 
-            MiscDataManager.getInstance().GenericEvent(95002, parameters, true);
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_deleteLine, parameters, true);
             // The local totals are adjusted only after the request returns. For example, a plate
             // counting 10 that loses a line of 4 drops to 6.
             navDoc.QtyCount -= entry.Quantity;
@@ -195,7 +195,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 Hashtable parameters = new Hashtable() { { "lp_number", navDoc.LicenseNumber },
                                                           { "status", iNewStatus } };
 
-                MiscDataManager.getInstance().GenericEvent(95005, parameters, true);
+                MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_changeStatus, parameters, true);
                 navDoc.Status = (LPDocument.LicensePLateStatus)iNewStatus;
             }
         }
@@ -208,7 +208,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         {
             Hashtable parameters = new Hashtable() { { "lp_number", navDoc.LicenseNumber } };
 
-            MiscDataManager.getInstance().GenericEvent(95006, parameters, true);
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMPrintingManagement_printLicensePlateLabel, parameters, true);
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
         public ArrayList GetLPUsage(LPDocument.SourceDocument eSourceDocument, string sSourceNumber)
         {
-            string result = MiscDataManager.getInstance().GenericEvent(95008, new Hashtable() { { "source_doc", (int)eSourceDocument },
+            string result = MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_getLPUsage, new Hashtable() { { "source_doc", (int)eSourceDocument },
                                                                                                 { "source_number", sSourceNumber } }, true);
 
             //Normalize datasets
@@ -301,19 +301,19 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
         public void removeLPUsage(LPDocument lpDoc, string sCountSheetName)
         {
-            MiscDataManager.getInstance().GenericEvent(95009, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_removeLPUsage, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
                                                                                 { "count_sheet", sCountSheetName } }, true);
         }
 
         public void DeleteLP(LPDocument lpDoc)
         {
             //delete it from the table...
-            MiscDataManager.getInstance().GenericEvent(95011, new Hashtable() { { "lp_number", lpDoc.LicenseNumber } }, true);
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_deleteLP, new Hashtable() { { "lp_number", lpDoc.LicenseNumber } }, true);
         }
 
         public void changeBin(LPDocument lpDoc, string bincode)
         {
-            MiscDataManager.getInstance().GenericEvent(95014, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_changeBin, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
                                                                                 { "bin", bincode } }, true);
             // The cached bin is changed only after the request has been sent.
             lpDoc.BinCode = bincode;
@@ -322,14 +322,14 @@ namespace SOLRIFEN.WMDM.LicensePlating
         public void setUnbuildOnReceipt(LPDocument lpDoc, bool bUnbuild, bool bApplyToAll)
         {
             // The flags go out as the strings "1" and "0".
-            MiscDataManager.getInstance().GenericEvent(95012, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_setUnbuildOnReceipt, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
                                                                                 { "unbuild", bUnbuild ? "1" : "0" },
                                                                                 { "apply_all", bApplyToAll ? "1" : "0" } }, true);
         }
 
         public void updateGenericLine(LPDocument lpDoc, ItemBarcode bcItem, decimal dQuantity, string uom)
         {
-            MiscDataManager.getInstance().GenericEvent(95013, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_updateReceivingLine, new Hashtable() { { "lp_number", lpDoc.LicenseNumber },
                                                                                 { "item_number", bcItem.ItemNumber },
                                                                                 { "serial_number", bcItem.SerialNumber },
                                                                                 { "lot_number", bcItem.LotNumber },
@@ -358,7 +358,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             string filter = string.Format(@"WHERE (No.=CONST({0}))", licensePlateNo);
 
             MiscDataManager.getInstance().SetRecordValue(
-                95019, 
+                NavGenEventID.LicensePlateMgmt_getLicensePlateProperties, 
                 23044505, 
                 filter, 
                 fieldsToUpdate,
@@ -370,7 +370,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             // Transfers are refused for an unbuilt plate before any request is sent.
             testStatus(lpDoc);
 
-            string result = MiscDataManager.getInstance().GenericEvent(95016, new Hashtable() { { "lp_number", lpDoc.LicenseNumber } });
+            string result = MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_getTransferList, new Hashtable() { { "lp_number", lpDoc.LicenseNumber } });
 
             ArrayList list = new ArrayList();
 
@@ -395,7 +395,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             // The quantities moved out of the source come from the entry's SelectedQty and
             // SelectedAltQty, not from the arguments, so the caller must set them on the entry
             // first. The target quantity and unit of measure come from the arguments.
-            string result = MiscDataManager.getInstance().GenericEvent(95017, new Hashtable() { { "source_lp_number", lpDoc.LicenseNumber },
+            string result = MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_transferLine, new Hashtable() { { "source_lp_number", lpDoc.LicenseNumber },
                                                                                                 { "source_line_number", entry.LineNumber },
                                                                                                 { "target_lp_number", targetLPDocNumber },
                                                                                                 { "transfer_qty", CommonFunctions.ConvertDecimalToStringForNAVServer(entry.SelectedQty) },
@@ -411,7 +411,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         public string findUsage(ItemBarcode bcItem)
         {
             string result =
-                MiscDataManager.getInstance().GenericEvent(95018,
+                MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_findUsage,
                     new Hashtable() { { "item_number", bcItem.ItemNumber },
                                       { "lot_number", bcItem.LotNumber },
                                       { "serial_number", bcItem.SerialNumber },
@@ -427,7 +427,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         public NavDataSet getLPProperties(string lpNumber)
         {
             Hashtable parameters = new Hashtable() { { "lp_number", lpNumber } };
-            return MiscDataManager.getInstance().getDataSet(95019, parameters, false);
+            return MiscDataManager.getInstance().getDataSet(NavGenEventID.LicensePlateMgmt_getLicensePlateProperties, parameters, false);
         }
 
         /// <summary>

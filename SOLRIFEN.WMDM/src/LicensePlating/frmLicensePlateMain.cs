@@ -162,7 +162,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
           System.Collections.Hashtable additionalData = new System.Collections.Hashtable();
           additionalData["filter"] = manualSearchControl1.SearchText;
           additionalData["unassigned"] = 0;
-          string selected = GenericListForm.GetSelection(95007, additionalData, "Barcode");
+          string selected = GenericListForm.GetSelection(NavGenEventID.LicensePlateMgmt_getDocList, additionalData, "Barcode");
           // An empty string means nothing was chosen. The chosen barcode then goes through the
           // same path as a scan.
           if (selected != "") this.OnBarcodeEntered(this, selected);
