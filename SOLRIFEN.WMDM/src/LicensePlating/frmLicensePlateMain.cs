@@ -133,7 +133,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         try
         {
           // A null barcode opens the document screen for a new plate.
-          f = new frmLicensePlateDoc ((Barcode)null);
+          f = new frmLicensePlateDoc (null);
           f.ShowEnvironmentAwareDialog (this);
           f.Dispose ();
           f = null;
