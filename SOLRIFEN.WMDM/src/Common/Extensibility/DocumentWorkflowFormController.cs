@@ -49,7 +49,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
 				Hashtable dict = new Hashtable();
 				dict["workflow"] = WorkflowName;
 				dict["wfversion"] = version.ToString();
-				string workflowDefinition = MiscDataManager.getInstance().GenericEvent(96001, dict);
+				string workflowDefinition = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMWorkflowManagement_getWorkflowBlob, dict);
 				workflowDefinition = workflowDefinition.Trim();
 				
 				if (0 == String.Compare(workflowDefinition, "USECACHE", true))
