@@ -769,7 +769,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
 
             // The evaluated table values reach the list form only through the context keys just
             // written. An empty selection stops the chain.
-            string selectedValue = GenericListForm.GetSelection(400 + 12, context, Convert.ToString(context["fieldresult"]));
+            string selectedValue = GenericListForm.GetSelection(NavGenEventID.WMDMMiscMgmt_genericTableLookup, context, Convert.ToString(context["fieldresult"]));
             if (!string.IsNullOrEmpty(selectedValue))
             {
                 context["action_result"] = selectedValue;
