@@ -464,8 +464,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                             this.tbLPWidth.DecimalValue = NavTable.GetDecimalValue(propertiesRow, NavTable.ColWidth);
                             this.tbLPHeight.DecimalValue = NavTable.GetDecimalValue(propertiesRow, NavTable.ColHeight); ;
 
-                            int optionColIndex = -1;
-                            optionColIndex = optionColIndex = table.getColumnIndexByName(NavTable.EdiStatus);
+                            int optionColIndex = table.getColumnIndexByName(NavTable.EdiStatus);
 
                             // The EDI status choices and all four unit texts are set only when the
                             // table has an EDI status column.

@@ -361,8 +361,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             System.Data.DataRow drSelectedRow = DataGridManager.GetSelectedRow(DocumentDataGrid);
             if (null != drSelectedRow)
             {
-                string sDescription = "";
-                sDescription = NavTable.GetDescription(drSelectedRow, true);
+                string sDescription = NavTable.GetDescription(drSelectedRow, true);
                 lblDescription.Text = sDescription;
             }
         }

@@ -914,8 +914,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
         {
             // first execute the event
             string result = string.Empty;
-            bool was_matched = false;
-            was_matched = runEventInternal(context, blockElement, out result);
+            bool was_matched = runEventInternal(context, blockElement, out result);
             if (was_matched)
             {
                 // then extract it into a value
@@ -1333,8 +1332,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
         {
             // Uses the remembered item barcode as it stands; nothing from context is applied.
             bool wasFound;
-            DataRow rowToSearch = null;
-            rowToSearch = Form.TryFindLineUsingSelect(Form.LastRememberedItemBarcode, out wasFound);
+            DataRow rowToSearch = Form.TryFindLineUsingSelect(Form.LastRememberedItemBarcode, out wasFound);
             // if for some reason, you can't find the line... maybe take the long way around
             if (!wasFound)
             {
@@ -2436,8 +2434,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
                 string ctmpuom = string.Empty;
                 if (null != selectedLine)
                 {
-                    string ctmpItem = string.Empty;
-                    ctmpItem = NavTable.GetItem(selectedLine);
+                    string ctmpItem = NavTable.GetItem(selectedLine);
                     // The line's unit is used as the source only when the line holds the displayed
                     // item; otherwise an empty unit is passed to the conversion.
                     // LastRememberedItemBarcode must not be null here.
