@@ -144,8 +144,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             // The returned line is merged into the caller's line table, and the line number that
             // updateRows reports is passed back through iLineNo.
             iLineNo = navDataSet.LineTable.updateRows(strNewLine);
-            LPEntry lpEntry = LPDocument.GetLPEntry(strNewLine);
-            return lpEntry;
+            return LPDocument.GetLPEntry(strNewLine);
         }
 
         /// <summary>
@@ -168,8 +167,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
             string lineUpdated = MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_updateLine, parameters, true);
             navDataSet.LineTable.updateRows(lineUpdated);
 
-            LPEntry lpEntry = LPDocument.GetLPEntry(lineUpdated);
-            return lpEntry;
+            return LPDocument.GetLPEntry(lineUpdated);
         }
 
         public void deleteLine(LPDocument navDoc, LPEntry entry)

@@ -66,8 +66,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         /// </summary>
         public LPEntry Copy()
         {
-            LPEntry l = new LPEntry(this.LineNumber, this.ItemNumber, this.VariantCode, this.Description, this.Description2, this.Quantity, this.LotNumber, this.SerialNumber, this.BarcodeData, this.ISLotTracked, this.ISSerialTracked, this.UnitOfMeasure, this.QtyPerUOM, this.ExpirationDate) { AltQuantity = AltQuantity, AltUnitOfMeasure = AltUnitOfMeasure, IsCatchQuantity = IsCatchQuantity, ScannedQuantity = ScannedQuantity, ScannedUnitOfMeasure = ScannedUnitOfMeasure };
-            return l;
+            return new LPEntry(this.LineNumber, this.ItemNumber, this.VariantCode, this.Description, this.Description2, this.Quantity, this.LotNumber, this.SerialNumber, this.BarcodeData, this.ISLotTracked, this.ISSerialTracked, this.UnitOfMeasure, this.QtyPerUOM, this.ExpirationDate) { AltQuantity = AltQuantity, AltUnitOfMeasure = AltUnitOfMeasure, IsCatchQuantity = IsCatchQuantity, ScannedQuantity = ScannedQuantity, ScannedUnitOfMeasure = ScannedUnitOfMeasure };
         }
         /// <summary>
         /// Builds an entry from a data row. A null row gives null.

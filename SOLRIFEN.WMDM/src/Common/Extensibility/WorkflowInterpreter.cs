@@ -206,8 +206,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
         {
             // Matches blocks at any depth, not only at the top level. A name containing an
             // apostrophe breaks the XPath and throws.
-            XmlNodeList nodes = XmlDocument.SelectNodes(string.Format("//*[local-name()='block' and @type='{0}']", blockName));
-            return nodes;
+            return XmlDocument.SelectNodes(string.Format("//*[local-name()='block' and @type='{0}']", blockName));
         }
 
         /// <summary>
@@ -1226,8 +1225,7 @@ namespace SOLRIFEN.WMDM.Common.Extensibility
 
         private bool executeBlockTextOnlyBarcode(Hashtable context, XmlElement blockElement)
         {
-            bool was_matched = true;
-            return was_matched;
+            return true;
         }
 
         private bool executeBlockConfirm(Hashtable context, XmlElement blockElement)
