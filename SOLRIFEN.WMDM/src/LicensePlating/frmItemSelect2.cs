@@ -1004,10 +1004,8 @@ namespace SOLRIFEN.WMDM.LicensePlating
         /// <returns></returns>
         private LPUsageActionBehavior getLPUsageActionBehavior()
         {
-            LPUsageActionBehavior actionbehavior = LPUsageActionBehavior.RemoveExcess;
             // Falls back to 1 when the key is not configured.
-            actionbehavior = (LPUsageActionBehavior)ConfigManager.Instance.GetValueAsInt("lp_usage_action_behavior", 1);
-            return actionbehavior;
+            return (LPUsageActionBehavior)ConfigManager.Instance.GetValueAsInt("lp_usage_action_behavior", 1);
         }
         private void cbActionBehavior_SelectedIndexChanged(object sender, System.EventArgs e)
         {
