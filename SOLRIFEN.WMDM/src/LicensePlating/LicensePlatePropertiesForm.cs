@@ -312,43 +312,43 @@ namespace SOLRIFEN.WMDM.LicensePlating
             this.Close();
         }
 
-        private decimal ft;
+        private decimal maxValue;
 
         public decimal MaxValue
         {
             get
             {
-                return this.ft;
+                return this.maxValue;
             }
             set
             {
-                this.ft = value;
+                this.maxValue = value;
             }
         }
-        private decimal fu;
+        private decimal minValue;
 
         public decimal MinValue
         {
             get
             {
-                return this.fu;
+                return this.minValue;
             }
             set
             {
-                this.fu = value;
+                this.minValue = value;
             }
         }
-        private SOLRIFEN.WMDM.LicensePlating.LPDocument.LicensePLateStatus fv;
+        private SOLRIFEN.WMDM.LicensePlating.LPDocument.LicensePLateStatus plateStatus;
 
         public SOLRIFEN.WMDM.LicensePlating.LPDocument.LicensePLateStatus LicensePLateStatus
         {
             get
             {
-                return this.fv;
+                return this.plateStatus;
             }
             set
             {
-                this.fv = value;
+                this.plateStatus = value;
             }
         }
 

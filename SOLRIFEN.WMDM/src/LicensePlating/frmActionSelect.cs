@@ -29,7 +29,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
 
 
 
-        private SOLRIFEN.WMDM.Common.SourceDocumentAllowUpdate gd;
+        private SOLRIFEN.WMDM.Common.SourceDocumentAllowUpdate m_sourceDocumentOption;
         #region Windows Form Designed
 
         /// <summary> 
@@ -190,7 +190,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         #endregion
         #endregion
 
-        public SOLRIFEN.WMDM.Common.SourceDocumentAllowUpdate SourceDocumentOption { get { return gd; } set { gd = value; } }
+        public SOLRIFEN.WMDM.Common.SourceDocumentAllowUpdate SourceDocumentOption { get { return m_sourceDocumentOption; } set { m_sourceDocumentOption = value; } }
         private System.ComponentModel.IContainer components = null;
 
 

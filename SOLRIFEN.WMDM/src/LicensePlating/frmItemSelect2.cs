@@ -45,7 +45,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         private MenuItem menuItem7;
         private MenuItem menuItem9;
         private MenuItem menuItem8;
-        private WMDMStandardFormBase em;
+        private WMDMStandardFormBase m_sourceForm;
         private ColumnHeader colUOM;
         private ComboBox cbActionBehavior;
         private Label lbChooseAction;
@@ -54,8 +54,8 @@ namespace SOLRIFEN.WMDM.LicensePlating
         private ColumnHeader colVariantCode;
         public WMDMStandardFormBase SourceForm
         {
-            get { return em; }
-            set { em = value; }
+            get { return m_sourceForm; }
+            set { m_sourceForm = value; }
         }
         private ColumnHeader colDetailVariant;
 
