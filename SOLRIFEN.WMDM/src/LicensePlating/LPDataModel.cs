@@ -87,7 +87,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
         public override void ReloadDocumentData(bool closeOnError)
         {
             string lp = string.Empty;
-            string co = string.Empty;
+            string binCode = string.Empty;
             string templ = string.Empty;
             if (null != SourceBarcode)
             {
@@ -113,7 +113,7 @@ namespace SOLRIFEN.WMDM.LicensePlating
                 NavDataSet dataFromNav = null;
                 try
                 {
-                    (View as frmLicensePlateDoc).CurrentLPDocument = LPDataManager.getInstance().GetDocument(lp, string.Empty, co, templ, out dataFromNav);
+                    (View as frmLicensePlateDoc).CurrentLPDocument = LPDataManager.getInstance().GetDocument(lp, string.Empty, binCode, templ, out dataFromNav);
                 }
                 catch (Exception)
                 {
