@@ -73,7 +73,7 @@ namespace SOLRIFEN.WMDM.Production
 
             // The server result is merged into the local line table, so the shown lines reflect
             // what the server stored.
-            string NAVResult = MiscDataManager.getInstance().GenericEvent(40002, htParams, true);
+            string NAVResult = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMProductionMgmt_addConsumptionLine, htParams, true);
             navDS.LineTable.updateRows(NAVResult);
         }
 
@@ -97,7 +97,7 @@ namespace SOLRIFEN.WMDM.Production
             htParams["uom"] = uom;
             // As with adding, the line table is refreshed from the server's reply rather than
             // edited locally.
-            string NAVResult = MiscDataManager.getInstance().GenericEvent(40003, htParams, true);
+            string NAVResult = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMProductionMgmt_updateConsumptionLine, htParams, true);
             navDoc.LineTable.updateRows(NAVResult);
         }
         
@@ -112,7 +112,7 @@ namespace SOLRIFEN.WMDM.Production
             htParams["line_number"] = iLineNumber;
             // The result is not read. Only the local row is removed, rather than reloading the
             // lines from the server.
-            MiscDataManager.getInstance().GenericEvent(40004, htParams, true);
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMProductionMgmt_deleteConsumptionLine, htParams, true);
             // The server delete runs first, so a throw from GenericEvent leaves the local row in
             // place. A false here raises an error after the server call has already been made.
             if (!navDoc.LineTable.deleteRow(iLineNumber))
@@ -135,7 +135,7 @@ namespace SOLRIFEN.WMDM.Production
             htParams["lot_number"] = bcProdOrder.LotNumber;
             htParams["oper"] = bcProdOrder.Operation;
             htParams["barcode"] = bcProdOrder.OriginalBarcode;
-            return MiscDataManager.getInstance().getDataSet(40005, htParams, true);
+            return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMProductionMgmt_getProductionBOM, htParams, true);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace SOLRIFEN.WMDM.Production
         {
             Hashtable htParams = new Hashtable();
             htParams["doc_num"] = prodOrderNumber;
-            MiscDataManager.getInstance().GenericEvent(40010, htParams, true);
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMProductionMgmt_postConsumption, htParams, true);
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace SOLRIFEN.WMDM.Production
             htParams["lot_number"] = sLotNumber;
             htParams["exp_date"] = expirationDate;
             htParams["lp_number"] = licensePlateNumber;
-            string NAVResult = MiscDataManager.getInstance().GenericEvent(40008, htParams, true);
+            string NAVResult = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMProductionMgmt_changeProdOutput, htParams, true);
             string firstvalue = CommonFunctions.GetFirstValueInDocument(NAVResult);
             // When the server returns no first value, sSerialNumber and sLotNumber keep the values
             // the caller passed in.
@@ -213,7 +213,7 @@ namespace SOLRIFEN.WMDM.Production
             htParams["doc_num"] = sProdOrderNumber;
             htParams["line_number"] = iProdOrderLineNumber;
             htParams["oper"] = sOperation;
-            MiscDataManager.getInstance().GenericEvent(40009, htParams, true);
+            MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMPrintingManagement_printOutputDoc, htParams, true);
         }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace SOLRIFEN.WMDM.Production
         /// <returns>string. The document selected by user or finally entered.</returns>
         public override string PromptUserSearchWithEvent(Barcode barcode, Hashtable parameters)
         {
-            return PromptUserSearchWith(barcode, 40006, parameters);
+            return PromptUserSearchWith(barcode, NavGenEventID.WMDMProductionMgmt_getProdOrderList, parameters);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace SOLRIFEN.WMDM.Production
             bool lastOnly = ConfigManager.Instance.GetValueAsBool("output_last_only", false);
             // The flag is sent as 1 or 0, not as a bool.
             htParams["last_only"] = (lastOnly ? 1 : 0);
-            return MiscDataManager.getInstance().getDataSet(40007, htParams, true);
+            return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMProductionMgmt_getProdOrderOutput, htParams, true);
         }
 
         /// <summary>
