@@ -205,7 +205,7 @@ namespace SOLRIFEN.WMDM.Production
             ht["bin"] = (this.CurrentBinBarcode == null ? "" : this.CurrentBinBarcode.BinNumber);
             // The returned data set replaces DataSetFromNav entirely, and the refresh with -1 then
             // selects the first line in the list.
-            DataSetFromNav = MiscDataManager.getInstance().getDataSet(40001, ht, !m_bScanningRequired);
+            DataSetFromNav = MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMProductionMgmt_getConsumptionJournal, ht, !m_bScanningRequired);
             UpdateDisplay(-1);
         }
 

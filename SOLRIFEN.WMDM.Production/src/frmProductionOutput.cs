@@ -340,7 +340,7 @@ namespace SOLRIFEN.WMDM.Production
 				// The flag is sent as 1 or 0, not as a boolean.
 				ht["last_only"] = bLast ? 1 : 0;
 
-                DataSetFromNav = MiscDataManager.getInstance().getDataSet(40007, ht, true);
+                DataSetFromNav = MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMProductionMgmt_getProdOrderOutput, ht, true);
 
                 // When no tables come back, the grid keeps its previous data source while the
                 // header labels are still refreshed below.
