@@ -192,7 +192,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             parameters["batch"] = reclassBatch;
 
             ScanRequiredBehavior scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
-            refreshScreenWithData(MiscDataManager.getInstance().getDataSet(20070, parameters, (scanRequiredBehavior == ScanRequiredBehavior.Hide)));
+            refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMReclassMgmt_getWhseReclassJournal, parameters, (scanRequiredBehavior == ScanRequiredBehavior.Hide)));
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
                 ScanRequiredBehavior scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                 // The returned data replaces every line on screen.
-                refreshScreenWithData(MiscDataManager.getInstance().getDataSet(20077, parameters, (scanRequiredBehavior == ScanRequiredBehavior.Hide)));
+                refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMReclassMgmt_addDocToWhseReclassJournal, parameters, (scanRequiredBehavior == ScanRequiredBehavior.Hide)));
             }
             finally
             {
@@ -1661,7 +1661,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
         {
             if (mi != null)
             {
-                if (mi.EventGenId == 20075)
+                if (mi.EventGenId == NavGenEventID.WMDMReclassMgmt_postWhseReclassJournal)
                 {
                     // For this menu event the screen is reset. The bin and location are cleared,
                     // the location is reloaded from configuration, the lines are cleared and the

@@ -244,7 +244,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             // The NotRequired default is always replaced here. The flag sent to getDataSet is true
             // only when the default behavior is NotRequired.
             scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
-            refreshScreenWithData(MiscDataManager.getInstance().getDataSet(20009, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
+            refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_getReclassJournal, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 ProgressDialog.SetLevelOneDetails("Adding items...");
                 ScanRequiredBehavior scanRequiredBehavior = ScanRequiredBehavior.NotRequired;
                 scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
-                refreshScreenWithData(MiscDataManager.getInstance().getDataSet(20061, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
+                refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_addDocumentToReclassJournal, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
             }
             finally
             {
@@ -1416,7 +1416,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             // if the mi is null, then the refresh failed, don't clear the data
             if(mi != null)
             {
-                if(mi.EventGenId == 20011)
+                if(mi.EventGenId == NavGenEventID.WMDMWhseActivityMgmt_postReclassJournal)
                 {
                     TakeMode = true;
                     CurrentBinBarcode = null;
