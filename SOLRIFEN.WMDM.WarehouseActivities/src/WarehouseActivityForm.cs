@@ -148,7 +148,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 		public override bool ProcessMenuClick(SOLRIFEN.WMDM.Common.MenuManagement.WMDMMenuItem mi, System.Data.DataRow drLine)
 		{
 			// Event 20003 flags a manual post before the base class processes the menu item.
-			if (mi.EventGenId == 20003)
+			if (mi.EventGenId == NavGenEventID.WMDMWhseActivityMgmt_registerActivityDocument)
 			{
 				ConfigurationMode.PostedManually = true;
 			}

@@ -103,7 +103,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 			bool processed = true;
 
 			// Event 20003 flags a manual post before the base class processes the menu item.
-			if (mi.EventGenId == 20003)
+			if (mi.EventGenId == NavGenEventID.WMDMWhseActivityMgmt_registerActivityDocument)
 			{
 				ConfigurationMode.PostedManually = true;
 			}
