@@ -243,7 +243,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
                 inputs["filter"] = manualSearchControl1.SearchText;
                 
                 // Now dispaly the list form and wait for the resulkt
-                string selection = GenericListForm.GetSelection(30000, inputs, "Barcode");
+                string selection = GenericListForm.GetSelection(NavGenEventID.WMDMPhysicalInvMgmt_getDocumentList, inputs, "Barcode");
                 // If no selection was made, do nothing.
                 if (selection != "")
                 {
