@@ -117,7 +117,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
         public override string PromptUserSearchWithEvent(Barcode barcode, Hashtable parameters)
         {
             // Item searches from a barcode run through the possible-items event.
-            return PromptUserSearchWith(barcode, (int)EventCodeGet.SHOW_USER_POSSIBLE_ITEMS, parameters);
+            return PromptUserSearchWith(barcode, EventCodeGet.SHOW_USER_POSSIBLE_ITEMS, parameters);
         }
     }
 }
