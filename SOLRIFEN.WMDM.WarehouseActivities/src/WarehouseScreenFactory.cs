@@ -48,8 +48,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 wmdmStandardFormBase.DisplayMode = iCardView;
                 wmdmStandardFormBase.Menu = null;
                 
-                (cardViewForm as WMDMCardViewLinesForm).GridViewForm = wmdmStandardFormBase;
-                (cardViewForm as WMDMCardViewLinesForm).SetFormTitle(wmdmStandardFormBase.Text);
+                cardViewForm.GridViewForm = wmdmStandardFormBase;
+                cardViewForm.SetFormTitle(wmdmStandardFormBase.Text);
                 return cardViewForm;
             }
 
