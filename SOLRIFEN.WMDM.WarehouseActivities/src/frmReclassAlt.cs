@@ -1726,14 +1726,14 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             // Need to re-validate the quantity for allowed tracking
             if (enterQuantity is IWMDMQuantityValidation)
             {
-                SetupQuantityValidationBehavior(this, (((IWMDMQuantityValidation)(enterQuantity)) as IWMDMQuantityValidation));
+                SetupQuantityValidationBehavior(this, ((IWMDMQuantityValidation)(enterQuantity)));
             }
 
             // Setting UOM behavior
             if (enterQuantity is IWMDMUnitOfMeasureSupport)
             {
-                ((IWMDMUnitOfMeasureSupport)(enterQuantity) as IWMDMUnitOfMeasureSupport).UnitOfMeasureBehavior = UnitOfMeasureBehavior.AlwaysUseUOMFromFormDefault;
-                ((IWMDMUnitOfMeasureSupport)(enterQuantity) as IWMDMUnitOfMeasureSupport).UserUnitOfMeasure = defaultUOM;
+                ((IWMDMUnitOfMeasureSupport)(enterQuantity)).UnitOfMeasureBehavior = UnitOfMeasureBehavior.AlwaysUseUOMFromFormDefault;
+                ((IWMDMUnitOfMeasureSupport)(enterQuantity)).UserUnitOfMeasure = defaultUOM;
             }
 
             if (enterQuantity.ShowEnvironmentAwareDialog(this) == DialogResult.OK)
@@ -1832,14 +1832,14 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             // Need to re-validate the quantity for allowed tracking
             if (enterQuantity is IWMDMQuantityValidation)
             {
-                SetupQuantityValidationBehavior(this, (((IWMDMQuantityValidation)(enterQuantity)) as IWMDMQuantityValidation));
+                SetupQuantityValidationBehavior(this, ((IWMDMQuantityValidation)(enterQuantity)));
             }
 
             // Setting UOM behavior
             if (enterQuantity is IWMDMUnitOfMeasureSupport)
             {
-                ((IWMDMUnitOfMeasureSupport)(enterQuantity) as IWMDMUnitOfMeasureSupport).UnitOfMeasureBehavior = UnitOfMeasureBehavior.AlwaysUseUOMFromFormDefault;
-                ((IWMDMUnitOfMeasureSupport)(enterQuantity) as IWMDMUnitOfMeasureSupport).UserUnitOfMeasure = defaultUOM;
+                ((IWMDMUnitOfMeasureSupport)(enterQuantity)).UnitOfMeasureBehavior = UnitOfMeasureBehavior.AlwaysUseUOMFromFormDefault;
+                ((IWMDMUnitOfMeasureSupport)(enterQuantity)).UserUnitOfMeasure = defaultUOM;
             }
 
             if (enterQuantity.ShowEnvironmentAwareDialog(this) == DialogResult.OK)
