@@ -502,7 +502,6 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
         /// </summary>
         private void handleItemBarcode(ItemBarcode itemBarcode)
         {
-            // TTP 53109
             if (BinsAreRequired && TakeMode && CurrentBinBarcode == null && !shouldDefaultBinAfterScanItem)
             {
                 log.DebugFormat("Bins are required {0}, location {1}", BinsAreRequired, getLocationCode());
@@ -528,7 +527,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
                     if (row != null)
                     {
-                        // TTP 73258 - default also the to quantity based on currently stored PlaceQuantity
+                        // Default also the to quantity based on currently stored PlaceQuantity
                         // get Quantity info for quantity control and check quantity for decimal enabled or not
                         decimal totalQuantity = 0;
                         bool bLotTracked = false, bSerialTracked = false;
@@ -555,7 +554,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
                         if (bPerformReclass)
                         {
-                            // PBI 221: Add additional check on serial/lot number for existing line and should create new line instead of update existing lines upon scan
+                            // Add additional check on serial/lot number for existing line and should create new line instead of update existing lines upon scan
                             if (bLotTracked || bSerialTracked || itemBarcode.LotWarehouseTracked || itemBarcode.SerialWarehouseTracked)
                             {
                                 // A scanned lot or serial with no reservation entry on the matched
@@ -592,11 +591,9 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 }
                 else
                 {
-                    // 73185
                     // Create a new row, with pre-filled information, then displaying popup for quantity only
                     createLine(itemBarcode, CurrentBinBarcode, CurrentLocationBarcode);
                 }
-                // TTP 73185
                 if (autoSwitchToPlace && DataSetFromNav.LineTable.Rows.Count > 0)
                 {
                     switchTakePlace();
@@ -689,7 +686,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             String location = "";
             String lot = "";
             String serialNumber = "";
-            // CR-FIX: 20080312 uppercase problem. Make everything in the barcode
+            // Uppercase problem. Make everything in the barcode
             // lowercase to avoid changing the code 
             string itemNumber = itemBarcode.ItemNumber.ToLower();
             string variantCode = itemBarcode.VariantCode.ToLower();
@@ -699,7 +696,6 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             locationCode = locationCode.ToLower();
             bool bFound = false;
 
-            // TTP 73185
             foreach (DataRow row in DataSetFromNav.LineTable.Rows)
             {
                 item = NavTable.GetItem(row).ToLower();
@@ -805,7 +801,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             String variant = "";
             String newBin = "";
 
-            // CR-FIX: 20080312 uppercase problem. Make everything in the barcode
+            // Uppercase problem. Make everything in the barcode
             // lowercase to avoid changing the code 
             itemNumber = itemNumber.ToLower();
             variantCode = variantCode.ToLower();
@@ -871,7 +867,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 return;
             }
 
-            // TTP 53106 change the quantity on the selected row
+            // Change the quantity on the selected row
             string itemNumber = NavTable.GetItem(row);
             Boolean bLotTracked = NavTable.GetIsAnyLotTracking(row);
             Boolean bSerialTracked = NavTable.GetIsAnySerialTracking(row);
@@ -894,7 +890,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
             decimal maxQuantity = -1;
 
-            // TTP 53110, makes less confusion asking for the quantity with a default value which won't change anything 
+            // Makes less confusion asking for the quantity with a default value which won't change anything 
             decimal newQuantity = defaultQuantity;
 
             decimal rowQuantity = NavTable.GetQuantity(row);
@@ -940,7 +936,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 {
                     updateExistingLine(ib, row, newQuantity);
 
-                    // TTP: 73207: switch takePlace only when in TakeMode                    
+                    // Switch takePlace only when in TakeMode                    
                     if (autoSwitchToPlace && TakeMode)
                     {
                         switchTakePlace();
@@ -1152,13 +1148,12 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
         {
             bool bUpdate = true;
             string placeOrNewBin = NavTable.GetPlaceOrNewBin(row);
-            // Issue 858
             string placeOrNewLocation = NavTable.GetPlaceOrNewLocation(row);
             // Asks for confirmation only when both the scanned bin and the line's new bin are
             // filled and differ, ignoring case.
             if (!string.IsNullOrEmpty(scannedBin) && !string.IsNullOrEmpty(placeOrNewBin)  && !scannedBin.Equals(placeOrNewBin, StringComparison.OrdinalIgnoreCase))
             {
-                //12.11 TTP 56466 - Confirm new bin change
+                // Confirm new bin change
                 if ((int)(HelperFunctions.ShowConfirm(String.Format(Resources.resn.reclass_confirm_changeNewBinTo, string.IsNullOrEmpty(scannedBin) ? placeOrNewBin : scannedBin))) != (int)DialogResult.Yes)
                 {
                     bUpdate = false;
@@ -1210,7 +1205,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             // filled bin and asks for confirmation.
             if(!String.IsNullOrEmpty(bin) && !scannedBin.Equals(bin, StringComparison.OrdinalIgnoreCase))            
             {
-                // 12.11 TTP 56466 - Confirm new bin change
+                // Confirm new bin change
                 if ((int)(HelperFunctions.ShowConfirm(String.Format(Resources.resn.reclass_confirm_changeTakeBin, scannedBin))) != (int)DialogResult.Yes)
                 {
                     bUpdate = false;
@@ -1349,7 +1344,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     }
                     else if (CurrentBinBarcode == null)
                     {
-                        // PBI 402 - Licence Plate is enabled and it requires to scan a bin first
+                        // Licence Plate is enabled and it requires to scan a bin first
                         HelperFunctions.ShowError(Resources.resn.common_bin_scan);
                         return;
                     }
@@ -1468,7 +1463,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             if (!SOLRIFEN.WMDM.Common.HelperFunctions.IsLicensePlatingEnabled()) { return; }
             if (CurrentBinBarcode == null && base.BinsAreRequired)
             {
-                // PBI 402 - Licence Plate is enabled and it requires to scan a bin first
+                // Licence Plate is enabled and it requires to scan a bin first
                 HelperFunctions.ShowError(Resources.resn.common_bin_scan);
                 return;
             }
@@ -1573,7 +1568,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 binCode = CurrentBinBarcode.BinNumber;
             }
 
-            // TTP: 73238 - set default quantity
+            // Set default quantity
             ScanQuantityBehavior behavior = ScanQuantityBehavior.Quantity;
             if (quantityFormDefaultValue == null)
             {
@@ -1691,7 +1686,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     // with 3 entered becomes 7. With LineQty the entry replaces the total, so 3
                     // stays 3.
                     newQuantity = defaultQty + oldQty;
-                    // TTP: 73238 - change update behavior (override default) on this form and all other forms
+                    // Change update behavior (override default) on this form and all other forms
                     if (quantityFormDefaultValue != null &&
                         quantityFormDefaultValue.ScanQuantityBehavior == ScanQuantityBehavior.LineQty)
                     {
@@ -1773,8 +1768,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             userSelectedUOM = string.Empty;
             userInputQty = 0;
 
-            // TTP 53100 - when created, default the RemainingEstTakeQty to the quantity required, 
-            //           - otherwise if filled, leave as quantity required - quantity taken (could be changed)
+            // - when created, default the RemainingEstTakeQty to the quantity required, 
+            // - otherwise if filled, leave as quantity required - quantity taken (could be changed)
             // when the RemainingEstTakeQty goes to 0, then don't show the quanitty popup
             try
             {
@@ -1803,7 +1798,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     // Same total rule as the lot/serial path: the entered amount is added to the
                     // line quantity, except that LineQty replaces it.
                     newQuantity = defaultQty + oldQty;
-                    // TTP: 73238 - change update behavior (override default) on this form and all other forms
+                    // Change update behavior (override default) on this form and all other forms
                     if (quantityFormDefaultValue != null &&
                         quantityFormDefaultValue.ScanQuantityBehavior == ScanQuantityBehavior.LineQty)
                     {
