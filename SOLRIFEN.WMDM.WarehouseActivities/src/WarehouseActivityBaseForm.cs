@@ -231,8 +231,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                         int actionType = GetActionType(row);
                         // Action types below 2 count as takes and type 2 as places; any other
                         // value is never counted.
-                        if ((actionType < 2 && ConfigurationMode.ShowTakes) ||
-                            (actionType == 2 && !ConfigurationMode.ShowTakes))
+                        if ((actionType < (int)WhseActionType.Place && ConfigurationMode.ShowTakes) ||
+                            (actionType == (int)WhseActionType.Place && !ConfigurationMode.ShowTakes))
                         {
                             decimal totalQuantity, totalQuantityToProcess, totalQuantityOutstanding;
                             getQuantitiesFromRow(row, out totalQuantity, out totalQuantityToProcess, out totalQuantityOutstanding);
