@@ -100,31 +100,31 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 				// its previous text.
 				switch (sourceDoc)
 				{
-					case 0:
+					case (int)SourceDocumentType.Unknown:
 						_lblSourceDocKey.Text = "";
 						break;
-					case 1:
+					case (int)SourceDocumentType.SalesOrder:
 						_lblSourceDocKey.Text = resn.whse_act_10;
 						break;
-					case 4:
+					case (int)SourceDocumentType.SalesReturnOrder:
 						_lblSourceDocKey.Text = resn.whse_act_11;
 						break;
-					case 5:
+					case (int)SourceDocumentType.PurchaseOrder:
 						_lblSourceDocKey.Text = resn.whse_act_12;
 						break;
-					case 8:
+					case (int)SourceDocumentType.PurchaseReturnOrder:
 						_lblSourceDocKey.Text = resn.whse_act_13;
 						break;
-					case 9:
+					case (int)SourceDocumentType.InboundTransfer:
 						_lblSourceDocKey.Text = resn.whse_act_14;
 						break;
-					case 10:
+					case (int)SourceDocumentType.OutboundTransfer:
 						_lblSourceDocKey.Text = resn.whse_act_14;
 						break;
-					case 11:
+					case (int)SourceDocumentType.ProductionConsumption:
 						_lblSourceDocKey.Text = resn.whse_act_15;
 						break;
-					case 12:
+					case (int)SourceDocumentType.ProductionOutput:
 						_lblSourceDocKey.Text = resn.whse_act_16;
 						break;
 					case 18:
@@ -254,23 +254,23 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 				int sourceDoc = GetSourceDocument(row);
 				switch (sourceDoc)
 				{
-					case 1:
+					case (int)SourceDocumentType.SalesOrder:
 						snrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Sales Outbound Tracking");
 						break;
-					case 5:
+					case (int)SourceDocumentType.PurchaseOrder:
 						snrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Purchase Inbound Tracking");
 						break;
-					case 8:
+					case (int)SourceDocumentType.PurchaseReturnOrder:
 						snrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Purchase Outbound Tracking");
 						break;
-					case 9:
-					case 10:
+					case (int)SourceDocumentType.InboundTransfer:
+					case (int)SourceDocumentType.OutboundTransfer:
 						snrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Transfer Tracking");
 						break;
-					case 11:
+					case (int)SourceDocumentType.ProductionConsumption:
 						snrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Manuf. Outbound Tracking");
 						break;
-					case 12:
+					case (int)SourceDocumentType.ProductionOutput:
 						snrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Manuf. Inbound Tracking");
 						break;
 					case 18:
@@ -325,23 +325,23 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 				int sourceDoc = GetSourceDocument(row);
 				switch (sourceDoc)
 				{
-					case 1:
+					case (int)SourceDocumentType.SalesOrder:
 						lotrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Sales Outbound Tracking");
 						break;
-					case 5:
+					case (int)SourceDocumentType.PurchaseOrder:
 						lotrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Purchase Inbound Tracking");
 						break;
-					case 8:
+					case (int)SourceDocumentType.PurchaseReturnOrder:
 						lotrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Purchase Outbound Tracking");
 						break;
-					case 9:
-					case 10:
+					case (int)SourceDocumentType.InboundTransfer:
+					case (int)SourceDocumentType.OutboundTransfer:
 						lotrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Transfer Tracking");
 						break;
-					case 11:
+					case (int)SourceDocumentType.ProductionConsumption:
 						lotrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Manuf. Outbound Tracking");
 						break;
-					case 12:
+					case (int)SourceDocumentType.ProductionOutput:
 						lotrequired = ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Manuf. Inbound Tracking");
 						break;
 					case 18:
