@@ -240,10 +240,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             xeInfo["doc_num"] = "";
             xeInfo["batch"] = reclassBatch;
 
-            ScanRequiredBehavior scanRequiredBehavior = ScanRequiredBehavior.NotRequired;
-            // The NotRequired default is always replaced here. The flag sent to getDataSet is true
-            // only when the default behavior is NotRequired.
-            scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+            // The flag sent to getDataSet is true only when the default behavior is NotRequired.
+            ScanRequiredBehavior scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
             refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_getReclassJournal, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
         }
 
@@ -421,8 +419,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             {
                 ProgressDialog.ShowProgress();
                 ProgressDialog.SetLevelOneDetails("Adding items...");
-                ScanRequiredBehavior scanRequiredBehavior = ScanRequiredBehavior.NotRequired;
-                scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                ScanRequiredBehavior scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                 refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_addDocumentToReclassJournal, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
             }
             finally
