@@ -1596,8 +1596,7 @@ namespace SOLRIFEN.WMDM.Production
 
                 if (drFoundItemInBOM != null)
                 {
-                    ProductionEnforceBOMOptions enforceOption = ProductionEnforceBOMOptions.None;
-                    enforceOption = getEnforceBOMOption();
+                    ProductionEnforceBOMOptions enforceOption = getEnforceBOMOption();
 
                     // With quantity enforcement, or with no lot on the barcode, the default is the
                     // component's open quantity. For example, remaining 12 minus used 5 gives 7.
@@ -1726,13 +1725,9 @@ namespace SOLRIFEN.WMDM.Production
 
         private ProductionEnforceBOMOptions getEnforceBOMOption()
         {
-            ProductionEnforceBOMOptions enforceOption = ProductionEnforceBOMOptions.None;
-
             // The stored integer is cast straight to the enum, with 0 used when the "enforce_bom"
             // setting is missing.
-            enforceOption = (ProductionEnforceBOMOptions)ConfigManager.Instance.GetValueAsInt("enforce_bom", 0);
-
-            return enforceOption;
+            return (ProductionEnforceBOMOptions)ConfigManager.Instance.GetValueAsInt("enforce_bom", 0);
         }
 
 
