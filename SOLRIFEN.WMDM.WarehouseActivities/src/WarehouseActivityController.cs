@@ -703,11 +703,9 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                         ConfigurationMode.CurrentActivityType == ActivityBarcode.ActivityType.Deliver ||
                         (ConfigurationMode.CurrentActivityType == ActivityBarcode.ActivityType.Place && this.IsAutoShip(row)))
                     {
-                        bool bNeedShowReservationDialog = false;
-
                         // The item tracking dialog is used only when the line already has
                         // reservation entries. Otherwise the plain quantity form opens.
-                        bNeedShowReservationDialog = (this.View.DataSetFromNav.LineTable.getReservationEntries(iLineNumber).Count > 0);
+                        bool bNeedShowReservationDialog = (this.View.DataSetFromNav.LineTable.getReservationEntries(iLineNumber).Count > 0);
                         if (bNeedShowReservationDialog)
                         {
                             this.View.ShowItemTrackingForm(
