@@ -495,9 +495,8 @@ namespace SOLRIFEN.WMDM.Production
             string nextOperationNo, string description, string timeUOM, decimal dRemainingQty,
             string serialNumber, string lotNumber)
         {
-            ScanQuantityBehavior qtyBehavior = ScanQuantityBehavior.ContinuousOutput;
-            // The starting value is always overwritten. A missing setting gives HoldOff.
-            qtyBehavior = (ScanQuantityBehavior)ConfigManager.Instance.GetValueAsInt(
+            // A missing setting gives HoldOff.
+            ScanQuantityBehavior qtyBehavior = (ScanQuantityBehavior)ConfigManager.Instance.GetValueAsInt(
                 "quantity_behavior", Convert.ToInt32(ScanQuantityBehavior.HoldOff));
 
             decimal outputQty = 0;
