@@ -206,7 +206,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
             // 
             resources.ApplyResources(this.btnUpdateCountedQty, "btnUpdateCountedQty");
             this.btnUpdateCountedQty.Name = "btnUpdateCountedQty";
-            this.btnUpdateCountedQty.Click += new System.EventHandler(this.btnUpdateCountequantity_Click);
+            this.btnUpdateCountedQty.Click += new System.EventHandler(this.btnUpdateCountedQty_Click);
             this.btnUpdateCountedQty.KeyDown += new System.Windows.Forms.KeyEventHandler(this.handleKeyDown);
             // 
             // lblCountedQtyKey
@@ -810,7 +810,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
                         {
                             // Enter on any other control, including the serial and page buttons,
                             // edits the selected line's quantity.
-                            this.changeCountequantity(DataGridManager.GetSelectedRow(this.DocumentDataGrid));
+                            this.changeCountedQuantity(DataGridManager.GetSelectedRow(this.DocumentDataGrid));
                         }
 
                         // Handled stops the KeyPress event for Enter.
@@ -1122,11 +1122,11 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
                 }
 
                 // Because isInList and isInListByTagNo already mark a matched row as scanned,
-                // changeCountequantity sets a serial tracked line to 1 without a prompt. A serial
+                // changeCountedQuantity sets a serial tracked line to 1 without a prompt. A serial
                 // tracked line that already holds a quantity is left as it is.
                 if (!bc.SerialTracked || NavTable.GetQuantity(row) == 0)
                 {
-                    this.changeCountequantity(row);
+                    this.changeCountedQuantity(row);
                 }
 
                 // With clear_bin on, every item scan needs a new bin or tag scan when bins are
@@ -1269,11 +1269,11 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
             }
         }
 
-        private void btnUpdateCountequantity_Click(object sender, System.EventArgs e)
+        private void btnUpdateCountedQty_Click(object sender, System.EventArgs e)
         {
             try
             {
-                this.changeCountequantity(DataGridManager.GetSelectedRow(this.DocumentDataGrid));
+                this.changeCountedQuantity(DataGridManager.GetSelectedRow(this.DocumentDataGrid));
                 this.dgCountLines.Focus();
             }
             catch (Exception ex)
@@ -1286,7 +1286,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
         /// Change the number of pieces counted
         /// </summary>
         /// <param name="row"></param>
-        private void changeCountequantity(DataRow row)
+        private void changeCountedQuantity(DataRow row)
         {
             if (row != null)
             {
@@ -1310,7 +1310,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
                 {
                     if (!bItemHasSerialNo)
                     {
-                        dQuantity = this.promptCountequantity(row, -1);
+                        dQuantity = this.promptCountedQuantity(row, -1);
                     }
                     else
                     {
@@ -1321,7 +1321,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
                 else
                 {
                     // here the row is not scanned, so we need to get a quantity
-                    dQuantity = this.promptCountequantity(row, 0);
+                    dQuantity = this.promptCountedQuantity(row, 0);
                 }
 
                 //  if the new value is different to what we had, then we need to update x
@@ -1344,7 +1344,7 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
         /// Prompt for new quantity
         /// </summary>
         /// <param name="row"></param>
-        private decimal promptCountequantity(DataRow row, decimal dMaxValue)
+        private decimal promptCountedQuantity(DataRow row, decimal dMaxValue)
         {
             decimal dCurrentQuantity = NavTable.GetQuantity(row);
             string sItem = NavTable.GetItem(row);
