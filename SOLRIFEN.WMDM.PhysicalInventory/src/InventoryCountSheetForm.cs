@@ -1477,12 +1477,12 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
         {
             bool bReturnValue = false;
 
-            int rowInt;
+            int rowTag;
             foreach (DataRow row in this.DataSetFromNav.LineTable.Rows)
             {
-                rowInt = NavTable.GetTag(row);
+                rowTag = NavTable.GetTag(row);
 
-                if (rowInt == tagToSearchFor)
+                if (rowTag == tagToSearchFor)
                 {
                     this.LastFoundRow = row;
                     DataGridManager.SelectRow(this.DocumentDataGrid, row);
