@@ -181,11 +181,11 @@ namespace SOLRIFEN.WMDM.PhysicalInventory
             try
             {
                 // And display the form
-                using (InventoryCountSheetForm theAddupForm = new InventoryCountSheetForm(bc))
+                using (InventoryCountSheetForm countSheetForm = new InventoryCountSheetForm(bc))
                 {
                     // The sheet form is modal, and the using block disposes it once it is
                     // dismissed.
-                    theAddupForm.ShowEnvironmentAwareDialog(this);
+                    countSheetForm.ShowEnvironmentAwareDialog(this);
                 }
             }
             catch (Exception exp)
