@@ -236,13 +236,13 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
         private void refreshData()
         {
-            Hashtable xeInfo = new Hashtable();
-            xeInfo["doc_num"] = "";
-            xeInfo["batch"] = reclassBatch;
+            Hashtable parameters = new Hashtable();
+            parameters["doc_num"] = "";
+            parameters["batch"] = reclassBatch;
 
             // The flag sent to getDataSet is true only when the default behavior is NotRequired.
             ScanRequiredBehavior scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
-            refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_getReclassJournal, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
+            refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_getReclassJournal, parameters, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
         }
 
         /// <summary>
@@ -404,23 +404,23 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
         /// </summary>
         protected void handleDocument(string documentNumber)
         {
-            Hashtable xeInfo = new Hashtable();
+            Hashtable parameters = new Hashtable();
             // Must run first, so that none of the four last barcodes read below is null.
             ensureLastTakeAndPlaceBarcodes();
 
-            xeInfo["doc_num"] = documentNumber;
-            xeInfo["batch"] = reclassBatch;
-            xeInfo["bin_code"] = LastTakeBinBarcode.BinNumber;
-            xeInfo["new_bin_code"] = LastPlaceBinBarcode.BinNumber;
-            xeInfo["location"] = LastTakeLocationBarcode.LocationCode;
-            xeInfo["new_location"] = LastPlaceLocationBarcode.LocationCode;
+            parameters["doc_num"] = documentNumber;
+            parameters["batch"] = reclassBatch;
+            parameters["bin_code"] = LastTakeBinBarcode.BinNumber;
+            parameters["new_bin_code"] = LastPlaceBinBarcode.BinNumber;
+            parameters["location"] = LastTakeLocationBarcode.LocationCode;
+            parameters["new_location"] = LastPlaceLocationBarcode.LocationCode;
 
             try
             {
                 ProgressDialog.ShowProgress();
                 ProgressDialog.SetLevelOneDetails("Adding items...");
                 ScanRequiredBehavior scanRequiredBehavior = GetDefaultScanRequiredBehavior(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
-                refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_addDocumentToReclassJournal, xeInfo, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
+                refreshScreenWithData(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMWhseActivityMgmt_addDocumentToReclassJournal, parameters, (scanRequiredBehavior == ScanRequiredBehavior.NotRequired)));
             }
             finally
             {
