@@ -1242,7 +1242,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             {
                 decimal tempQuantity = 0;
                 decimal tempUserInputQty = 0;
-                string temperUserSelectedUOM = string.Empty;
+                string tempUserSelectedUOM = string.Empty;
                 bool bPerformReclass = true;
                 bool bLotTracked = false, bSerialTracked = false;
                 ItemCheckColumnBehavior checkColumnBehaviour = ItemCheckColumnBehavior.CheckValueIsNotEmpty;
@@ -1257,16 +1257,16 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     bool allowLotChange = bLotTracked || itemBarcode.LotWarehouseTracked;
                     bool allowSerialChange = bSerialTracked || itemBarcode.SerialWarehouseTracked;
 
-                    bPerformReclass = showEnterLotSerialFormForScan(itemBarcode, null, out tempQuantity, out tempUserInputQty, out temperUserSelectedUOM, allowLotChange, allowSerialChange);
+                    bPerformReclass = showEnterLotSerialFormForScan(itemBarcode, null, out tempQuantity, out tempUserInputQty, out tempUserSelectedUOM, allowLotChange, allowSerialChange);
                 }
                 else
                 {
-                    bPerformReclass = showInputQuantityFormForScan(itemBarcode, null, out tempQuantity, out tempUserInputQty, out temperUserSelectedUOM);
+                    bPerformReclass = showInputQuantityFormForScan(itemBarcode, null, out tempQuantity, out tempUserInputQty, out tempUserSelectedUOM);
                 }
 
                 if (bPerformReclass)
                 {
-                    createNewLine(itemBarcode, temperUserSelectedUOM, tempUserInputQty);
+                    createNewLine(itemBarcode, tempUserSelectedUOM, tempUserInputQty);
                 }
             }
             catch (Exception ex)
@@ -1908,7 +1908,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
             decimal tempQuantity = 0;
             int lineNo = NavTable.GetLineNo(row);
-            string temperUserSelectedUOM = string.Empty;
+            string tempUserSelectedUOM = string.Empty;
             decimal tempUserInputQty = 0;
             List<Common.ReservationEntry> reservationEntries = DataSetFromNav.LineTable.getReservationEntries(lineNo);
 
@@ -1920,7 +1920,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 itemBarcode.ExpirationDate = firstOne.ExpirationDate;
             }
 
-            bPerformReclass = showEnterLotSerialForm(itemBarcode, row, ref tempQuantity, ref tempUserInputQty,  ref temperUserSelectedUOM, maxQuantity, defaultQuantity, defaultUOM, false, false, bLotTracked, bSerialTracked);
+            bPerformReclass = showEnterLotSerialForm(itemBarcode, row, ref tempQuantity, ref tempUserInputQty,  ref tempUserSelectedUOM, maxQuantity, defaultQuantity, defaultUOM, false, false, bLotTracked, bSerialTracked);
             newQuantity = tempQuantity;
 
             return (bPerformReclass);
@@ -1931,10 +1931,10 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             bool bPerformReclass = true;
 
             decimal tempQuantity = 0;
-            string temperUserSelectedUOM = string.Empty;
+            string tempUserSelectedUOM = string.Empty;
             decimal tempUserInputQty = 0;
 
-            bPerformReclass = showInputQuantityForm(itemBarcode, row, ref tempQuantity, ref tempUserInputQty, ref temperUserSelectedUOM, maxQuantity, defaultQuantity, defaultUOM);
+            bPerformReclass = showInputQuantityForm(itemBarcode, row, ref tempQuantity, ref tempUserInputQty, ref tempUserSelectedUOM, maxQuantity, defaultQuantity, defaultUOM);
             newQuantity = tempQuantity;
 
             return (bPerformReclass);
