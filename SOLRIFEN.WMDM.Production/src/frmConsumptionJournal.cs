@@ -740,7 +740,7 @@ namespace SOLRIFEN.WMDM.Production
         private bool handleItemBarcode(ItemBarcode itemBarcode)
         {
             bool posted = false;
-            string lotGlobalDimension = string.Empty;
+            string userSelectedUOM = string.Empty;
 
             // Items can only be consumed against an order, so an order barcode must be scanned
             // first.
@@ -874,7 +874,7 @@ namespace SOLRIFEN.WMDM.Production
                             // it empty.
                             if (iif is EnterLotSerialForm)
                             {
-                                lotGlobalDimension = (iif as EnterLotSerialForm).UserUnitOfMeasure;
+                                userSelectedUOM = (iif as EnterLotSerialForm).UserUnitOfMeasure;
                             }
                         }
                         
@@ -920,7 +920,7 @@ namespace SOLRIFEN.WMDM.Production
                             // InputQuantityForm.
                             if (iqf is InputQuantityForm)
                             {
-                                lotGlobalDimension = (iqf as InputQuantityForm).UserUnitOfMeasure;
+                                userSelectedUOM = (iqf as InputQuantityForm).UserUnitOfMeasure;
                             }
                         }
 
@@ -950,7 +950,7 @@ namespace SOLRIFEN.WMDM.Production
                     itemBarcode.LotNumber = eif.LotNumber;
                     itemBarcode.ExpirationDate = eif.ExpirationDate;
                     bContinueWithChanges = true;
-                    lotGlobalDimension = eif.UserUnitOfMeasure;
+                    userSelectedUOM = eif.UserUnitOfMeasure;
                 }
                 eif.Dispose();
                 eif = null;
@@ -968,7 +968,7 @@ namespace SOLRIFEN.WMDM.Production
                                 itemBarcode,
                                 this.CurrentBinBarcode,
                                 quantity,
-                                lotGlobalDimension,
+                                userSelectedUOM,
                                 consumptionLineNumber, 
                                 FormContext);
 
