@@ -55,33 +55,33 @@ namespace SOLRIFEN.WMDM.Production
             // when the form opens.
             if (rbConsumption.Checked)
             {
-                ChooseProductionOrderForm lcf = new ChooseProductionOrderForm(
+                ChooseProductionOrderForm consumptionOrderForm = new ChooseProductionOrderForm(
                     ProductionActionType.Consumption);
 
                 // With no barcode, the order form starts without one.
                 if (barcode != null)
                 {
-                    lcf.StartWithBarcode = barcode;
+                    consumptionOrderForm.StartWithBarcode = barcode;
                 }
 
-                lcf.ShowEnvironmentAwareDialog(this);
+                consumptionOrderForm.ShowEnvironmentAwareDialog(this);
                 // The dialog is disposed here once it returns.
-                lcf.Dispose();
-                lcf = null;
+                consumptionOrderForm.Dispose();
+                consumptionOrderForm = null;
             }
             else
             {
-                ChooseProductionOrderForm wcf = new ChooseProductionOrderForm(
+                ChooseProductionOrderForm outputOrderForm = new ChooseProductionOrderForm(
                     ProductionActionType.Output);
 
                 if (barcode != null)
                 {
-                    wcf.StartWithBarcode = barcode;
+                    outputOrderForm.StartWithBarcode = barcode;
                 }
 
-                wcf.ShowEnvironmentAwareDialog(this);
-                wcf.Dispose();
-                wcf = null;
+                outputOrderForm.ShowEnvironmentAwareDialog(this);
+                outputOrderForm.Dispose();
+                outputOrderForm = null;
             }
         }
 
