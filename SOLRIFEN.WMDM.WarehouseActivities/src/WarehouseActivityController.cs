@@ -476,7 +476,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 
                 int iLineNumber = NavTable.GetLineNo(selectedRow);
                 CommonFunctions.ShowWaitCursor();
-                m_mgr.updateWhseActivityLine2(
+                m_mgr.updateWhseActivityLine(
                     View.DataSetFromNav, 
                     iLineNumber, 
                     itemBarcode, 
@@ -530,7 +530,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     itemBarcode.SerialNumber = serial;
                     itemBarcode.ExpirationDate = expiryDate;
                     CommonFunctions.ShowWaitCursor();
-                    m_mgr.updateWhseActivityLine2(
+                    m_mgr.updateWhseActivityLine(
                         View.DataSetFromNav, 
                         iLineNumber, 
                         itemBarcode,
@@ -580,7 +580,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                     }
 
                     CommonFunctions.ShowWaitCursor();
-                    m_mgr.updateWhseActivityLine2(
+                    m_mgr.updateWhseActivityLine(
                         View.DataSetFromNav, 
                         iLineNumber, 
                         itemBarcode,
@@ -616,7 +616,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                 {
 
                     CommonFunctions.ShowWaitCursor();
-                    m_mgr.updateWhseActivityLine2(
+                    m_mgr.updateWhseActivityLine(
                         View.DataSetFromNav, 
                         iLineNumber, 
                         entry.createDefaultItemBarcode(),
@@ -809,7 +809,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
             try
             {
                 CommonFunctions.ShowWaitCursor();
-                m_mgr.updateWhseActivityLine2(View.DataSetFromNav, iLineNumber, itemBarcode, qtyInput,
+                m_mgr.updateWhseActivityLine(View.DataSetFromNav, iLineNumber, itemBarcode, qtyInput,
                         ((IsAutoPlace(row) || IsAutoTake()) ? true : false), ConfigurationMode.UpdateShipOnPick,
                         (View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber), 
                         this.View.FormContext);

@@ -44,7 +44,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 		/// the same name. Header row 0 must exist, and its Type must parse as an int, or Convert
 		/// throws before anything is sent.
 		/// </summary>
-		public void updateWhseActivityLine2(NavDataSet navDS, int line, ItemBarcode itemBarcode, decimal quantityToHandle, bool autoPlaceTake, bool autoShip, string licensePlateNo, Hashtable parameters)
+		public void updateWhseActivityLine(NavDataSet navDS, int line, ItemBarcode itemBarcode, decimal quantityToHandle, bool autoPlaceTake, bool autoShip, string licensePlateNo, Hashtable parameters)
 		{
 			if (parameters == null)
 				parameters = new Hashtable();
