@@ -39,7 +39,7 @@ namespace SOLRIFEN.WMDM.Shipping
             htParams["lp_number"] = licensePlateNo;
             string sReturn = "";
             sReturn = MiscDataManager.getInstance().GenericEvent(
-                                70003,
+                                NavGenEventID.WMDMShippingMgmt_updateSalesLine,
                                 htParams, true);
 
             // The server reply is applied to the local line table, so the grid shows the server's
@@ -65,7 +65,7 @@ namespace SOLRIFEN.WMDM.Shipping
             htParams["serial_number"] = bcItem != null ? bcItem.SerialNumber : "";
             htParams["lot_number"] = bcItem != null ? bcItem.LotNumber : "";
             string sReturn = MiscDataManager.getInstance().GenericEvent(
-                                            70025,
+                                            NavGenEventID.WMDMShippingMgmt_addSalesLine,
                                             htParams, true);
 
             return navDS.LineTable.updateRows(sReturn);
@@ -78,7 +78,7 @@ namespace SOLRIFEN.WMDM.Shipping
             // Each document type sends its number under its own key. The shipment LP scan sends no
             // number key here.
             htParams["sales_number"] = navDS.GetHeaderDocumentNumber();
-            CommonDataManager.ProcessLPScan(htParams, 70050,
+            CommonDataManager.ProcessLPScan(htParams, NavGenEventID.WMDMShippingMgmt_processSalesLPScan,
                 navDS, sBinCode, lpDoc, overrideBlankBins);
         }
 
@@ -86,7 +86,7 @@ namespace SOLRIFEN.WMDM.Shipping
             LPDocument lpDoc, bool overrideBlankBins)
         {
             Hashtable htParams = new Hashtable();
-            CommonDataManager.ProcessLPScan(htParams, 70051,
+            CommonDataManager.ProcessLPScan(htParams, NavGenEventID.WMDMShippingMgmt_processShipmentLPScan,
                 navDS, sBinCode, lpDoc, overrideBlankBins);
         }
 
@@ -97,7 +97,7 @@ namespace SOLRIFEN.WMDM.Shipping
             htParams["transfer_number"] = navDS.GetHeaderDocumentNumber();
             // Sent as the string "1".
             htParams["shipping"] = "1";
-            CommonDataManager.ProcessLPScan(htParams, 70052,
+            CommonDataManager.ProcessLPScan(htParams, NavGenEventID.WMDMShippingMgmt_processTransferLPScan,
                 navDS, sBinCode, lpDoc, overrideBlankBins);
         }
 
@@ -107,7 +107,7 @@ namespace SOLRIFEN.WMDM.Shipping
             htParams["doc_num"] = navDS.GetHeaderDocumentNumber();
             htParams["ext_doc_number"] = sValue;
             MiscDataManager.getInstance().GenericEvent(
-                70006,
+                NavGenEventID.WMDMShippingMgmt_updateShipExtDocNumber,
                 htParams, true);
             //Update the local DS as well
             navDS.HeaderTable.Rows[0]["External Document No."] = sValue;
@@ -127,7 +127,7 @@ namespace SOLRIFEN.WMDM.Shipping
             htParams["lp_number"] = licensePlateNo;
 
             string sReturn = MiscDataManager.getInstance().GenericEvent(
-                                            70007,
+                                            NavGenEventID.WMDMShippingMgmt_updateShipmentLine,
                                             htParams, true);
 
             navDS.LineTable.updateRows(sReturn);
@@ -140,7 +140,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
             // The reply is not read, and the local data set is not changed here.
             MiscDataManager.getInstance().GenericEvent(
-                70008,
+                NavGenEventID.WMDMShippingMgmt_postWhseShipment,
                 htParams, true);
         }
 
@@ -150,7 +150,7 @@ namespace SOLRIFEN.WMDM.Shipping
             Hashtable htParams = new Hashtable();
             htParams["doc_num"] = sDocumentNumber;
             string sType = MiscDataManager.getInstance().GenericEvent(
-                                            300,
+                                            NavGenEventID.WMDMMiscMgmt_getDocumentType,
                                             htParams, true);
             // The server reply is text and is converted to int here.
             return CommonFunctions.GetInt(sType);
@@ -172,7 +172,7 @@ namespace SOLRIFEN.WMDM.Shipping
             htParams["auto_gen_sn"] = bAutoGenSN ? "1" : "0";
             htParams["lp_number"] = licensePlateNo;
             string sReturn = MiscDataManager.getInstance().GenericEvent(
-                                            70012,
+                                            NavGenEventID.WMDMShippingMgmt_updateTransferLine,
                                             htParams, true);
 
             navDS.LineTable.updateRows(sReturn);
@@ -183,7 +183,7 @@ namespace SOLRIFEN.WMDM.Shipping
         public override string PromptUserSearchWithEvent(Barcode barcode, Hashtable parameters)
         {
             // Document lookups for this manager go through the shared prompt with event 70002.
-            return this.PromptUserSearchWith(barcode, 70002, parameters);
+            return this.PromptUserSearchWith(barcode, NavGenEventID.WMDMShippingMgmt_getDocList, parameters);
         }
 
         #endregion
