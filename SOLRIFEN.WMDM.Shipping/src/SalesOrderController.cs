@@ -67,7 +67,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
 		public override NavDataSet ShippingGetDataSet (Hashtable htParams)
 		{
-			return MiscDataManager.getInstance().getDataSet(70000, htParams, false);
+			return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMShippingMgmt_getSalesOrder, htParams, false);
 		}
 
 		#region Housekeeping

@@ -165,7 +165,7 @@ namespace SOLRIFEN.WMDM.Shipping
                 // Cleared first so that, if loading fails, the view does not keep the previous
                 // document's data.
                 View.DataSetFromNav = null;
-                View.DataSetFromNav = MiscDataManager.getInstance().getDataSet(70011, documentArguments, false);
+                View.DataSetFromNav = MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMShippingMgmt_getTransferOrder, documentArguments, false);
               
                 // The grid view is built before it is bound, so the columns exist when the rows
                 // arrive.

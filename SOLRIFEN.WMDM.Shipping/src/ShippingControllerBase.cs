@@ -681,7 +681,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
         public override NavDataSet ShippingGetDataSet(Hashtable htParams)
         {
-            return MiscDataManager.getInstance().getDataSet(70005, htParams, false);
+            return MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMShippingMgmt_getWhseShipment, htParams, false);
         }
 
         public override void HandleClosing(CancelEventArgs e)
