@@ -174,7 +174,7 @@ namespace SOLRIFEN.WMDM.Receiving
 				// so a failed load leaves it null rather than showing stale lines.
 				View.DataSetFromNav = null;
 				View.DataSetFromNav = MiscDataManager.getInstance().getDataSet(
-					50013,
+					NavGenEventID.WMDMReceivingMgmt_getTransferOrder,
 					input, false);
 				DataGridManager.CreateStandardLineGridView(View, View.DocumentDataGrid);
 				View.BindingSource.DataSource = View.DataSetFromNav.LineTable;
