@@ -737,7 +737,7 @@ namespace SOLRIFEN.WMDM.Receiving
             eventValues["doc_num"] = sDocNum;
             eventValues["Document Type"] = 38;
             // This event is raised on every close, whether or not posting ran or succeeded.
-            MiscDataManager.getInstance().GenericEvent(971, eventValues);
+            MiscDataManager.getInstance().GenericEvent(MiscDataManager.DataOp.ReceivingFormClosing, eventValues);
         }
 
          /// <summary>

@@ -954,7 +954,7 @@ namespace SOLRIFEN.WMDM.Receiving
 			}
 			input["doc_num"] = transferNum;
 			input["Document Type"] = 5740;
-			MiscDataManager.getInstance().GenericEvent(971, input);
+			MiscDataManager.getInstance().GenericEvent(MiscDataManager.DataOp.ReceivingFormClosing, input);
 		}
 
 		/// <summary>
