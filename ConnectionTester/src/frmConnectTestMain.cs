@@ -780,8 +780,8 @@ namespace ConnectionTester
             {
                 // Keys are stored in lower case, so every lookup in this form uses lower-case
                 // names such as "webservice" and "pda_id".
-                string key = (((XmlNode)itemNode.Attributes["key"]).Value).ToString().ToLower();
-                string val = (((XmlNode)itemNode.Attributes["value"]).Value).ToString();
+                string key = (itemNode.Attributes["key"].Value).ToString().ToLower();
+                string val = (itemNode.Attributes["value"].Value).ToString();
 
                 // Hashtable.Add throws ArgumentException if a key repeats. Because keys are
                 // lower-cased first, "WebService" and "webservice" count as the same key. Nothing
