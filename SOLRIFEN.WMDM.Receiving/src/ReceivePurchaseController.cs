@@ -595,7 +595,7 @@ namespace SOLRIFEN.WMDM.Receiving
                                                                    description,
                                                                    ConfigManager.Instance.GetAllowDecimals(),
                                                                    row,
-                                                                   (View as EnvironmentAwareForm).FormContext,
+                                                                   View.FormContext,
                                                                    bcItem);
      
                     // The dialog starts at the default manual quantity and allows from 0 up to the

@@ -94,7 +94,7 @@ namespace SOLRIFEN.WMDM.Receiving
 											false,
 											false,
                                             View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber,
-											((EnvironmentAwareForm)View).FormContext);
+											View.FormContext);
 					View.UpdateDisplay(iLineNo);						
 				}
 				catch (Exception ex)
@@ -134,7 +134,7 @@ namespace SOLRIFEN.WMDM.Receiving
 											false,
 											false,
                                             View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber,
-											((EnvironmentAwareForm)View).FormContext);
+											View.FormContext);
 					View.UpdateDisplay(iLineNo);
 				}
 				catch (Exception ex)
@@ -194,7 +194,7 @@ namespace SOLRIFEN.WMDM.Receiving
 				// reported and the form stays open.
 				if (closeOnError)
 				{
-					((Form)View).Close();
+					View.Close();
 				}
 				else
 					ExceptionHandler.GetExceptionHandler().HandleException(ex, Loggy.Log);
@@ -305,7 +305,7 @@ namespace SOLRIFEN.WMDM.Receiving
 				}
 
 
-				((EnvironmentAwareForm)View).ShowPictureIfAvailableAsync(itemBarcode);
+				View.ShowPictureIfAvailableAsync(itemBarcode);
 			}
 			else
 			{
@@ -435,7 +435,7 @@ namespace SOLRIFEN.WMDM.Receiving
 						IWMDMCheckLPAssignment check = ExtensibilityManager.Instance.GetCustomAssignChecking(doc, View.DataSetFromNav);
 						if (check != null)
 						{
-							confirmed = check.PerformCheck((EnvironmentAwareForm)View);
+							confirmed = check.PerformCheck(View);
 						}
 
 						if (confirmed)
@@ -525,7 +525,7 @@ namespace SOLRIFEN.WMDM.Receiving
 																							itemDescription,
 																							ConfigManager.Instance.GetAllowDecimals(),
 																							row,
-																							((EnvironmentAwareForm)View).FormContext,
+																							View.FormContext,
 																							bc);
 					enterQtyForm.Quantity = defaultQty;
 					enterQtyForm.MinValue = 0;
@@ -564,7 +564,7 @@ namespace SOLRIFEN.WMDM.Receiving
                         m_mgr.updateTransferLine(View.DataSetFromNav, iLineNo, null, dQty,
                             View.GetCurrentBinCode(), false, false,
                             View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber,
-                            ((EnvironmentAwareForm)View).FormContext);
+                            View.FormContext);
                         View.UpdateDisplay(iLineNo);
                     }
                     catch (Exception ex)
@@ -645,7 +645,7 @@ namespace SOLRIFEN.WMDM.Receiving
                     requireLot,
                     requireSerial,
                     row,
-                    ((EnvironmentAwareForm)View).FormContext,
+                    View.FormContext,
                     bcItem);
                 form.AllowQtyChange = true;
                 form.AllowDecimals = ConfigManager.Instance.GetAllowDecimals();
@@ -729,7 +729,7 @@ namespace SOLRIFEN.WMDM.Receiving
                         m_mgr.updateTransferLine(View.DataSetFromNav, iLineNo, bcItem, iAmount,
                             View.GetCurrentBinCode(), false, false,
                             View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber,
-                            ((EnvironmentAwareForm)View).FormContext);
+                            View.FormContext);
                         View.UpdateDisplay(iLineNo);
                         return true;
                     }
@@ -796,7 +796,7 @@ namespace SOLRIFEN.WMDM.Receiving
 					NavTable.GetDescription(row),
 					ConfigManager.Instance.GetAllowDecimals(),
 					row,
-					((EnvironmentAwareForm)View).FormContext,
+					View.FormContext,
 					bcItem);
 				qtyForm.Quantity = defaultQty;
 				qtyForm.MinValue = 0;
@@ -843,7 +843,7 @@ namespace SOLRIFEN.WMDM.Receiving
 					m_mgr.updateTransferLine(View.DataSetFromNav, iLineNo, bcItem, iAmount,
 											View.GetCurrentBinCode(), false, false,
 											View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber,
-											((EnvironmentAwareForm)View).FormContext);
+											View.FormContext);
 					View.UpdateDisplay(iLineNo);
 				}
 				catch (Exception ex)
@@ -888,7 +888,7 @@ namespace SOLRIFEN.WMDM.Receiving
 				// The header table must hold a row, otherwise indexing throws and the error is
 				// reported.
 				frmLPUsage form = new frmLPUsage(LPDocument.SourceDocument.Receiving,
-					(((DataTable)View.DataSetFromNav.HeaderTable).Rows[0]["No."]).ToString()
+					(View.DataSetFromNav.HeaderTable.Rows[0]["No."]).ToString()
 					);
 				form.ShowEnvironmentAwareDialog(View);
 				// The dialog can change plate usage, so the lines are reloaded before the form is

@@ -103,7 +103,7 @@ namespace SOLRIFEN.WMDM.Receiving
             parameters["doc_num"] = navDS.GetHeaderDocumentNumber();
             parameters["line_number"] = iLineNumber;
             parameters["qty_to_receive"] = CommonFunctions.ConvertDecimalToStringForNAVServer(dQtyToReceive);
-            parameters["barcode"] = (bcItem == null ? "" : ((Barcode)bcItem).OriginalBarcode);
+            parameters["barcode"] = (bcItem == null ? "" : bcItem.OriginalBarcode);
             parameters["serial_number"] = sSerialNumber;
             parameters["lot_number"] = lotNumber;
             parameters["bin"] = sBin;
@@ -140,7 +140,7 @@ namespace SOLRIFEN.WMDM.Receiving
             htParams["doc_num"] = navDS.GetHeaderDocumentNumber();
             htParams["line_number"] = iLineNumber;
             htParams["qty_to_receive"] = CommonFunctions.ConvertDecimalToStringForNAVServer(dQtyToReceive);
-            htParams["barcode"] = (bcItem == null ? "" : ((Barcode)bcItem).OriginalBarcode);
+            htParams["barcode"] = (bcItem == null ? "" : bcItem.OriginalBarcode);
             htParams["serial_number"] = (bcItem == null ? "" : bcItem.SerialNumber);
             htParams["lot_number"] = (bcItem == null ? "" : bcItem.LotNumber);
             htParams["bin"] = sBin;

@@ -325,7 +325,7 @@ namespace SOLRIFEN.WMDM.Receiving
         public override bool HandleItemBarcode(ItemBarcode itemBarcode)
         {
             //local declarations of variables and whatnot
-            Hashtable htContext = ((WMDMStandardFormBase)View).FormContext;
+            Hashtable htContext = View.FormContext;
             DataRow row = null;
 
             // used to return the default quantitites to be used on the row that was found
@@ -502,7 +502,7 @@ namespace SOLRIFEN.WMDM.Receiving
                                                                                                              NavTable.GetDescription(row),
                                                                                                              ConfigManager.Instance.GetAllowDecimals(),
                                                                                                              row,
-                                                                                                             ((WMDMStandardFormBase)View).FormContext,
+                                                                                                             View.FormContext,
                                                                                                              itemBarcode);
                         enterQtyDlg.Quantity = qty; // setting the default quantity. prior to the v5.0 changes, the number displayed was the number they scanned                                 
                         enterQtyDlg.MinValue = 0; // need to make sure the receipt can never go below 0
@@ -567,7 +567,7 @@ namespace SOLRIFEN.WMDM.Receiving
                                                                                               NavTable.GetDescription(row),
                                                                                               ConfigManager.Instance.GetAllowDecimals(),
                                                                                               row,
-                                                                                              ((WMDMStandardFormBase)View).FormContext,
+                                                                                              View.FormContext,
                                                                                               itemBarcode);
                     enterQtyDlg.Quantity = qty; // setting the default quantity. prior to the v5.0 changes, the number displayed was the number they scanned                  
                     enterQtyDlg.MinValue = 0;
@@ -631,7 +631,7 @@ namespace SOLRIFEN.WMDM.Receiving
             // quantity plus or minus the change.
             CommonFunctions.ShowWaitCursor();
             m_mgr.updateWhseRcptLine(View.DataSetFromNav, iLineNumber, bcItem, dQtyToHandle, View.GetCurrentBinCode(),
-                                     ((WMDMStandardFormBase)View).FormContext,
+                                     View.FormContext,
                                      View.LicensePlateAddTo == null ? "" : View.LicensePlateAddTo.LicenseNumber);
             CommonFunctions.ShowDefaultCursor();
         }

@@ -59,7 +59,7 @@ namespace SOLRIFEN.WMDM.Receiving
             CommonFunctions.ShowWaitCursor();
 
 			// setup the inital controller settings
-			base.Controller.InitForm((Barcode)barcode);
+			base.Controller.InitForm(barcode);
 
 			// restire the cursor
             CommonFunctions.ShowDefaultCursor();
