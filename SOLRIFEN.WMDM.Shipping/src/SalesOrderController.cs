@@ -62,7 +62,7 @@ namespace SOLRIFEN.WMDM.Shipping
 		{
 			// An empty string is passed when no license plate is being added to.
 			m_mgr.updateSalesLine(View.DataSetFromNav, iLineNumber, bcItem, dQtyToHandle, View.GetCurrentBinCode(), iKitLineNumber, iKitDocLineNumber,
-				(View.LicensePlateAddTo == null) ? "" : View.LicensePlateAddTo.LicenseNumber, ((EnvironmentAwareForm)View).FormContext);
+				(View.LicensePlateAddTo == null) ? "" : View.LicensePlateAddTo.LicenseNumber, View.FormContext);
 		}
 
 		public override NavDataSet ShippingGetDataSet (Hashtable htParams)

@@ -234,7 +234,7 @@ namespace SOLRIFEN.WMDM.Shipping
                     NavTable navTable = View.DataSetFromNav.LineTable;
 
                     // Kit columns are optional. Without them both kit numbers stay 0.
-                    if (NavTable.ContainsColumn((DataTable)navTable, "Kit Line No.", "Kit Document Line No."))
+                    if (NavTable.ContainsColumn(navTable, "Kit Line No.", "Kit Document Line No."))
                     {
                         // An empty kit cell converts to an empty string, which fails to parse. The
                         // catch below then turns the result into false.
@@ -321,7 +321,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
                     if (lotSerialForm is EnvironmentAwareForm)
                     {
-                        ((EnvironmentAwareForm)(lotSerialForm as EnvironmentAwareForm)).Dispose();
+                        (lotSerialForm as EnvironmentAwareForm).Dispose();
                         lotSerialForm = null;
                     }
                 }
@@ -339,7 +339,7 @@ namespace SOLRIFEN.WMDM.Shipping
                         numberEntry.MinValue = 0;
                         if (numberEntry is IWMDMQuantityValidation)
                         {
-                            WMDMStandardFormBase.SetupQuantityValidationBehavior(View, (IWMDMQuantityValidation)(numberEntry as IWMDMQuantityValidation));
+                            WMDMStandardFormBase.SetupQuantityValidationBehavior(View, numberEntry as IWMDMQuantityValidation);
                         }
 
                         if (numberEntry is IWMDMUnitOfMeasureSupport)
@@ -355,7 +355,7 @@ namespace SOLRIFEN.WMDM.Shipping
 
                         if (numberEntry is EnvironmentAwareForm)
                         {
-                            ((EnvironmentAwareForm)(numberEntry as EnvironmentAwareForm)).Dispose();
+                            (numberEntry as EnvironmentAwareForm).Dispose();
                             numberEntry = null;
                         }
                     }
@@ -505,7 +505,7 @@ namespace SOLRIFEN.WMDM.Shipping
                 int iKitDocLineNumber = 0;
 
                 NavTable navTable = View.DataSetFromNav.LineTable;
-                if (NavTable.ContainsColumn((DataTable)navTable, "Kit Line No.", "Kit Document Line No."))
+                if (NavTable.ContainsColumn(navTable, "Kit Line No.", "Kit Document Line No."))
                 {
                     iKitLineNumber = Convert.ToInt32(Convert.ToString(dataRow["Kit Line No."]));
                     iKitDocLineNumber = Convert.ToInt32(Convert.ToString(dataRow["Kit Document Line No."]));
@@ -545,7 +545,7 @@ namespace SOLRIFEN.WMDM.Shipping
                 int iKitDocLineNumber = 0;
 
                 NavTable navTable = View.DataSetFromNav.LineTable;
-                if (NavTable.ContainsColumn((DataTable)navTable, "Kit Line No.", "Kit Document Line No."))
+                if (NavTable.ContainsColumn(navTable, "Kit Line No.", "Kit Document Line No."))
                 {
                     iKitLineNumber = Convert.ToInt32(Convert.ToString(dataRow["Kit Line No."]));
                     iKitDocLineNumber = Convert.ToInt32(Convert.ToString(dataRow["Kit Document Line No."]));
@@ -591,7 +591,7 @@ namespace SOLRIFEN.WMDM.Shipping
                 int iKitDocLineNumber = 0;
 
                 NavTable navTable = View.DataSetFromNav.LineTable;
-                if (NavTable.ContainsColumn((DataTable)navTable, "Kit Line No.", "Kit Document Line No."))
+                if (NavTable.ContainsColumn(navTable, "Kit Line No.", "Kit Document Line No."))
                 {
                     iKitLineNumber = Convert.ToInt32(Convert.ToString(dataRow["Kit Line No."]));
                     iKitDocLineNumber = Convert.ToInt32(Convert.ToString(dataRow["Kit Document Line No."]));
