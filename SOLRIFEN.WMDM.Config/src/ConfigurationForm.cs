@@ -452,7 +452,7 @@ namespace SOLRIFEN.WMDM.Config {
             c.SetValueInConfigFile("decimal_places", DecimalPlacesCombo.Text);
 
             //
-            // BUG 580 - We had to add the following defensive code to get config.exe updated on the pock
+            // We had to add the following defensive code to get config.exe updated on the pock
             //     pc when the config.exe is installed for the first time on older versions of the pocket software
             //     Specifically, we saw the application bomb on the save when the ftpHost control is unknown
             //     since the XML does not have that control yet.
