@@ -166,8 +166,6 @@ namespace SOLRIFEN.WMDM.Receiving
                 // new quantity of 7 and 1 left over. A value below zero means an over-receipt.
                 decimal newOutstanding = dOrdered - dOutstanding - newQuantity;
                 
-                // 1.8.1.0
-
                 QuantityValidationBehavior iBehavior = View.CurrentFormDefaultBehavior.QuantityValidationBehavior;
                 if (newOutstanding < 0 && iBehavior == QuantityValidationBehavior.ReportWarningAndPreventOverReceipt)
                 {
@@ -213,7 +211,7 @@ namespace SOLRIFEN.WMDM.Receiving
                 View.BindingSource.DataSource = View.DataSetFromNav.LineTable;
                 View.DocumentDataGrid.DataSource = View.BindingSource.DataSource;
 
-                // 1.2.4b, update the card view if need be
+                // Update the card view if need be
                 if (View.DisplayMode == DisplayMode.card &&
                     View.CardViewForm != null)
                 {
@@ -346,7 +344,7 @@ namespace SOLRIFEN.WMDM.Receiving
                     ExceptionHandler.GetExceptionHandler().HandleException(ex);
                 }
             }
-            // 1.8.1.3 add code to worry about scanning items on an item which is used for cross docking, 
+            // Worry about scanning items on an item which is used for cross docking, 
             // this scanned item isn't on the item, but the bin is there, so we klow it ws a good scan, just not the ite needed
             else if (dataRow == null && View.CurrentBinBarcode != null)
             {
@@ -515,7 +513,6 @@ namespace SOLRIFEN.WMDM.Receiving
 
             string description = NavTable.GetDescription(row);
 
-            // 1.6.2
             bool autoGenLotSer = ConfigManager.Instance.GetValueAsBool("gen_ti_rec", false);
             
             ItemBarcode bcItem = new ItemBarcode(NavTable.GetItem(row));
