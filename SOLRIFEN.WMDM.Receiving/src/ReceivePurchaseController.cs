@@ -387,7 +387,7 @@ namespace SOLRIFEN.WMDM.Receiving
                     Dictionary<ItemControl.ItemVariantPair, decimal> itemNumbers = new Dictionary<ItemControl.ItemVariantPair, decimal>();
 
                     decimal outstandingQty = 0;
-                    // Sec #1: Gather rows that can be assigned to this LP, it has to be visable in our data grid & have the correct BIN if needed
+                    // Gather rows that can be assigned to this LP, it has to be visable in our data grid & have the correct BIN if needed
 
                     foreach (DataRow row in View.DataSetFromNav.LineTable.Rows)
                     {
@@ -435,7 +435,6 @@ namespace SOLRIFEN.WMDM.Receiving
                         }
                     }
 
-                    // Sec #2:
                     if (itemNumbers.Count == 0)
                     {
                         // Always fail! no item left to process (Might be result of user quick entering a qty which wasn't correct)
@@ -444,7 +443,6 @@ namespace SOLRIFEN.WMDM.Receiving
                     }
                     else
                     {
-                        // Sec #3:
                         bool showSelectItemForm = View.NeedToShowLPSelectForm();
                         if (showSelectItemForm)
                         {
