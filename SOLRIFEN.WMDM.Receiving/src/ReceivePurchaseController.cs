@@ -564,9 +564,7 @@ namespace SOLRIFEN.WMDM.Receiving
             }
 
 
-            bool showForm = true;
-
-            showForm = CheckBinIsValid(bin);
+            bool showForm = CheckBinIsValid(bin);
             if (showForm)
             {
                 decimal quantity = newQuantity;

@@ -35,8 +35,7 @@ namespace SOLRIFEN.WMDM.Receiving
                 string defaultBin = NavTable.GetBin(selectedLine);
                 if (string.IsNullOrEmpty(lpDoc.BinCode) && !string.IsNullOrEmpty(defaultBin))
                 {
-                    ScanRequiredBehavior scanRequiredBehavior = ScanRequiredBehavior.None;
-                    scanRequiredBehavior = view.GetDefaultScanRequiredBehavior(string.Empty, string.Empty,
+                    ScanRequiredBehavior scanRequiredBehavior = view.GetDefaultScanRequiredBehavior(string.Empty, string.Empty,
                         string.Empty, string.Empty, string.Empty);
                     bool requireBinScan = scanRequiredBehavior != ScanRequiredBehavior.None;
                     if (!requireBinScan)
@@ -178,8 +177,7 @@ namespace SOLRIFEN.WMDM.Receiving
             parameters["item_number"] = "";
             parameters["serial_number"] = "";
 
-            NavDataSet navDS = MiscDataManager.getInstance().getDataSet(NavEvent.DocumentSearch, parameters, !scanningRequired);
-            return navDS;
+            return MiscDataManager.getInstance().getDataSet(NavEvent.DocumentSearch, parameters, !scanningRequired);
         }
 
         public override string PromptUserSearchWithEvent(Barcode barcode, Hashtable parameters)

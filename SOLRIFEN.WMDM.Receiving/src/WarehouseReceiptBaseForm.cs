@@ -346,10 +346,8 @@ namespace SOLRIFEN.WMDM.Receiving
 
         private UseSourceDocReceivingOption getUseSourceDocReceivingOption()
         {
-            UseSourceDocReceivingOption retOption = UseSourceDocReceivingOption.No;
-            // The initial No is overwritten. A missing setting reads as 0.
-            retOption = (UseSourceDocReceivingOption)ConfigManager.Instance.GetValueAsInt("use_source_doc_receiving", 0);
-            return retOption;
+            // A missing setting reads as 0.
+            return (UseSourceDocReceivingOption)ConfigManager.Instance.GetValueAsInt("use_source_doc_receiving", 0);
         }
     }
 }
