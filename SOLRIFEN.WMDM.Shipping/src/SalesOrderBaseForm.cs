@@ -148,8 +148,7 @@ namespace SOLRIFEN.WMDM.Shipping
         {
             // Either flag is enough: serial specific tracking on the item, or SN sales outbound
             // tracking on its tracking code.
-            Boolean bRetVal = (NavTable.GetIsSerialSpecificTracking(row) || ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Sales Outbound Tracking"));
-            return bRetVal;
+            return NavTable.GetIsSerialSpecificTracking(row) || ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "SN Sales Outbound Tracking");
         }
 
         /// <summary>
@@ -161,8 +160,7 @@ namespace SOLRIFEN.WMDM.Shipping
         {
             // Either flag is enough: lot specific tracking on the item, or lot sales outbound
             // tracking on its tracking code.
-            Boolean bRetVal = (NavTable.GetIsLotSpecificTracking(row) || ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Sales Outbound Tracking"));
-            return bRetVal;
+            return NavTable.GetIsLotSpecificTracking(row) || ItemTrackingCodeManagement.Instance.GetTrackingDetail(row, "Lot Sales Outbound Tracking");
         }
 
         /// <summary>

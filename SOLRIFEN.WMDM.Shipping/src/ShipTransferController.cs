@@ -475,8 +475,7 @@ namespace SOLRIFEN.WMDM.Shipping
             }
             else
             {  
-                bool moveOn = true;
-                moveOn = CheckBinIsValid(fromBin);
+                bool moveOn = CheckBinIsValid(fromBin);
                 if (moveOn)
                 {
                     decimal dQty = defaultQty;

@@ -37,8 +37,7 @@ namespace SOLRIFEN.WMDM.Shipping
             htParams["kit_line_number"] = iKitLineNumber;
             htParams["kit_doc_line_number"] = iKitDocLineNumber;
             htParams["lp_number"] = licensePlateNo;
-            string sReturn = "";
-            sReturn = MiscDataManager.getInstance().GenericEvent(
+            string sReturn = MiscDataManager.getInstance().GenericEvent(
                                 NavGenEventID.WMDMShippingMgmt_updateSalesLine,
                                 htParams, true);
 

@@ -322,13 +322,9 @@ namespace SOLRIFEN.WMDM.Shipping
 
         private UseSourceDocShippingOption getUseSourceDocShippingOption()
         {
-            UseSourceDocShippingOption useSourceDocShipping = UseSourceDocShippingOption.No;
-
             // A missing setting gives No. The integer is cast without a range check, so any value
             // other than Yes takes the plain label branch.
-            useSourceDocShipping = (UseSourceDocShippingOption)(ConfigManager.Instance.GetValueAsInt("use_source_doc_shipping", (int)UseSourceDocShippingOption.No));
-
-            return useSourceDocShipping;
+            return (UseSourceDocShippingOption)(ConfigManager.Instance.GetValueAsInt("use_source_doc_shipping", (int)UseSourceDocShippingOption.No));
         }
     }
 }
