@@ -377,10 +377,10 @@ namespace SOLRIFEN.WMDM.Receiving
             {
 
                 // Shared code will throw errors if it needs to & allow the user to repeat scan or whatever
-                bool bWasReplaced = false;
+                bool bAllowDualAssignment = false;
                 // licensePlatingDoc is filled in through out and is used below only when this
                 // returns true.
-                bool result = CheckScannedLicensePlate(licensePlate.LicenseNumber, out licensePlatingDoc, out bWasReplaced, true);
+                bool result = CheckScannedLicensePlate(licensePlate.LicenseNumber, out licensePlatingDoc, out bAllowDualAssignment, true);
 
                 if (result)
                 {

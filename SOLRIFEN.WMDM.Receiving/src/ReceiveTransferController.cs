@@ -343,10 +343,10 @@ namespace SOLRIFEN.WMDM.Receiving
 
 			try
 			{
-				bool isReservedForOther = false;
+				bool allowDualAssignment = false;
 				// doc is filled through the ref argument and is read only after the plate is
 				// confirmed.
-				bool confirmed = base.CheckScannedLicensePlate(licensePlate.LicenseNumber, out doc, out isReservedForOther, true);
+				bool confirmed = base.CheckScannedLicensePlate(licensePlate.LicenseNumber, out doc, out allowDualAssignment, true);
 				// Show Form with options
 				if (confirmed)
 				{

@@ -121,10 +121,10 @@ namespace SOLRIFEN.WMDM.Receiving
             LPDoc licensePlate = null;
             try
             {
-                bool bLicensePlateAlreadyCreated = false;
+                bool bAllowDualAssignment = false;
                 //If its a valid license plate, then parse it and add it
                 bool bValidLicensePlate =
-                    CheckScannedLicensePlate(bcLicensePlate.LicenseNumber, out licensePlate, out bLicensePlateAlreadyCreated, true);
+                    CheckScannedLicensePlate(bcLicensePlate.LicenseNumber, out licensePlate, out bAllowDualAssignment, true);
                 if (bValidLicensePlate)
                 {
                     // determine the lines and quantities and fields to populate.  This will determine how to interact with the

@@ -317,10 +317,10 @@ namespace SOLRIFEN.WMDM.Shipping
 
             try
             {
-                bool needsUserConfirmation = false;
+                bool allowDualAssignment = false;
 
                 // lpdoc is filled by this check. It is only used after moveOn is true.
-                bool moveOn = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpdoc, out needsUserConfirmation, true);
+                bool moveOn = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpdoc, out allowDualAssignment, true);
               
                 if (moveOn)
               { 

@@ -68,10 +68,10 @@ namespace SOLRIFEN.WMDM.Shipping
 	        try
 	        {
 		        LPDocument lpDoc = null;
-		        bool overrideBin = false;
-		        // Later steps run only when this returns true. lpDoc and overrideBin are filled by
+		        bool allowDualAssignment = false;
+		        // Later steps run only when this returns true. lpDoc and allowDualAssignment are filled by
 		        // reference.
-		        bool closeOutCurrent = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpDoc, out overrideBin, true);
+		        bool closeOutCurrent = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpDoc, out allowDualAssignment, true);
 
 		        if (closeOutCurrent)
 		        {
