@@ -71,9 +71,9 @@ namespace SOLRIFEN.WMDM.Shipping
 		        bool allowDualAssignment = false;
 		        // Later steps run only when this returns true. lpDoc and allowDualAssignment are filled by
 		        // reference.
-		        bool closeOutCurrent = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpDoc, out allowDualAssignment, true);
+		        bool moveOn = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpDoc, out allowDualAssignment, true);
 
-		        if (closeOutCurrent)
+		        if (moveOn)
 		        {
 			        //Lets see if this LP has anything that matches our warehouse and bin
 			        //We will have to loop through LP lines and documents lines to validate this
@@ -140,10 +140,10 @@ namespace SOLRIFEN.WMDM.Shipping
 			        if (View.NeedToShowLPSelectForm())
 			        {
 				        // The user may cancel here, which stops the assignment.
-				        closeOutCurrent = LPDataManager.getInstance().showLPSelectForm(lpDoc, availableLpLines, false, View);
+				        moveOn = LPDataManager.getInstance().showLPSelectForm(lpDoc, availableLpLines, false, View);
 			        }
 
-			        if (closeOutCurrent)
+			        if (moveOn)
 			        {
 				        IWMDMCheckLPAssignment assignCheckHandler = ExtensibilityManager.Instance.GetCustomAssignChecking(lpDoc, View.DataSetFromNav);
 				        if (assignCheckHandler != null)
@@ -151,11 +151,11 @@ namespace SOLRIFEN.WMDM.Shipping
 					        // A custom check can refuse the assignment.
 					        if (assignCheckHandler.PerformCheck(View) == false)
 					        {
-						        closeOutCurrent = false;
+						        moveOn = false;
 					        }
 				        }
 
-				        if (closeOutCurrent)
+				        if (moveOn)
 				        {
 					        ShippingHandleLicensePlateDocument(lpDoc);
 				        }
