@@ -395,7 +395,7 @@ namespace SOLRIFEN.WMDM.Receiving
                         string rowItem = NavTable.GetItem(row);
                         string rowVariant = NavTable.GetVariant(row);
                         bool addedAlready = false;
-                        ItemControl.ItemVariantPair exitingItem = null;
+                        ItemControl.ItemVariantPair existingItem = null;
                         // A row can go on this license plate if the plate has no bin, if its bin
                         // matches the row's bin ignoring case, or if bin override is on and the
                         // row has no bin.
@@ -418,19 +418,19 @@ namespace SOLRIFEN.WMDM.Receiving
                                 if (rowItem.Equals(currentItemInList.ItemNumber, StringComparison.InvariantCultureIgnoreCase) && rowVariant.Equals(currentItemInList.VariantCode, StringComparison.InvariantCultureIgnoreCase))
                                 {
                                     addedAlready = true;
-                                    exitingItem = currentItemInList;
+                                    existingItem = currentItemInList;
                                 }
                             }
                             if (addedAlready)
                             {
-                                itemNumbers[exitingItem] = itemNumbers[exitingItem] + outstandingQty;
+                                itemNumbers[existingItem] = itemNumbers[existingItem] + outstandingQty;
                             }
                             else
                             {
-                                exitingItem = new ItemControl.ItemVariantPair();
-                                exitingItem.ItemNumber = rowItem;
-                                exitingItem.VariantCode = rowVariant;
-                                itemNumbers[exitingItem] = outstandingQty;
+                                existingItem = new ItemControl.ItemVariantPair();
+                                existingItem.ItemNumber = rowItem;
+                                existingItem.VariantCode = rowVariant;
+                                itemNumbers[existingItem] = outstandingQty;
                             }
                         }
                     }
