@@ -170,10 +170,10 @@ namespace SOLRIFEN.WMDM.UI
           this.Menu = this.mainMenu1;
           this.MinimizeBox = false;
           this.Name = "MainForm";
-          this.Activated += new System.EventHandler(this.frmMain2_Activated);
-          this.Closing += new System.ComponentModel.CancelEventHandler(this.frmMain2_Closing);
+          this.Activated += new System.EventHandler(this.MainForm_Activated);
+          this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
           this.Resize += new System.EventHandler(this.MainForm_Resize);
-          this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmMain2_KeyDown);
+          this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.MainForm_KeyDown);
           this.ResumeLayout(false);
 
       }
@@ -457,7 +457,7 @@ namespace SOLRIFEN.WMDM.UI
           this._configManager.RemoveCachedLogo();
       }
 
-      private void frmMain2_Activated(object sender, System.EventArgs e)
+      private void MainForm_Activated(object sender, System.EventArgs e)
       {
          try
          {
@@ -505,7 +505,7 @@ namespace SOLRIFEN.WMDM.UI
          }
       }
 
-      private void frmMain2_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+      private void MainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
       {
           Loggy.Log.Debug("Application Close");
           log4net.LogManager.Shutdown();
@@ -523,7 +523,7 @@ namespace SOLRIFEN.WMDM.UI
           }
       }
 
-      private void frmMain2_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+      private void MainForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
       {
           // KeyPreview is on, so Escape closes the app even while a child control has focus.
           if (e.KeyCode == System.Windows.Forms.Keys.Escape)
