@@ -184,9 +184,9 @@ namespace SOLRIFEN.WMDM.Shipping
 
             int startingErrors = HelperFunctions.CountOfErrorsShownToUser;
 
-            bool sharedquantityForm = View.StandardOnItemBarcodeHandler(View.DocumentDataGrid, ref itemBarcode, ref htKitParams, out dataRow, out scannedQtyInBase, out existingQtyInBase, false);
+            bool barcodeHandled = View.StandardOnItemBarcodeHandler(View.DocumentDataGrid, ref itemBarcode, ref htKitParams, out dataRow, out scannedQtyInBase, out existingQtyInBase, false);
 
-            if (sharedquantityForm)
+            if (barcodeHandled)
             {
             }
             else
@@ -224,7 +224,7 @@ namespace SOLRIFEN.WMDM.Shipping
                 }
             }
 
-            if (sharedquantityForm)
+            if (barcodeHandled)
             {
                 try
                 {
@@ -270,12 +270,12 @@ namespace SOLRIFEN.WMDM.Shipping
                 {
                     ExceptionHandler.GetExceptionHandler().HandleException(ex, Loggy.Log);
                     // A failed update reports the scan as not handled.
-                    sharedquantityForm = false;
+                    barcodeHandled = false;
                 }
             }
 
 
-            return sharedquantityForm;
+            return barcodeHandled;
         }
 
         private void addSalesLine(ItemBarcode bcItem)
