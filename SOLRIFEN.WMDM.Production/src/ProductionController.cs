@@ -133,9 +133,9 @@ namespace SOLRIFEN.WMDM.Production
             try
             {
                 LPDocument doc = null;
-                bool bShowExisting = false;
+                bool bAllowDualAssignment = false;
                 // The document and show-existing flag returned by the check are not used here.
-                base.CheckScannedLicensePlate(licensePlate.LicenseNumber, out doc, out bShowExisting, true);
+                base.CheckScannedLicensePlate(licensePlate.LicenseNumber, out doc, out bAllowDualAssignment, true);
             }
             catch (Exception exp)
             {

@@ -219,8 +219,8 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
 
             try
             {
-                bool bShowForm = false;
-                bool bIsAlreadyScanned = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpDoc, out bShowForm, ConfigurationMode.ShowTakes);
+                bool bAllowDualAssignment = false;
+                bool bIsAlreadyScanned = CheckScannedLicensePlate(licensePlate.LicenseNumber, out lpDoc, out bAllowDualAssignment, ConfigurationMode.ShowTakes);
                 // need to get data from the document.  lines. 
                 if (bIsAlreadyScanned)
                 {
@@ -239,7 +239,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                             // A line counts if the plate has no bin, its bin matches the line's
                             // bin ignoring case, or the select form is going to be shown anyway.
                             if (string.IsNullOrEmpty(lpDoc.BinCode) ||
-                                lpDoc.BinCode.Equals(strBin, StringComparison.CurrentCultureIgnoreCase) || bShowForm)
+                                lpDoc.BinCode.Equals(strBin, StringComparison.CurrentCultureIgnoreCase) || bAllowDualAssignment)
                             {
                                 decimal lineQty = 0;
                                 decimal lineQtyhandled = 0;
@@ -289,7 +289,7 @@ namespace SOLRIFEN.WMDM.WarehouseActivities
                         return;
                     }
 
-                    if (!bShowForm)
+                    if (!bAllowDualAssignment)
                     {
                         if (View.NeedToShowLPSelectForm())
                         {
