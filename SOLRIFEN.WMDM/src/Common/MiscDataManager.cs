@@ -65,7 +65,7 @@ namespace SOLRIFEN.WMDM.Common
             parameters["exp_date"] = expirationDate;
             parameters["positive"] = positive ? "1" : "0";
             // Event 900. The flag is sent as "1"/"0" and the date as the text it was given.
-            string xml = _ds.GenerateEvent(900, parameters);
+            string xml = _ds.GenerateEvent(NavGenEventID.WMDMMiscMgmt_changeExpirationDate, parameters);
             HelperFunctions.CheckForXmlError(ref xml);
         }
 
@@ -74,7 +74,7 @@ namespace SOLRIFEN.WMDM.Common
             Hashtable parameters = new Hashtable();
             parameters["item_number"] = itemNumber;
             parameters["variant_code"] = variant;
-            string xml = _ds.GenerateEvent(400, parameters);
+            string xml = _ds.GenerateEvent(NavGenEventID.WMDMMiscMgmt_getItemDescription, parameters);
             HelperFunctions.CheckForXmlError(ref xml);
 
             return CommonFunctions.GetFirstValueInDocument(xml);
@@ -94,7 +94,7 @@ namespace SOLRIFEN.WMDM.Common
             Hashtable parameters = new Hashtable();
             parameters["bin_code"] = binCode;
             LastHadError = false;
-            string xml = _ds.GenerateEvent(500, parameters);
+            string xml = _ds.GenerateEvent(NavGenEventID.WMDMMiscMgmt_isBinValid, parameters);
             LastHadError = HelperFunctions.CheckForXmlError(ref xml);
             // The result is parsed from the reply even when an error was flagged, so callers
             // should look at LastHadError as well.
@@ -136,7 +136,7 @@ namespace SOLRIFEN.WMDM.Common
 
             parameters["form_id"] = Convert.ToInt32(menuContext);
             LastHadError = false;
-            string xml = _ds.GenerateEvent(700, parameters);
+            string xml = _ds.GenerateEvent(NavGenEventID.WMDMMiscMgmt_decodeItemBarcode, parameters);
             LastHadError = HelperFunctions.CheckForXmlError(ref xml);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
@@ -244,7 +244,7 @@ namespace SOLRIFEN.WMDM.Common
                 LastHadError = false;
                 // This call sits outside the try, so a failure in it reaches the caller instead of
                 // being logged.
-                string xml = _ds.GenerateEvent(601, parameters);
+                string xml = _ds.GenerateEvent(NavGenEventID.WMDMMiscMgmt_getLocationConfig, parameters);
 
                 try
                 {
@@ -338,7 +338,7 @@ namespace SOLRIFEN.WMDM.Common
             parameters["auto_gen_sn"] = autoGenSn ? "1" : "0";
 
 
-            string xml = _ds.GenerateEvent(800, parameters);
+            string xml = _ds.GenerateEvent(NavGenEventID.WMDMMiscMgmt_autoCreateLotSerialNo, parameters);
 
             LastHadError = HelperFunctions.CheckForXmlError(ref xml);
             XmlDocument doc = new XmlDocument();
@@ -448,7 +448,7 @@ namespace SOLRIFEN.WMDM.Common
                 parameters["setfld" + field] = fieldsToUpdate[field];
             }
 
-            string xml = GenericEvent(920, parameters);
+            string xml = GenericEvent(NavGenEventID.WMDMMiscMgmt_setRecordValue, parameters);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
             // Messages always holds exactly one entry, the text of the first MESSAGE node found.
@@ -473,7 +473,7 @@ namespace SOLRIFEN.WMDM.Common
             // The key is spelled as the server expects it and must stay exactly as written.
             parameters["enforce_show_lotserialinfo_if_exits"] = enforceShowLotInIfExists ? "1" : "0";
 
-            return getInstance().getDataSet(701, parameters, false);
+            return getInstance().getDataSet(NavGenEventID.WMDMMiscMgmt_getLotSerialInformation, parameters, false);
         }
 
         public void UpdateItemDetails(ItemBarcode itemBarcode)
@@ -486,7 +486,7 @@ namespace SOLRIFEN.WMDM.Common
             parameters["serial_number"] = itemBarcode.SerialNumber;
             parameters["bin_code"] = itemBarcode.BinCode;
 
-            string xml = _ds.GenerateEvent(702, parameters);
+            string xml = _ds.GenerateEvent(NavGenEventID.WMDMMiscMgmt_getItemDetails, parameters);
 
             LastHadError = HelperFunctions.CheckForXmlError(ref xml);
             XmlDocument doc = new XmlDocument();
