@@ -181,7 +181,7 @@ namespace SOLRIFEN.WMDM.Common
 
             Hashtable volatileParams = new Hashtable();
 
-            string xml = MiscDataManager.getInstance().GenericEvent(600, volatileParams);
+            string xml = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMMiscMgmt_getPDAConfig, volatileParams);
             try
             {
                 // A server error reply is logged with the service and company and rethrown before
