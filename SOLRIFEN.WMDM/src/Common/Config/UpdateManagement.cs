@@ -26,7 +26,7 @@ namespace SOLRIFEN.WMDM.Common.Config
                     {
                         if (HelperFunctions.ShowConfirm(string.Format(Resources.resn.update_pda, runningWMDMVersionString, versionFromNav)) == DialogResult.Yes)
                         {
-                            BlobTools.DownloadToFile(967, downloadFilePath);
+                            BlobTools.DownloadToFile(NavGenEventID.WMDMMiscMgmt_downloadLatestUpdate, downloadFilePath);
 
                             if (File.Exists(downloadFilePath))
                             {
