@@ -885,7 +885,7 @@ namespace SOLRIFEN.WMDM.Common
                 if (!String.IsNullOrEmpty(ItemNumber))
                 {
                     //Default to view item tracking even if we don't have a main menu item, card, list!
-                    int dataItem = 70057;
+                    int dataItem = NavGenEventID.WMDMShippingMgmt_getSuggestedItemTracking;
                     Hashtable parameters = new Hashtable();
 
                     WMDMStandardFormBase parentDoc = WMDMStandardFormBase.GetWMDMDocumentParent(this);
@@ -898,7 +898,7 @@ namespace SOLRIFEN.WMDM.Common
                             {
                                 parameters["doc_num"] = NavTable.GetDocument(SourceDataRow , "Source No.");
                                 parameters["line_number"] = NavTable.GetLineNo(SourceDataRow , "Source Line No.");
-                                dataItem = 40011;
+                                dataItem = NavGenEventID.WMDMProductionMgmt_getReservationEntriesForLine;
                             }
                         }
                     }
