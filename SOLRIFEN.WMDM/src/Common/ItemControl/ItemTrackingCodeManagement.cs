@@ -81,12 +81,12 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
             if (this.doesServerSupportItemTrackingTable && (force || this.GetNeedsToBeUpdated()))
             {
                 // Servers that don't know this event return an error; that is okay as the assumption is the tracking is off
-                try { result = UpdateItemTracking(MiscDataManager.getInstance().getDataSet(962, new Hashtable(), true)); }
+                try { result = UpdateItemTracking(MiscDataManager.getInstance().getDataSet(NavGenEventID.WMDMMiscMgmt_getItemTrackingCodes, new Hashtable(), true)); }
                 catch (Exception ex)
                 {
                     // Only this message text marks the server as unsupported; every other error
                     // propagates.
-                    if (ex.Message.Contains(String.Format("Unknown Event ID: {0}",962)))
+                    if (ex.Message.Contains(String.Format("Unknown Event ID: {0}",NavGenEventID.WMDMMiscMgmt_getItemTrackingCodes)))
                     {
                         doesServerSupportItemTrackingTable = false;
                     }
