@@ -122,7 +122,7 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
                 {"wmdm_dataset", "1"}
             };
 
-            string nextUOM = GenericListForm.GetSelection(910, ht, selectionKeyName);
+            string nextUOM = GenericListForm.GetSelection(NavGenEventID.WMDMMiscMgmt_getItemUnitsOfMeasure, ht, selectionKeyName);
             if (!string.IsNullOrEmpty(nextUOM))
             {
                 // LastSelectedUom changes only when the pick differs from the current code,
@@ -176,7 +176,7 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
 
             Hashtable ht = new Hashtable();
             ht["item_number"] = ItemNumber;
-            string XmlStr = MiscDataManager.getInstance().GenericEvent(910, ht);
+            string XmlStr = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMMiscMgmt_getItemUnitsOfMeasure, ht);
             HelperFunctions.CheckForXmlError(ref XmlStr);
 
             var xmlDoc = new XmlDocument();
@@ -251,7 +251,7 @@ namespace SOLRIFEN.WMDM.Common.ItemControl
                 ht["value_to_convert"] = CommonFunctions.ConvertDecimalToStringForNAVServer(inputValue);
                 try
                 {
-                    string XmlStr = MiscDataManager.getInstance().GenericEvent(960, ht);
+                    string XmlStr = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMMiscMgmt_convertUnitOfMeasure, ht);
                     var xmlDoc = new XmlDocument();
                     xmlDoc.LoadXml(XmlStr);
                     convertedValue = CommonFunctions.GetNAVServerFormatDecimal(XmlTools.GetText(xmlDoc, "//VALUE"));
