@@ -79,7 +79,7 @@ namespace SOLRIFEN.WMDM.Common
         {
             // The reply is XML whose PICTURE element carries the image as Base64 in its value
             // attribute.
-            string picXml = MiscDataManager.getInstance().GenericEvent(10011, htParams, true);
+            string picXml = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMInvInquiryMgmt_getItemPicture, htParams, true);
             System.Xml.XmlDocument xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.LoadXml(picXml);
             string encodedImage = XmlTools.GetText(xmlDoc, "//PICTURE/@value");
@@ -105,7 +105,7 @@ namespace SOLRIFEN.WMDM.Common
             bool worked = false;
             try
             {
-                 BlobTools.DownloadToFile(10011,
+                 BlobTools.DownloadToFile(NavGenEventID.WMDMInvInquiryMgmt_getItemPicture,
                     filePath, parameters, false);
                  // Success is judged only by whether the file exists afterwards.
                  worked = System.IO.File.Exists(filePath);
