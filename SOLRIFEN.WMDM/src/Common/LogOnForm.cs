@@ -262,7 +262,7 @@ namespace SOLRIFEN.WMDM.Common
 
                             // Event 10 sends the typed user, password and configured pda_id
                             // together.
-                            ret = MiscDataManager.getInstance().GenericEvent(10, param);
+                            ret = MiscDataManager.getInstance().GenericEvent(NavGenEventID.WMDMMiscMgmt_validateLogin, param);
                         }
                         else
                         {
