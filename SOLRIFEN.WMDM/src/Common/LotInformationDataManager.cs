@@ -87,7 +87,7 @@ namespace SOLRIFEN.WMDM.Common
                     filters += string.Format(",Serial No.=CONST({0}))", serial_no);
                 }
 
-                MiscDataManager.getInstance().SetRecordValue(701, tableNumber, filters, fieldsToUpdate, 1);
+                MiscDataManager.getInstance().SetRecordValue(NavGenEventID.WMDMMiscMgmt_getLotSerialInformation, tableNumber, filters, fieldsToUpdate, 1);
             }
             catch (Exception ex)
             {
