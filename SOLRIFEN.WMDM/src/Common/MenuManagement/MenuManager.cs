@@ -77,7 +77,7 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
 				paramTable["form_id"]	= iFormID;
 				paramTable["workflow"]	= optionalWorkflow;
 
-				NavDataSet parentDataSet = MiscDataManager.getInstance().getDataSet( 80000,
+				NavDataSet parentDataSet = MiscDataManager.getInstance().getDataSet( NavGenEventID.WMDMMenuMgmt_generateMenu,
 					paramTable, true);
 				NavTable dataView = parentDataSet.Tables[0] as NavTable;
 				dataView.Select( null, "Parent Node ID" );
