@@ -518,7 +518,7 @@ namespace SOLRIFEN.WMDM.Common
 						{}
 					}
 
-					string str = (string)GenericListForm.GetSelection( 95007, paramList, "No.");
+					string str = (string)GenericListForm.GetSelection( NavGenEventID.LicensePlateMgmt_getDocList, paramList, "No.");
 
 					if (str != "" )
 					{
@@ -1012,7 +1012,7 @@ namespace SOLRIFEN.WMDM.Common
 			ht["bin_code"] = binBarcode;
 			// The event is raised before the local bin is set. If it throws, the plate keeps its
 			// old bin.
-			MiscDataManager.getInstance().GenericEvent(95014, ht);				
+			MiscDataManager.getInstance().GenericEvent(NavGenEventID.LicensePlateMgmt_changeBin, ht);				
 
 			View.LicensePlateAddTo.BinCode = binBarcode;
 		}
