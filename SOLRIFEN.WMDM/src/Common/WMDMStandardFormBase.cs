@@ -2344,7 +2344,7 @@ namespace SOLRIFEN.WMDM.Common
             {
                 Hashtable htParams = new Hashtable();
                 string value = GenericListForm.ShowGenericLookup(
-                    new WMDMMenuItem() { EventGenId = 412, LookupTable = 7354, Custom1 = "Code Description", Custom2 = "%B%%1", LookupFilter = string.Format("WHERE(Location Code=CONST({0}))", ConfigManager.Instance.GetLocation()) }, 
+                    new WMDMMenuItem() { EventGenId = NavGenEventID.WMDMMiscMgmt_genericTableLookup, LookupTable = 7354, Custom1 = "Code Description", Custom2 = "%B%%1", LookupFilter = string.Format("WHERE(Location Code=CONST({0}))", ConfigManager.Instance.GetLocation()) }, 
                     htParams);
 
                 if (!string.IsNullOrEmpty(value))
@@ -4853,7 +4853,7 @@ namespace SOLRIFEN.WMDM.Common
             htParams["variant_code"] = sVariantCode;
             htParams["bin_code"] = sBin;
             MiscDataManager mgr = MiscDataManager.getInstance();
-            NavDataSet binsDataSet = mgr.getDataSet(10006, htParams, true);
+            NavDataSet binsDataSet = mgr.getDataSet(NavGenEventID.WMDMInvInquiryMgmt_getItemQuantityForSpecificBin, htParams, true);
             if (null != binsDataSet)
             {
                 NavTable binTable = binsDataSet.getTableByName("bins");
@@ -4890,7 +4890,7 @@ namespace SOLRIFEN.WMDM.Common
 
             MiscDataManager mgr = MiscDataManager.getInstance();
 
-            string result = mgr.GenericEvent(101, htParams);
+            string result = mgr.GenericEvent(NavGenEventID.WMDMMiscMgmt_getLotQtyByUOM, htParams);
 
             // A server error reply is checked here before the value is parsed as a decimal.
             HelperFunctions.CheckForXmlError(ref result);
@@ -4916,7 +4916,7 @@ namespace SOLRIFEN.WMDM.Common
 
             MiscDataManager mgr = MiscDataManager.getInstance();
 
-            string result = mgr.GenericEvent(102, htParams);
+            string result = mgr.GenericEvent(NavGenEventID.WMDMMiscMgmt_getItemBinQtyByUOM, htParams);
 
             HelperFunctions.CheckForXmlError(ref result);
 
