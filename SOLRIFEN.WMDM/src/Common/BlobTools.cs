@@ -190,7 +190,7 @@ namespace SOLRIFEN.WMDM.Common
                             totalKB += bytesRead;
                             // The last update time starts ten seconds in the past, so the first
                             // chunk updates the progress straight away.
-                            if (((TimeSpan)(DateTime.Now - dtLastUpdated)).TotalSeconds > 1)
+                            if ((DateTime.Now - dtLastUpdated).TotalSeconds > 1)
                             {
                                 //every 1 second
                                 dtLastUpdated = DateTime.Now;
