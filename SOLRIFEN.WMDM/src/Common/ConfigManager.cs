@@ -1032,7 +1032,7 @@ namespace SOLRIFEN.WMDM.Common
             {
                 foreach (var item in possibleValuesForTheForm)
                 {
-                    QuantityFormDefaultValues possibleValue = (QuantityFormDefaultValues)item;
+                    QuantityFormDefaultValues possibleValue = item;
                     tryGetCandiates(dictCandidates, possibleValue, itemBarcode);
                 }
             }
