@@ -534,7 +534,7 @@ namespace SOLRIFEN.WMDM.Common
                                 // A tag that is not a DataRow is passed on as null, leaving the
                                 // form to handle a missing row.
                                 DataRow row = null != item.Tag && item.Tag is DataRow ? item.Tag as DataRow : null;
-                                form.HandleItemInquiry(null == row ? null : row as DataRow);
+                                form.HandleItemInquiry(null == row ? null : row);
                             }
                         }
                     }
@@ -576,7 +576,7 @@ namespace SOLRIFEN.WMDM.Common
                             if (null != form)
                             {
                                 DataRow row = null != item.Tag && item.Tag is DataRow ? item.Tag as DataRow : null;
-                                form.HandleBinInquiry(null == row ? null : row as DataRow);
+                                form.HandleBinInquiry(null == row ? null : row);
                             }
                         }
                     }
@@ -618,7 +618,7 @@ namespace SOLRIFEN.WMDM.Common
                             if (null != form)
                             {
                                 DataRow row = null != item.Tag && item.Tag is DataRow ? item.Tag as DataRow : null;
-                                form.HandleLotSerialInformation(null == row ? null : row as DataRow);
+                                form.HandleLotSerialInformation(null == row ? null : row);
                             }
                         }
                     }
@@ -874,7 +874,7 @@ namespace SOLRIFEN.WMDM.Common
             // The candidate line number column names are tried in order, and the first one present
             // in the view is used.
             PropertyDescriptor propDesc = FindNamedColumnProperty(bindingSource, NavTable.LineNoColumns.ToArray());
-            return bindingSource.Find(propDesc, (int)lineNoOnRow);
+            return bindingSource.Find(propDesc, lineNoOnRow);
         }
 
         /// <summary>
