@@ -37,7 +37,7 @@ namespace SOLRIFEN.WMDM.Common
       //
       InitializeComponent();
       this.DisplayTimeSeconds = displayTimeSeconds;
-      pbItemPicture.Image = (Bitmap)ItemPictureManager.LoadBitmapLocalPath(localImagePath, (uint)pbItemPicture.Width, (uint)pbItemPicture.Height);
+      pbItemPicture.Image = ItemPictureManager.LoadBitmapLocalPath(localImagePath, (uint)pbItemPicture.Width, (uint)pbItemPicture.Height);
       StartedDateTime = DateTime.Now;
       closeTimer.Enabled = true;
     }
