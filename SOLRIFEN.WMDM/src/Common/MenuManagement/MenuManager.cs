@@ -109,7 +109,7 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
 						// it falls to top level.
 						if( optionalMenuToExtend.MenuItems.Count >= 2 )
 						{
-							parentMenuItem = (MenuItem)optionalMenuToExtend.MenuItems[1];
+							parentMenuItem = optionalMenuToExtend.MenuItems[1];
 						}
 					}
 
@@ -185,7 +185,7 @@ namespace SOLRIFEN.WMDM.Common.MenuManagement
 				{
 					// After 9 shortcuts begin alphabetically going forward from A.
 					item.Shortcut = Convert.ToString( Convert.ToChar(
-						(int)'A' + (iNumberedShortcut - 10) ) );
+						'A' + (iNumberedShortcut - 10) ) );
 					iNumberedShortcut++;
 				}
 			}
