@@ -1243,9 +1243,9 @@ namespace SOLRIFEN.WMDM.Common {
             // with CHILD become "lines" and those starting with PARENT become "header", matched by
             // prefix and ignoring case.
             if (tableElement.HasAttribute("id")) {
-                newTable.TableName = ((XmlNode)((XmlNode)tableElement).Attributes["id"]).Value.ToLower();
+                newTable.TableName = tableElement.Attributes["id"].Value.ToLower();
             } else {
-                string nodeName = Convert.ToString(((XmlNode)tableElement).Name).ToUpper();
+                string nodeName = Convert.ToString(tableElement.Name).ToUpper();
                 if (nodeName.StartsWith("CHILD", StringComparison.OrdinalIgnoreCase)) {
                     newTable.TableName = "lines";
                 } else if (nodeName.StartsWith("PARENT", StringComparison.OrdinalIgnoreCase)) {
