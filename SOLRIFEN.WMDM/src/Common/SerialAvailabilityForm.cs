@@ -160,7 +160,7 @@ namespace SOLRIFEN.WMDM.Common
             // Returns "" when nothing is selected; otherwise the first column, which holds SN.
             if (this.lvSerialNumbers.SelectedIndices.Count > 0)
             {
-                ListViewItem lvi = (ListViewItem)this.lvSerialNumbers.Items[this.lvSerialNumbers.SelectedIndices[0]];
+                ListViewItem lvi = this.lvSerialNumbers.Items[this.lvSerialNumbers.SelectedIndices[0]];
                 lot = lvi.Text;
             }
 
