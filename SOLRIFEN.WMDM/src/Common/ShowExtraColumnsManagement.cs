@@ -42,12 +42,12 @@ namespace SOLRIFEN.WMDM.Common
             int width = 40;
             // A "width" property must hold a boxed int, or the cast throws. The default is 40
             // before screen scaling.
-            if (((Hashtable)column.ExtendedProperties).ContainsKey("width"))
+            if (column.ExtendedProperties.ContainsKey("width"))
             {
                 width = (int)((Hashtable)column.ExtendedProperties)["width"];
             }
             // Only columns with an "editor" property whose control type is not None are shown.
-            if (((Hashtable)column.ExtendedProperties).ContainsKey("editor"))
+            if (column.ExtendedProperties.ContainsKey("editor"))
             {
                 EditorControlType ect = NavTable.GetControlType(column);
                 if (ect != EditorControlType.None)
