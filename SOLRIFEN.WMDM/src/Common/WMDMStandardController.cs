@@ -518,7 +518,7 @@ namespace SOLRIFEN.WMDM.Common
 						{}
 					}
 
-					string str = (string)GenericListForm.GetSelection( NavGenEventID.LicensePlateMgmt_getDocList, paramList, "No.");
+					string str = GenericListForm.GetSelection( NavGenEventID.LicensePlateMgmt_getDocList, paramList, "No.");
 
 					if (str != "" )
 					{
