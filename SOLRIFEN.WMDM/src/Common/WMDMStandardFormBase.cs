@@ -1273,7 +1273,7 @@ namespace SOLRIFEN.WMDM.Common
         /// <returns>true if so</returns>
         public bool isBinExceptOnRow(DataRow row)
         {
-            return isExempt(((string)NavTable.GetBin(row)).ToLower());
+            return isExempt(NavTable.GetBin(row).ToLower());
         }
 
         /// <summary>
@@ -2244,7 +2244,7 @@ namespace SOLRIFEN.WMDM.Common
 
                     if (this.DisplayMode == DisplayMode.GridView && null != DocumentDataGrid)
                     {
-                        ((Control)DocumentDataGrid).Focus();
+                        DocumentDataGrid.Focus();
                     }
 
                     // The missing grid is reported after the select-line message, through the
