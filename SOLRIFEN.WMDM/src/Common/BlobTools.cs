@@ -144,12 +144,12 @@ namespace SOLRIFEN.WMDM.Common
                 //user for user and password
 
                 request.Credentials = new NetworkCredential(UserManager.UserID, UserManager.UserPassword, UserManager.UserDomain);
-                //bug 5418: ensure preauthentication
+                //ensure preauthentication
                 request.PreAuthenticate = true;
             }
             else
             {
-                // bug 5492: ensure we're using default credentials 
+                // ensure we're using default credentials 
                 // (may not be strictly neccesary here as credentials should be set in web service proxy)
                 request.Credentials = CredentialCache.DefaultCredentials;
             }            
@@ -177,7 +177,7 @@ namespace SOLRIFEN.WMDM.Common
                         int bytesRead = 0;
 
                         string filename = Path.GetFileName(localFilePath);
-                        // bug 6676 - allow download of file immediately.
+                        // allow download of file immediately.
                         DateTime dtLastUpdated = DateTime.Now.AddSeconds(-10);
                         // The KB total is at least 1, so a 500-byte file shows "of 1 KB". totalKB
                         // actually counts bytes and is divided by 1024 only for display.
@@ -302,7 +302,7 @@ namespace SOLRIFEN.WMDM.Common
                     }
                     else
                     {
-                        // bug 5492: ensure we're using default credentials 
+                        // ensure we're using default credentials 
                         // (may not be strictly neccesary here as credentials should be set in web service proxy)
                         client.Credentials = CredentialCache.DefaultCredentials;
                     }
@@ -481,12 +481,12 @@ namespace SOLRIFEN.WMDM.Common
                     //only apply to HTTP if a user is specified (else we will end up with unnecessary HTTP 401s)
                     //user for user and password                
                     client.Credentials = new NetworkCredential(UserManager.UserID, UserManager.UserPassword, UserManager.UserDomain);
-                    //bug 5418: ensure preauthentication
+                    //ensure preauthentication
                     client.PreAuthenticate = true;
                 }
                 else
                 {
-                    // bug 5492: ensure we're using default credentials 
+                    // ensure we're using default credentials 
                     // (may not be strictly neccesary here as credentials should be set in web service proxy)
                     client.Credentials = CredentialCache.DefaultCredentials;
                 }
