@@ -58,8 +58,7 @@ namespace SOLRIFEN.WMDM.Common
             }
 
             parameters["filter"] = SearchFilter;
-            string sFilterField = GenericListForm.GetSelection(searchEventId, parameters, "Barcode");
-            return sFilterField;
+            return GenericListForm.GetSelection(searchEventId, parameters, "Barcode");
         }
 
         /// <summary>
