@@ -116,14 +116,12 @@ namespace SOLRIFEN.WMDM.Common.Config
 
         public static string GetBackupConfigFileFullPath()
         {
-            var configFilePath = CommonFunctions.GetFileInAssemblyLocation("config_backup.xml");
-            return configFilePath;
+            return CommonFunctions.GetFileInAssemblyLocation("config_backup.xml");
         }
 
         public static string GetCurrentConfigurationFullPath()
         {
-            var configFilePath = CommonFunctions.GetFileInAssemblyLocation(ConfigManager.Instance.ConfigFileFullPath);
-            return configFilePath;
+            return CommonFunctions.GetFileInAssemblyLocation(ConfigManager.Instance.ConfigFileFullPath);
         }
 
         public static void TryRestoreConfigFileFromBackup()
@@ -142,8 +140,7 @@ namespace SOLRIFEN.WMDM.Common.Config
         private string getPDACabFilePath(string availableVersionFromNav)
         {
             var fileName = string.Format("WMDMUpdate{0}.cab", SOLRIFEN.WMDM.Common.Troubleshoot.UploadLogsHelper.RemoveInvalidCharactersFile(availableVersionFromNav, string.Empty));
-            string downloadFilePath =  CommonFunctions.GetFileInAssemblyLocation(fileName);
-            return downloadFilePath;
+            return CommonFunctions.GetFileInAssemblyLocation(fileName);
         }
 
         private void executeUpdate(string fileName)
