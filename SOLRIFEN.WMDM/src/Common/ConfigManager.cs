@@ -352,8 +352,7 @@ namespace SOLRIFEN.WMDM.Common
         {
             string strValue = GetValue(key);
             if (string.IsNullOrEmpty(strValue)) return defaultValue;
-            int retVal = Convert.ToInt32(strValue);
-            return retVal;
+            return Convert.ToInt32(strValue);
         }
 
         /// <summary>
@@ -808,45 +807,35 @@ namespace SOLRIFEN.WMDM.Common
         public BinHandlingOptions
             GetPlaceBinHandlingOption()
         {
-            BinHandlingOptions value = BinHandlingOptions.Find;
             // Same rule as the other behaviour getters: an unchecked cast of the stored integer,
             // Find only when the value is absent or empty.
-            value = (BinHandlingOptions)GetValueAsInt(PlaceBinHandling,
+            return (BinHandlingOptions)GetValueAsInt(PlaceBinHandling,
                 Convert.ToInt32(BinHandlingOptions.Find));
-            return value;
         }
 
         public BinHandlingOptions
             GetTakeBinHandlingOption()
         {
-            BinHandlingOptions value = BinHandlingOptions.Find;
-            value = (BinHandlingOptions)GetValueAsInt(TakeBinHandling,
+            return (BinHandlingOptions)GetValueAsInt(TakeBinHandling,
                 Convert.ToInt32(BinHandlingOptions.Find));
-            return value;
         }
 
         public LotSerialBehavior GetShipLotSerialBehavior()
         {
-            LotSerialBehavior retVal = LotSerialBehavior.MustScanOrTypeWhenMissing;
-            retVal = (LotSerialBehavior)GetValueAsInt(ShipLotOrSerialBehavior,
+            return (LotSerialBehavior)GetValueAsInt(ShipLotOrSerialBehavior,
                 Convert.ToInt32(LotSerialBehavior.MustScanOrTypeWhenMissing));
-            return retVal;
         }
 
         public InventoryScanItemBehavior getInventoryScanItemBehavior()
         {
-            var retVal = InventoryScanItemBehavior.CreateWhenMissing;
-            retVal = (InventoryScanItemBehavior)GetValueAsInt(InventoryScanItemBehaviors,
+            return (InventoryScanItemBehavior)GetValueAsInt(InventoryScanItemBehaviors,
                 Convert.ToInt32(InventoryScanItemBehavior.CreateWhenMissing));
-            return retVal;
         }
 
         public UnknownBarcodeBehavior GetReceiveUnknownBarcodeBehavior()
         {
-            UnknownBarcodeBehavior retVal = UnknownBarcodeBehavior.AskUser;
-            retVal = (UnknownBarcodeBehavior)GetValueAsInt(UnknownBarcodeReceiveBehavior,
+            return (UnknownBarcodeBehavior)GetValueAsInt(UnknownBarcodeReceiveBehavior,
                 Convert.ToInt32(UnknownBarcodeBehavior.AskUser));
-            return retVal;
         }
 
         public string GetWMDMDateFormat()
@@ -877,15 +866,12 @@ namespace SOLRIFEN.WMDM.Common
         public int GetNetworkTimeout()
         {
             // Zero when not configured.
-            int value = GetValueAsInt(NetworkTimeout, 0);
-            return value;
+            return GetValueAsInt(NetworkTimeout, 0);
         }
 
         public BinsDecodableOption GetBinsDecodableOption()
         {
-            BinsDecodableOption retVal = BinsDecodableOption.No;
-            retVal = (BinsDecodableOption)GetValueAsInt(BinsDecodable, 0);
-            return retVal;
+            return (BinsDecodableOption)GetValueAsInt(BinsDecodable, 0);
         }
 
         /// <summary>
@@ -977,14 +963,11 @@ namespace SOLRIFEN.WMDM.Common
         {
             // An explicitly empty prefix or suffix in the settings is returned as empty; "<" and
             // ">" apply only when the key is absent.
-            var returnValue = GetValue(BarcodePrefix, "<");
-
-            return returnValue;
+            return GetValue(BarcodePrefix, "<");
         }
         public string GetBarcodeSuffix()
         {
-            var returnValue = GetValue(BarcodeSuffix, ">");
-            return returnValue;
+            return GetValue(BarcodeSuffix, ">");
         }
 
 
