@@ -70,8 +70,7 @@ namespace SOLRIFEN.WMDM.Common.Controls
 		public static double GetMultiplier()
 		{
 			double screenWidth = GetCachedScreenWidth();
-			double result = Convert.ToDouble(screenWidth) / Convert.ToDouble(DesignedScreenWidth);
-			return result;
+			return Convert.ToDouble(screenWidth) / Convert.ToDouble(DesignedScreenWidth);
 		}
 
 		public static double GetCachedScreenWidth()
