@@ -90,8 +90,7 @@ namespace SOLRIFEN.WMDM.Common
 		public static NavDataSet ReadXml(string xml, bool scanned)
 		{   //This is the primary public API
 			FastReader reader = new FastReader();
-			NavDataSet retval = reader.Read(xml, scanned);
-			return retval;
+			return reader.Read(xml, scanned);
 		}
 
 		public NavDataSet Read(string xml, bool scanned)
