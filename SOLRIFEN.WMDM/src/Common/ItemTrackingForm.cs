@@ -365,8 +365,7 @@ namespace SOLRIFEN.WMDM.Common
             // Zero-quantity rows are listed only when the show-expected option is checked.
             if (miShowExpected.Checked || qty > 0)
             {
-                ListViewItem item = null;
-                item = new ListViewItem((qty / _quantityPerUom).ToString());
+                ListViewItem item = new ListViewItem((qty / _quantityPerUom).ToString());
 
                 if (qty == 0)
                 {
