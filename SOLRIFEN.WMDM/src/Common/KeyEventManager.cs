@@ -220,9 +220,7 @@ namespace SOLRIFEN.WMDM.Common
             try
             {
                 DateTime secondTimer = DateTime.Now;
-                long AccumulatedElaspedMilliseconds = 0;
-
-                AccumulatedElaspedMilliseconds = _lastKeyPressStopWatch.ElapsedMilliseconds;
+                long AccumulatedElaspedMilliseconds = _lastKeyPressStopWatch.ElapsedMilliseconds;
 
                 long elapsedSinceLastKeyPress = _lastKeyPressStopWatch.ElapsedMilliseconds - AccumulatedElaspedMilliseconds;
 
