@@ -518,8 +518,7 @@ namespace SOLRIFEN.WMDM.Common {
         public static XmlNodeList getStandardRows(XmlNode InputSearchRoot)
         {
             XmlNodeList rows = null;
-            XmlNode searchRoot = null;
-            searchRoot = InputSearchRoot.SelectSingleNode("wrapper");
+            XmlNode searchRoot = InputSearchRoot.SelectSingleNode("wrapper");
             if (searchRoot == null)
             {
                 searchRoot = InputSearchRoot;
@@ -568,11 +567,7 @@ namespace SOLRIFEN.WMDM.Common {
         /// </summary>
         public static XmlNodeList getStandardFields(XmlNode searchRoot)
         {
-            XmlNodeList fields = null;
-
-           
-
-            fields = searchRoot.SelectNodes("FIELDS/F");
+            XmlNodeList fields = searchRoot.SelectNodes("FIELDS/F");
 
             if (fields == null || (fields != null && fields.Count <= 0))
             {
@@ -603,8 +598,7 @@ namespace SOLRIFEN.WMDM.Common {
         /// </summary>
         public static XmlNodeList getStandardParentColumns(XmlNode searchRoot)
         {
-            XmlNodeList columns = null;
-            columns = searchRoot.SelectNodes("DOCUMENT/PARENT/COLS/C");
+            XmlNodeList columns = searchRoot.SelectNodes("DOCUMENT/PARENT/COLS/C");
             if ((null == columns || columns.Count <= 0))
             {
                 columns = getStandardColumns(searchRoot);
@@ -618,8 +612,7 @@ namespace SOLRIFEN.WMDM.Common {
         /// </summary>
         public static XmlNodeList getStandardChildColumns(XmlNode searchRoot)
         {
-            XmlNodeList columns = null;
-            columns = searchRoot.SelectNodes("DOCUMENT/CHILD/COLS/C");
+            XmlNodeList columns = searchRoot.SelectNodes("DOCUMENT/CHILD/COLS/C");
             if ((null == columns || columns.Count <= 0))
             {
                 columns = getStandardColumns(searchRoot);
@@ -629,8 +622,7 @@ namespace SOLRIFEN.WMDM.Common {
 
         public static XmlNodeList getStandardColumns(XmlNode searchRoot)
         {
-            XmlNodeList columns = null;
-            columns = searchRoot.SelectNodes("COLS/C");
+            XmlNodeList columns = searchRoot.SelectNodes("COLS/C");
             if ((null == columns || columns.Count <= 0))
             {
                 columns = searchRoot.SelectNodes("C");
@@ -654,8 +646,7 @@ namespace SOLRIFEN.WMDM.Common {
         /// </summary>
         public static XmlNodeList getStandardReservationEntries(XmlNode searchRoot)
         {
-            XmlNodeList reservationEntries = null;
-            reservationEntries = searchRoot.SelectNodes("RESERVATION_ENTRIES/LINE");
+            XmlNodeList reservationEntries = searchRoot.SelectNodes("RESERVATION_ENTRIES/LINE");
             if (null == reservationEntries || (reservationEntries != null && reservationEntries.Count <= 0))
             {
                 reservationEntries = searchRoot.SelectNodes("FIELDS/RESERVATION_ENTRIES/LINE");
@@ -2312,9 +2303,7 @@ namespace SOLRIFEN.WMDM.Common {
          * */
         public static WMDMUnifOfMeasureCategory GetUOMCategory(DataRow row)
         {
-            WMDMUnifOfMeasureCategory uomCategory = WMDMUnifOfMeasureCategory.None;
-            uomCategory = (WMDMUnifOfMeasureCategory)GetIntValue(row, WMDMUOMCategoryColumns);
-            return uomCategory;
+            return (WMDMUnifOfMeasureCategory)GetIntValue(row, WMDMUOMCategoryColumns);
         }
 
         public static decimal GetUsedQuantity(DataRow row)
