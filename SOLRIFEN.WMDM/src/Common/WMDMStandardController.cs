@@ -979,9 +979,7 @@ namespace SOLRIFEN.WMDM.Common
 		public bool GetLineScannedStatus(DataRow row)
 		{
 			bool sc = NavTable.GetScanned(row);
-			ScanRequiredBehavior behavior = ScanRequiredBehavior.Never;
-			
-			behavior = View.GetDefaultScanRequiredBehavior(NavTable.GetItem(row),
+			ScanRequiredBehavior behavior = View.GetDefaultScanRequiredBehavior(NavTable.GetItem(row),
 				                               NavTable.GetVariant(row),NavTable.GetLot(row),
 				                               NavTable.GetSerial(row),NavTable.GetBin(row));
 			
