@@ -4384,9 +4384,7 @@ namespace SOLRIFEN.WMDM.Common
 
                         if (null != selectedRow)
                         {
-                            ScanRequiredBehavior defaultBehavior = ScanRequiredBehavior.Never;
-
-                            defaultBehavior = GetDefaultScanRequiredBehavior(NavTable.GetItem(selectedRow),
+                            ScanRequiredBehavior defaultBehavior = GetDefaultScanRequiredBehavior(NavTable.GetItem(selectedRow),
                                 NavTable.GetVariant(selectedRow), NavTable.GetLot(selectedRow),
                                 NavTable.GetSerial(selectedRow), NavTable.GetBin(selectedRow));
 
