@@ -382,21 +382,21 @@ namespace SOLRIFEN.WMDM.Common
 
                 responseStream = response.GetResponseStream();
             }
-            catch (Exception sex)
+            catch (Exception ex)
             {
                 // Invoke wraps exceptions thrown by the Rebex request in
                 // TargetInvocationException, so the WebException can be either the caught
                 // exception or its InnerException.
-                if (sex is WebException || (sex.InnerException != null && sex.InnerException is WebException))
+                if (ex is WebException || (ex.InnerException != null && ex.InnerException is WebException))
                 {
                     WebException wex = null;
-                    if (sex is WebException)
+                    if (ex is WebException)
                     {
-                        wex = sex as WebException;
+                        wex = ex as WebException;
                     }
                     else
                     {
-                        wex = sex.InnerException as WebException;
+                        wex = ex.InnerException as WebException;
                     }
 
                     // Only these two message texts count as a login failure. Any other
@@ -421,7 +421,7 @@ namespace SOLRIFEN.WMDM.Common
                 }
                 else
                 {
-                    combinedResponse = sex.Message;
+                    combinedResponse = ex.Message;
                     responseStream = null;
                     succeedRequest = false;
                 }
@@ -507,12 +507,12 @@ namespace SOLRIFEN.WMDM.Common
             }
 
             // extract xml output from soap
-            var bob = new XmlDocument();
+            var responseDoc = new XmlDocument();
             // With no resolver, the parser does not fetch any external DTD or entity while loading
             // the reply.
-            bob.XmlResolver = null;
-            bob.LoadXml(combinedResponse);
-            XmlNamespaceManager ns = new XmlNamespaceManager(bob.NameTable);
+            responseDoc.XmlResolver = null;
+            responseDoc.LoadXml(combinedResponse);
+            XmlNamespaceManager ns = new XmlNamespaceManager(responseDoc.NameTable);
 
             // On success the wanted data is the inner XML of the codeunit's output element, or the
             // whole text if there is none. On failure the fault text from the serialization
@@ -523,7 +523,7 @@ namespace SOLRIFEN.WMDM.Common
                 if (combinedResponse.Contains("<output"))
                 {
                     ns.AddNamespace("Soap", "urn:microsoft-dynamics-schemas/codeunit/" + bcname);
-                    xn = bob.SelectSingleNode("//Soap:output", ns);
+                    xn = responseDoc.SelectSingleNode("//Soap:output", ns);
                     filterout = xn.InnerXml;
                 }
                 else
@@ -535,7 +535,7 @@ namespace SOLRIFEN.WMDM.Common
             else
             {
                 ns.AddNamespace("s", "http://schemas.microsoft.com/2003/10/Serialization/");
-                xn = bob.SelectSingleNode("//s:string", ns);
+                xn = responseDoc.SelectSingleNode("//s:string", ns);
                 filterout = "<error><MSG>" + xn.InnerXml + "</MSG></error>";
             }
 
