@@ -511,9 +511,9 @@ namespace SOLRIFEN.WMDM.Common
                     else if (QuantityValidationBehavior == QuantityValidationBehavior.PromptandValidate)
                     {
                         string message = string.Format(resn.confirm_exceed_quantity, numericTextBox.DecimalValue, MaxValue);
-                        DialogResult driteYes = HelperFunctions.ShowConfirm(message);
+                        DialogResult confirmResult = HelperFunctions.ShowConfirm(message);
                         // Either Yes or OK from the confirmation accepts the excess quantity.
-                        if ((driteYes != DialogResult.Yes) && (driteYes != DialogResult.OK))
+                        if ((confirmResult != DialogResult.Yes) && (confirmResult != DialogResult.OK))
                         {
                             validatedInput = false;
                             if (ResetOnError)
