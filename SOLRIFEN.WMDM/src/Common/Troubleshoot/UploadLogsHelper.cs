@@ -175,11 +175,11 @@ namespace SOLRIFEN.WMDM.Common.Troubleshoot
             {
                 filePathToSend = CommonFunctions.GetCrossPlatformPath(filePathToSend);
                 // Argument {1} (the host name) comes before {0} (the timestamp) in the result.
-                string zzzfilepart =  String.Format("{1}{0:yyyyMMddHHmmss}", System.DateTime.Now, DataServer.DeterminePdaHostName());
+                string fileNamePrefix =  String.Format("{1}{0:yyyyMMddHHmmss}", System.DateTime.Now, DataServer.DeterminePdaHostName());
                 // Only the prefix is cleaned of invalid path characters. The original file name is
                 // appended afterwards unchanged.
-                zzzfilepart = RemoveInvalidCharactersFile(zzzfilepart, string.Empty);
-                string fileNameWithoutPath = zzzfilepart + Path.GetFileName(filePathToSend);
+                fileNamePrefix = RemoveInvalidCharactersFile(fileNamePrefix, string.Empty);
+                string fileNameWithoutPath = fileNamePrefix + Path.GetFileName(filePathToSend);
                 using (FtpClient ftpClient = new FtpClient())
                 {
                     Loggy.Log.InfoFormat("Attempting to connect to [{0}]",FtpAddress);
