@@ -837,16 +837,16 @@ namespace SOLRIFEN.WMDM.Common
 
 		private void handleF5ShortCut()
 		{
-                ItemBarcode itembMessage = new ItemBarcode(ItemNumber);
-                itembMessage.SerialNumber = this.SerialNumber;
-				itembMessage.LotNumber = LotNumber;
+                ItemBarcode itemBarcode = new ItemBarcode(ItemNumber);
+                itemBarcode.SerialNumber = this.SerialNumber;
+				itemBarcode.LotNumber = LotNumber;
 				if (null != SourceDataRow)
 				{
 					string variant =NavTable.GetVariant(SourceDataRow);
-					if (!String.IsNullOrEmpty(variant))	{ itembMessage.VariantCode = variant; }
+					if (!String.IsNullOrEmpty(variant))	{ itemBarcode.VariantCode = variant; }
 				}
 
-                ShowInventoryInquiry(itembMessage);
+                ShowInventoryInquiry(itemBarcode);
 		}
 
 		private void edtQuantity_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
@@ -967,18 +967,18 @@ namespace SOLRIFEN.WMDM.Common
 
         private void btShowItemDetails_Click(object sender, EventArgs e)
 		{
-			ItemBarcode itembMessage = new ItemBarcode(ItemNumber);
-			itembMessage.SerialNumber = this.SerialNumber;
-			itembMessage.LotNumber = LotNumber;
+			ItemBarcode itemBarcode = new ItemBarcode(ItemNumber);
+			itemBarcode.SerialNumber = this.SerialNumber;
+			itemBarcode.LotNumber = LotNumber;
 			if (null != SourceDataRow)
 			{
 				string variant =NavTable.GetVariant(SourceDataRow);
 				if (!String.IsNullOrEmpty(variant))
 				{
-					itembMessage.VariantCode = variant;
+					itemBarcode.VariantCode = variant;
 				}
 			}
-			ShowInventoryInquiry(itembMessage);
+			ShowInventoryInquiry(itemBarcode);
 		}
 
 		private void btnChangeUOM_Click(object sender, System.EventArgs e)
