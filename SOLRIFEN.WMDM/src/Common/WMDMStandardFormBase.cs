@@ -4096,7 +4096,7 @@ namespace SOLRIFEN.WMDM.Common
             {
                 List<ReservationEntry> entries = DataSetFromNav.LineTable.getReservationEntries(NavTable.GetLineNo(foundRow));
 
-                bool zinfo = false;
+                bool infoRequired = false;
                 // Receiving contexts check the inbound information flags. Shipping, pick and
                 // undefined contexts check the outbound flags. All other contexts never show the
                 // card.
@@ -4104,7 +4104,7 @@ namespace SOLRIFEN.WMDM.Common
                 {
                     if (itemBarcode.LotInfomationInboundRequired || itemBarcode.SerialInfomationInboundRequired)
                     {
-                        zinfo = true;
+                        infoRequired = true;
                     }
                 }
                 else if (MenuForm.Undefined == MenuFormContext || MenuForm.WarehouseShipment == MenuFormContext
@@ -4112,11 +4112,11 @@ namespace SOLRIFEN.WMDM.Common
                 {
                     if (itemBarcode.LotInfomationOutboundRequired || itemBarcode.SerialInfomationOutboundRequired)
                     {
-                        zinfo = true;
+                        infoRequired = true;
                     }
                 }
 
-                if (zinfo)
+                if (infoRequired)
                 {
                     mbResult = tryShowLotSerialInformationCard(itemBarcode, entries);
                 }
@@ -4138,7 +4138,7 @@ namespace SOLRIFEN.WMDM.Common
         /// <returns>a standard dialog result</returns>
         private DialogResult tryShowLotSerialInformationCard(SOLRIFEN.WMDM.Common.Barcode.ItemBarcode itemBarcode, List<ReservationEntry> reservationEntries)
         {
-            bool zinfo = true;
+            bool showCard = true;
             DialogResult dlgResult = DialogResult.OK;
 
             // The card appears only when no reservation on the line already holds this lot or
@@ -4149,7 +4149,7 @@ namespace SOLRIFEN.WMDM.Common
                 {
                     if (entry.LotNumber.Equals(itemBarcode.LotNumber))
                     {
-                        zinfo = false;
+                        showCard = false;
                         break;
                     }
                 }
@@ -4158,13 +4158,13 @@ namespace SOLRIFEN.WMDM.Common
                 {
                     if (entry.SerialNumber.Equals(itemBarcode.SerialNumber))
                     {
-                        zinfo = false;
+                        showCard = false;
                         break;
                     }
                 }
             }
 
-            if (zinfo)
+            if (showCard)
             {
                 dlgResult = ShowLotSerialInformation(itemBarcode.ItemNumber, itemBarcode.VariantCode, itemBarcode.LotNumber, itemBarcode.SerialNumber);
             }
