@@ -3739,23 +3739,23 @@ namespace SOLRIFEN.WMDM.Common
 
             // use the default quantities to gauge row size.
             decimal totalQtyOnRow = 0;
-            decimal quantityAllreadyProcessed = 0;
+            decimal quantityToProcessOnRow = 0;
             decimal quantityNotVisibleYet = 0;
 
             if (null != row)
             {
-                // Note the out order: quantityAllreadyProcessed receives the to-process amount and
+                // Note the out order: quantityToProcessOnRow receives the to-process amount and
                 // quantityNotVisibleYet the processed amount. With total 10, processed 3 and
                 // to-process 2, a manual change gives 10 − 3 = 7, overwriting what was entered,
                 // and an automatic load gives 10 − (2 + 3) = 5.
-                getQuantitiesFromRow(row, out totalQtyOnRow, out quantityAllreadyProcessed, out quantityNotVisibleYet);
+                getQuantitiesFromRow(row, out totalQtyOnRow, out quantityToProcessOnRow, out quantityNotVisibleYet);
 
                 // there is a difference between quantity to process and automatic physical inventory.  The newer behaviors of physical inventory requre that the user's first scanned count is an overwrite..
                 // the second scanned count will be an increment by the operator.
                 if (manualQtyChange)
                     remainingQty = totalQtyOnRow - quantityNotVisibleYet;
                 else
-                    remainingQty = totalQtyOnRow - (quantityAllreadyProcessed + quantityNotVisibleYet);
+                    remainingQty = totalQtyOnRow - (quantityToProcessOnRow + quantityNotVisibleYet);
                 string uom = NavTable.GetUOM(row);
 
                 // The conversion call is made only when both UOMs are known, they differ, and
