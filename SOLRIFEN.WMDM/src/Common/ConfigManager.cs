@@ -594,9 +594,8 @@ namespace SOLRIFEN.WMDM.Common
         public string GetItemPictureFolder()
         {
             string retVal = GetDefaultPictureFolder();
-            string variable = retVal;
             // A configured but empty folder also falls back to the default.
-            variable = GetValue(LocalItemImageFolder, retVal);
+            string variable = GetValue(LocalItemImageFolder, retVal);
             if (string.IsNullOrEmpty(variable)) variable = retVal;
             return variable;
         }
