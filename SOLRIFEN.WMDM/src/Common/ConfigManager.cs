@@ -593,11 +593,11 @@ namespace SOLRIFEN.WMDM.Common
 
         public string GetItemPictureFolder()
         {
-            string retVal = GetDefaultPictureFolder();
+            string defaultFolder = GetDefaultPictureFolder();
             // A configured but empty folder also falls back to the default.
-            string variable = GetValue(LocalItemImageFolder, retVal);
-            if (string.IsNullOrEmpty(variable)) variable = retVal;
-            return variable;
+            string folder = GetValue(LocalItemImageFolder, defaultFolder);
+            if (string.IsNullOrEmpty(folder)) folder = defaultFolder;
+            return folder;
         }
 
         public string GetDefaultPictureFolder()
