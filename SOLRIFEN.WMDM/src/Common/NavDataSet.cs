@@ -329,10 +329,8 @@ namespace SOLRIFEN.WMDM.Common
         /// </summary>
         public static XmlNodeList getStandardTables(XmlNode searchRoot)
         {
-            XmlNodeList tableNodes = null;
-
             // Relative to a document node, this only matches a DATASET root element.
-            tableNodes = searchRoot.SelectNodes("DATASET/TABLE");
+            XmlNodeList tableNodes = searchRoot.SelectNodes("DATASET/TABLE");
 
             if (null == tableNodes || (null != tableNodes && tableNodes.Count <= 0))
             {
