@@ -125,13 +125,11 @@ namespace SOLRIFEN.WMDM.Common
 				return ;
 			}
 			
-			bool doProceed = true;
-
 			//first validate the Bin of the line, if it isn't blank
 			//only if the user has to scan bins
 			//say, for shipping
 			
-			doProceed = CheckBinIsValid(bin);
+			bool doProceed = CheckBinIsValid(bin);
 
 			// An invalid bin still gives an active plate without a bin the line's bin before
 			// returning.
