@@ -776,9 +776,8 @@ namespace SOLRIFEN.WMDM.Common
 
         public void UpdateRowToDisplay()
         {
-            CardViewScanBehavior scanCorrect = CardViewScanBehavior.None;
             // When the setting is missing it reads as 0.
-            scanCorrect = (CardViewScanBehavior)ConfigManager.Instance.GetValueAsInt("card_view_scan_behavior", 0);
+            CardViewScanBehavior scanCorrect = (CardViewScanBehavior)ConfigManager.Instance.GetValueAsInt("card_view_scan_behavior", 0);
                 
             DataRow row = this.CurrentRow;
 
