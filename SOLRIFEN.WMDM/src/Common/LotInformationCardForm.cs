@@ -90,7 +90,7 @@ namespace SOLRIFEN.WMDM.Common
         /// </summary>
         public LotInformationCardForm()
         {
-            // A little change on Mar-12-12 87393 - Lock Info Card to Lock Editing
+            // Lock Info Card to Lock Editing
             ReadOnlyColummns = new List<string>();
 
             ReadOnlyColummns.AddRange(NavTable.ItemColumns);
